@@ -7,7 +7,6 @@ namespace VelmeTor.TreeView.Containers.Style
 {
 
     using VelmeTor.TreeView.Style;
-    using VelmeTor.TreeView.Drawing;
 
     /// <summary>
     /// Default state is Empty colours, BottomLeft, BackwardVertical, Microsoft Sans Serif 8,

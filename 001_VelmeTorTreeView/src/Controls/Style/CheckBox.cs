@@ -4,7 +4,6 @@ using System.ComponentModel.Design.Serialization;
 using System.Drawing;
 using System.Globalization;
 using System.Reflection;
-using VelmeTor.TreeView.Drawing;
 using VelmeTor.TreeView.Style;
 
 namespace VelmeTor.TreeView.Controls.Style

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Drawing.Text;
 using System.Globalization;
 using System.Reflection;
-using VelmeTor.TreeView.Drawing;
 using VelmeTor.TreeView.Style;
 
 namespace VelmeTor.TreeView.Controls.Style

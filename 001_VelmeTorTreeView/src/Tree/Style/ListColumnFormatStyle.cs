@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Text;
-using XmlProps;
-using VelmeTor.Resources;
 using VelmeTor.TreeView.Style;
 
 using Point = System.Drawing.Point;

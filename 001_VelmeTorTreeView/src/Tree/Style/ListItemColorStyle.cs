@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using System.Drawing.Design;
-using VelmeTor.Resources;
 using VelmeTor.TreeView.Style;
 
 namespace VelmeTor.TreeView.Tree.Style

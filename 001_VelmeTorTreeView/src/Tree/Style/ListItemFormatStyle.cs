@@ -2,9 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using XmlProps;
 using VelmeTor.TreeView.Style;
-using VelmeTor.Resources;
 
 using Point = System.Drawing.Point;
 

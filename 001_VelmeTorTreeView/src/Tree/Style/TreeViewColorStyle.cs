@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
-using VelmeTor.Resources;
 using VelmeTor.TreeView.Style;
 
 namespace VelmeTor.TreeView.Tree.Style

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Text;
 using VelmeTor.TreeView.Style;
-using VelmeTor.Resources;
 
 namespace VelmeTor.TreeView.Tree.Style
 {

@@ -1,0 +1,12 @@
+namespace VelmeTor.TreeView.Style
+{
+    /// <summary>
+    /// Specifies the renderer of a control.
+    /// </summary>
+    public enum VisualStyle
+    {
+        Classic,
+        XP,
+        Vista
+    }
+}
