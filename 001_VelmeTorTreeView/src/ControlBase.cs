@@ -3537,7 +3537,7 @@ namespace VelmeTor.TreeView
                 {
                     currentStyle.Transparency = cStyle.Transparency;
                 }
-                if (cStyle.TransparencyLevel != TransparencyLevel.ColorsOnly)
+                if (cStyle.TransparencyLevel != TransparencyLevel.Partial)
                 {
                     currentStyle.TransparencyLevel = cStyle.TransparencyLevel;
                 }

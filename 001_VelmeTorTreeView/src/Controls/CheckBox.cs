@@ -234,7 +234,7 @@ namespace VelmeTor.TreeView.Controls{
 
     /// <summary>
     /// Merges only the fields the user has changed. Color.Empty, BackwardVertical, a Transparency
-    /// of 0, TransparencyLevel.None, null images and an 11x11 size all count as "not set", so
+    /// of 0, TransparencyLevel.Partial, null images and an 11x11 size all count as "not set", so
     /// setting a field to one of these values leaves the default in place.
     /// </summary>
     private void SetCheckBoxStyle(CheckBoxButtonStyle cStyle){
@@ -251,7 +251,7 @@ namespace VelmeTor.TreeView.Controls{
         currentCheckBoxStyle.FillStyle = cStyle.FillStyle;
       if (cStyle.Transparency != 0)
         currentCheckBoxStyle.Transparency = cStyle.Transparency;
-      if (cStyle.TransparencyLevel != TransparencyLevel.None)
+      if (cStyle.TransparencyLevel != TransparencyLevel.Partial)
         currentCheckBoxStyle.TransparencyLevel = cStyle.TransparencyLevel;
       if (cStyle.CheckedImage != null)
         currentCheckBoxStyle.CheckedImage = cStyle.CheckedImage;

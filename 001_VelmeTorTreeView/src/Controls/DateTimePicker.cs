@@ -391,7 +391,7 @@ namespace VelmeTor.TreeView.Controls
 
             // format style
             calendarCtrl.FormatStyle.BorderCornerRadius = 1;
-            calendarCtrl.FormatStyle.BorderCornerShape.SetCornerShape(Style.CornerShape.Squared);
+            calendarCtrl.FormatStyle.BorderCornerShape.SetCornerShape(VelmeTor.TreeView.Style.CornerShape.Squared);
 
             // handle events
             calendarCtrl.DateSelected += OnCalendarCtrlDateSelected;

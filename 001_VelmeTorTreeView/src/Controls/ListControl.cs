@@ -2990,7 +2990,7 @@ namespace VelmeTor.TreeView.Controls
                 {
                     this.currentItemFormatStyle.Padding = style.Padding;
                 }
-                if (style.UnderlineStyle != UnderlineStyle.None)
+                if (style.UnderlineStyle != LineStyle.None)
                 {
                     this.currentItemFormatStyle.UnderlineStyle = style.UnderlineStyle;
                 }

@@ -2206,7 +2206,7 @@ namespace VelmeTor.TreeView.Controls
                 {
                     this.currentDateColorStyle.Transparency = cStyle.Transparency;
                 }
-                if (cStyle.TransparencyLevel != TransparencyLevel.Background)
+                if (cStyle.TransparencyLevel != TransparencyLevel.Partial)
                 {
                     this.currentDateColorStyle.TransparencyLevel = cStyle.TransparencyLevel;
                 }
@@ -2395,7 +2395,7 @@ namespace VelmeTor.TreeView.Controls
                 {
                     this.currentHeaderButtonColorStyle.Transparency = cStyle.Transparency;
                 }
-                if (cStyle.TransparencyLevel != TransparencyLevel.Background)
+                if (cStyle.TransparencyLevel != TransparencyLevel.Partial)
                 {
                     this.currentHeaderButtonColorStyle.TransparencyLevel = cStyle.TransparencyLevel;
                 }
@@ -2484,7 +2484,7 @@ namespace VelmeTor.TreeView.Controls
                 {
                     this.currentHeaderColorStyle.Transparency = cStyle.Transparency;
                 }
-                if (cStyle.TransparencyLevel != TransparencyLevel.Background)
+                if (cStyle.TransparencyLevel != TransparencyLevel.Partial)
                 {
                     this.currentHeaderColorStyle.TransparencyLevel = cStyle.TransparencyLevel;
                 }
@@ -2597,7 +2597,7 @@ namespace VelmeTor.TreeView.Controls
                 {
                     this.currentMonthHeaderStyle.Transparency = cStyle.Transparency;
                 }
-                if (cStyle.TransparencyLevel != TransparencyLevel.Background)
+                if (cStyle.TransparencyLevel != TransparencyLevel.Partial)
                 {
                     this.currentMonthHeaderStyle.TransparencyLevel = cStyle.TransparencyLevel;
                 }

@@ -42,7 +42,7 @@ namespace VelmeTor.TreeView.Controls
 		/// <summary>
 		/// The drawing style of the button strip.
 		/// </summary>
-		private CommonColorStyle _buttonStripStyle;
+		private ControlStripStyle _buttonStripStyle;
 
 		/// <summary>
 		/// Determines the decimal placement rounding value.
@@ -117,7 +117,7 @@ namespace VelmeTor.TreeView.Controls
 		/// <summary>
 		/// The drawing style of current button strip.
 		/// </summary>
-		private CommonColorStyle currentButtonStripStyle;
+		private ControlStripStyle currentButtonStripStyle;
 
 		/// <summary>
 		/// The reference to the command button that causes current drop-down event.
@@ -303,7 +303,7 @@ namespace VelmeTor.TreeView.Controls
 		/// </summary>
 		[Category("ButtonStrip Style")]
 		[Description("Gets or sets the drawing style of the button strip.")]
-		public CommonColorStyle ButtonStripStyle
+		public ControlStripStyle ButtonStripStyle
 		{
 			get
 			{
@@ -978,7 +978,7 @@ namespace VelmeTor.TreeView.Controls
 		/// <returns>
 		/// Actual color combinations of the content buttons of the tabstrip.
 		/// </returns>
-		public CommonColorStyle GetCurrentButtonStripStyle()
+		public ControlStripStyle GetCurrentButtonStripStyle()
 		{
 			UpdateCurrentButtonStripStyle();
 			return currentButtonStripStyle;
@@ -1050,8 +1050,8 @@ namespace VelmeTor.TreeView.Controls
 			currentButtonFormatStyle = new CommandButtonFormatStyle();
 			this.ButtonFormatStyle = new CommandButtonFormatStyle();
 
-			currentButtonStripStyle = new CommonColorStyle();
-			this.ButtonStripStyle = new CommonColorStyle();
+			currentButtonStripStyle = new ControlStripStyle();
+			this.ButtonStripStyle = new ControlStripStyle();
 
 			// create command buttons
 			downLeftButton = new CommandButton();
@@ -1618,7 +1618,7 @@ namespace VelmeTor.TreeView.Controls
 		private void SetButtonColorStyle(CommandButtonColorStyle cStyle)
 		{
 			// Only fields that differ from their defaults override the base colours. Empty
-			// colours, zero Transparency, FillStyle.BackwardVertical and TransparencyLevel.Back
+			// colours, zero Transparency, FillStyle.BackwardVertical and TransparencyLevel.Partial
 			// count as "not set", so those exact values cannot be forced through a custom style.
 			if (cStyle != null)
 			{
@@ -1634,7 +1634,7 @@ namespace VelmeTor.TreeView.Controls
 					currentButtonColorStyle.ForeColor = cStyle.ForeColor;
 				if (cStyle.Transparency != 0)
 					currentButtonColorStyle.Transparency = cStyle.Transparency;
-				if (cStyle.TransparencyLevel != TransparencyLevel.Back)
+				if (cStyle.TransparencyLevel != TransparencyLevel.Partial)
 					currentButtonColorStyle.TransparencyLevel = cStyle.TransparencyLevel;
 
 				// Transparency is applied after merging, so it also affects colours that came from
@@ -1681,7 +1681,7 @@ namespace VelmeTor.TreeView.Controls
 		/// Sets the currently used button colors depending on specified details.
 		/// </summary>
 		/// <param name="cStyle"></param>
-		private void SetButtonStripStyle(CommonColorStyle cStyle)
+		private void SetButtonStripStyle(ControlStripStyle cStyle)
 		{
 			if (cStyle != null)
 			{
@@ -1693,7 +1693,7 @@ namespace VelmeTor.TreeView.Controls
 					currentButtonStripStyle.BorderColor = cStyle.BorderColor;
 				if (cStyle.Transparency != 0)
 					currentButtonStripStyle.Transparency = cStyle.Transparency;
-				if (cStyle.TransparencyLevel != TransparencyLevel.Back)
+				if (cStyle.TransparencyLevel != TransparencyLevel.Partial)
 					currentButtonStripStyle.TransparencyLevel = cStyle.TransparencyLevel;
 
 				int alpha = CommonMethods.GetAlphaValue(currentButtonStripStyle.Transparency);

@@ -252,7 +252,7 @@ namespace VelmeTor.TreeView.Controls {
                 if(fStyle.TextAlign != ContentAlignment.MiddleLeft) {
                     currentStyle.TextAlign = fStyle.TextAlign;
                 }
-                if(fStyle.TextRendering != TextRendering.Default) {
+                if(fStyle.TextRendering != System.Drawing.Text.TextRenderingHint.SystemDefault) {
                     currentStyle.TextRendering = fStyle.TextRendering;
                 }
             }

@@ -307,7 +307,7 @@ namespace VelmeTor.TreeView.Controls
 
             // A flat fill, or two equal colors, is turned into a vertical gradient. The fade color
             // is the back color with its alpha lowered by one, so the fill still looks flat.
-            if (currentStyle.FillStyle == FillStyle.None || currentStyle.BackColor == currentStyle.BackFadeColor)
+            if (currentStyle.FillStyle == FillStyle.Flat || currentStyle.BackColor == currentStyle.BackFadeColor)
             {
                 currentStyle.FillStyle = FillStyle.BackwardVertical;
                 int backFadeColorAlphaValue = 255; //Opaque
@@ -427,7 +427,7 @@ namespace VelmeTor.TreeView.Controls
                 {
                     currentStyle.TextColor = tStyle.TextColor;
                 }
-                if (tStyle.TextRendering != TextRendering.Default)
+                if (tStyle.TextRendering != System.Drawing.Text.TextRenderingHint.SystemDefault)
                 {
                     currentStyle.TextRendering = tStyle.TextRendering;
                 }
@@ -439,7 +439,7 @@ namespace VelmeTor.TreeView.Controls
                 {
                     currentStyle.Transparency = tStyle.Transparency;
                 }
-                if (tStyle.TransparencyLevel != TransparencyLevel.None)
+                if (tStyle.TransparencyLevel != TransparencyLevel.Partial)
                 {
                     currentStyle.TransparencyLevel = tStyle.TransparencyLevel;
                 }

@@ -298,7 +298,7 @@ namespace VelmeTor.TreeView.Drawing
                     }
                 }
 
-                if (flag && (btnFormat.Visibility != CommandButtonMode.NoneButton))
+                if (flag && (btnFormat.Visibility != CommandButtonVisibility.None))
                 {
                     RectangleF btnRect = RectangleF.Empty;
                     foreach (CommandButton btn in ctrl.Buttons)
@@ -519,7 +519,7 @@ namespace VelmeTor.TreeView.Drawing
                     }
                 }
 
-                if (flag && (btnFormat.Visibility != CommandButtonMode.NoneButton))
+                if (flag && (btnFormat.Visibility != CommandButtonVisibility.None))
                 {
                     RectangleF btnRect = RectangleF.Empty;
                     foreach (CommandButton btn in ctrl.Buttons)
@@ -865,7 +865,7 @@ namespace VelmeTor.TreeView.Drawing
         /// </summary>
         private static void DrawNumericTextRegion(Graphics g, RectangleF displayRect,
             RectangleF textRect, NumericButtonAlignment btnAlign, BackgroundStyle cStyle,
-            BorderStyle fStyle, CommonColorStyle btnStripStyle)
+            BorderStyle fStyle, ControlStripStyle btnStripStyle)
         {
             RectangleF backRect = displayRect;
             BorderVisibility borderVisibility = BorderVisibility.All;

@@ -33,7 +33,7 @@ namespace VelmeTor.TreeView.Drawing
 			textRect.Y += rect.Y;
 			ControlColorStyle cStyle = ctrl.GetCurrentColorStyle();
 			ControlFormatStyle fStyle = ctrl.GetCurrentFormatStyle();
-			CommonColorStyle btnStyle = ctrl.GetCurrentButtonStripStyle();
+			ControlStripStyle btnStyle = ctrl.GetCurrentButtonStripStyle();
 			CommandButtonColorStyle btnCStyle = ctrl.GetCurrentButtonColorStyle();
 			CommandButtonFormatStyle btnFStyle = ctrl.GetCurrentButtonFormatStyle();
 			if (flag)

@@ -357,7 +357,7 @@ namespace VelmeTor.TreeView.Serialization
 				if (style.Transparency > 0)
 					textWriter.WriteAttributeString("Transparency", style.Transparency.ToString());
 
-				if (style.TransparencyLevel != RoundFrameTransparency.Automatic)
+				if (style.TransparencyLevel != TransparencyLevel.Partial)
 					textWriter.WriteAttributeString("TransparencyLevel", style.TransparencyLevel.ToString());
 
 				if (style.UncheckedImage != null)
@@ -544,7 +544,7 @@ namespace VelmeTor.TreeView.Serialization
 				if (cStyle.Transparency > 0)
 					textWriter.WriteAttributeString("Transparency", cStyle.Transparency.ToString());
 
-				if (cStyle.TransparencyLevel != RoundFrameTransparency.Automatic)
+				if (cStyle.TransparencyLevel != TransparencyLevel.Partial)
 					textWriter.WriteAttributeString("TransparencyLevel", cStyle.TransparencyLevel.ToString());
 
 				// end tag
@@ -805,7 +805,7 @@ namespace VelmeTor.TreeView.Serialization
 		/// <summary>
 		/// Unlike the button-style writers, this one starts its own new line before indenting.
 		/// </summary>
-		void SaveCommonColorStyle(CommonColorStyle style, XmlTextWriter textWriter, int level)
+		void SaveCommonColorStyle(ControlStripStyle style, XmlTextWriter textWriter, int level)
 		{
 			if ((style != null) && style.IsStyleChanged())
 			{
@@ -835,7 +835,7 @@ namespace VelmeTor.TreeView.Serialization
 				if (style.Transparency > 0)
 					textWriter.WriteAttributeString("Transparency", style.Transparency.ToString());
 
-				if (style.TransparencyLevel != RoundFrameTransparency.Automatic)
+				if (style.TransparencyLevel != TransparencyLevel.Partial)
 					textWriter.WriteAttributeString("TransparencyLevel", style.TransparencyLevel.ToString());
 
 				// end tag
@@ -960,7 +960,7 @@ namespace VelmeTor.TreeView.Serialization
 				if (ctrl.ColorStyle.Transparency > 0)
 					textWriter.WriteAttributeString("Transparency", ctrl.ColorStyle.Transparency.ToString());
 
-				if (ctrl.ColorStyle.TransparencyLevel != RoundFrameTransparency.Automatic)
+				if (ctrl.ColorStyle.TransparencyLevel != TransparencyLevel.Partial)
 					textWriter.WriteAttributeString("TransparencyLevel", ctrl.ColorStyle.TransparencyLevel.ToString());
 
 				// end tag

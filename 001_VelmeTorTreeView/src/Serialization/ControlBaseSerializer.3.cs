@@ -945,7 +945,7 @@ namespace VelmeTor.TreeView.Serialization
                         {
                             textWriter.WriteAttributeString("Transparency", itemStyle.Transparency.ToString());
                         }
-                        if (itemStyle.TransparencyLevel != TransparencyLevel.Low)
+                        if (itemStyle.TransparencyLevel != TransparencyLevel.Partial)
                         {
                             textWriter.WriteAttributeString("TransparencyLevel", itemStyle.TransparencyLevel.ToString());
                         }

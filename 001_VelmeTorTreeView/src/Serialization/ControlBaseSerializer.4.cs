@@ -914,7 +914,7 @@ namespace VelmeTor.TreeView.Serialization
             }
         }
 
-        protected void SetCommonColorStyleAtt(CommonColorStyle cStyle, XmlTextReader reader)
+        protected void SetCommonColorStyleAtt(ControlStripStyle cStyle, XmlTextReader reader)
         {
             if (reader.HasAttributes)
             {

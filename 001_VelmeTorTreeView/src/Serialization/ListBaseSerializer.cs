@@ -523,7 +523,7 @@ namespace VelmeTor.TreeView.Serialization
 				if (list.BackgroundProcessStyle.Transparency > 0)
 					textWriter.WriteAttributeString("Transparency", list.BackgroundProcessStyle.Transparency.ToString());
 
-				if (list.BackgroundProcessStyle.TransparencyLevel != TransparencyLevel.Left)
+				if (list.BackgroundProcessStyle.TransparencyLevel != TransparencyLevel.Partial)
 					textWriter.WriteAttributeString("TransparencyLevel", list.BackgroundProcessStyle.TransparencyLevel.ToString());
 
 				// WriteFullEndElement always emits an explicit end tag, even when the element has
@@ -573,7 +573,7 @@ namespace VelmeTor.TreeView.Serialization
 				if (list.CheckBoxStyle.Transparency > 0)
 					textWriter.WriteAttributeString("Transparency", list.CheckBoxStyle.Transparency.ToString());
 
-				if (list.CheckBoxStyle.TransparencyLevel != TransparencyLevel.Left)
+				if (list.CheckBoxStyle.TransparencyLevel != TransparencyLevel.Partial)
 					textWriter.WriteAttributeString("TransparencyLevel", list.CheckBoxStyle.TransparencyLevel.ToString());
 
 				if (list.CheckBoxStyle.UncheckedImage != null)
@@ -622,7 +622,7 @@ namespace VelmeTor.TreeView.Serialization
 				if (list.ColorStyle.Transparency > 0)
 					textWriter.WriteAttributeString("Transparency", list.ColorStyle.Transparency.ToString());
 
-				if (list.ColorStyle.TransparencyLevel != TransparencyLevel.Left)
+				if (list.ColorStyle.TransparencyLevel != TransparencyLevel.Partial)
 					textWriter.WriteAttributeString("TransparencyLevel", list.ColorStyle.TransparencyLevel.ToString());
 
 				textWriter.WriteFullEndElement();

@@ -744,7 +744,7 @@ namespace VelmeTor.TreeView.Serialization
                         break;
                 }
                 // Unchanged styles are skipped entirely. Empty colours, BackwardVertical fill,
-                // zero transparency and TransparencyLevel.None are their defaults and are not
+                // zero transparency and TransparencyLevel.Partial are their defaults and are not
                 // written.
                 if ((style != null) && style.IsStyleChanged())
                 {
@@ -785,7 +785,7 @@ namespace VelmeTor.TreeView.Serialization
                     {
                         textWriter.WriteAttributeString("Transparency", style.Transparency.ToString());
                     }
-                    if (style.TransparencyLevel != TransparencyLevel.None)
+                    if (style.TransparencyLevel != TransparencyLevel.Partial)
                     {
                         textWriter.WriteAttributeString("TransparencyLevel", style.TransparencyLevel.ToString());
                     }
@@ -969,7 +969,7 @@ namespace VelmeTor.TreeView.Serialization
                 {
                     textWriter.WriteAttributeString("TextAlign", style.TextAlign.ToString());
                 }
-                if (style.TextRendering != TextRendering.SystemDefault)
+                if (style.TextRendering != System.Drawing.Text.TextRenderingHint.SystemDefault)
                 {
                     textWriter.WriteAttributeString("TextRendering", style.TextRendering.ToString());
                 }
@@ -1067,7 +1067,7 @@ namespace VelmeTor.TreeView.Serialization
                 {
                     textWriter.WriteAttributeString("Transparency", tree.ColorStyle.Transparency.ToString());
                 }
-                if (tree.ColorStyle.TransparencyLevel != TransparencyLevel.None)
+                if (tree.ColorStyle.TransparencyLevel != TransparencyLevel.Partial)
                 {
                     textWriter.WriteAttributeString("TransparencyLevel", tree.ColorStyle.TransparencyLevel.ToString());
                 }
@@ -1111,7 +1111,7 @@ namespace VelmeTor.TreeView.Serialization
                 {
                     textWriter.WriteAttributeString("Transparency", tree.ExpandBoxStyle.Transparency.ToString());
                 }
-                if (tree.ExpandBoxStyle.TransparencyLevel != TransparencyLevel.None)
+                if (tree.ExpandBoxStyle.TransparencyLevel != TransparencyLevel.Partial)
                 {
                     textWriter.WriteAttributeString("TransparencyLevel", tree.ExpandBoxStyle.TransparencyLevel.ToString());
                 }
@@ -1220,7 +1220,7 @@ namespace VelmeTor.TreeView.Serialization
                 {
                     textWriter.WriteAttributeString("TextAlign", tree.FormatStyle.TextAlign.ToString());
                 }
-                if (tree.FormatStyle.TextRendering != TextRendering.SystemDefault)
+                if (tree.FormatStyle.TextRendering != System.Drawing.Text.TextRenderingHint.SystemDefault)
                 {
                     textWriter.WriteAttributeString("TextRendering", tree.FormatStyle.TextRendering.ToString());
                 }

@@ -5,13 +5,15 @@ namespace VelmeTor.TreeView.Style
 {
     /// <summary>
     /// Defines the colours of a control: the background of BackgroundStyle plus a back image and
-    /// the border, focus frame, text and text shadow colours. Color.Empty is the unset colour.
+    /// the border, drop marker, focus frame, text and text shadow colours. Color.Empty is the unset
+    /// colour.
     /// </summary>
     [TypeConverter(typeof(ControlColorStyleConverter))]
     public class ControlColorStyle : BackgroundStyle
     {
         private Image _backImage;
         private Color _borderColor = Color.Empty;
+        private Color _dropMarkerColor = Color.Empty;
         private Color _focusFrameColor = Color.Empty;
         private Color _textColor = Color.Empty;
         private Color _textShadowColor = Color.Empty;
@@ -35,6 +37,7 @@ namespace VelmeTor.TreeView.Style
             //ControlColorStyle
             newControlColorStyle.BackImage = _backImage;
             newControlColorStyle.BorderColor = _borderColor;
+            newControlColorStyle.DropMarkerColor = _dropMarkerColor;
             newControlColorStyle.FocusFrameColor = _focusFrameColor;
             newControlColorStyle.TextColor = _textColor;
             newControlColorStyle.TextShadowColor = _textShadowColor;
@@ -49,6 +52,7 @@ namespace VelmeTor.TreeView.Style
         {
             return base.IsStyleChanged() ||
                 this.ShouldSerializeBorderColor() ||
+                this.ShouldSerializeDropMarkerColor() ||
                 this.ShouldSerializeFocusFrameColor() ||
                 this.ShouldSerializeTextColor() ||
                 this.ShouldSerializeTextShadowColor() ||
@@ -65,6 +69,7 @@ namespace VelmeTor.TreeView.Style
             base.Reset();
             _backImage = null;
             _borderColor = Color.Empty;
+            _dropMarkerColor = Color.Empty;
             _focusFrameColor = Color.Empty;
             _textColor = Color.Empty;
             _textShadowColor = Color.Empty;
@@ -73,6 +78,11 @@ namespace VelmeTor.TreeView.Style
         private void ResetBorderColor()
         {
             this.BorderColor = Color.Empty;
+        }
+
+        private void ResetDropMarkerColor()
+        {
+            this.DropMarkerColor = Color.Empty;
         }
 
         private void ResetFocusFrameColor()
@@ -93,6 +103,11 @@ namespace VelmeTor.TreeView.Style
         private bool ShouldSerializeBorderColor()
         {
             return _borderColor != Color.Empty;
+        }
+
+        private bool ShouldSerializeDropMarkerColor()
+        {
+            return _dropMarkerColor != Color.Empty;
         }
 
         private bool ShouldSerializeFocusFrameColor()
@@ -144,6 +159,25 @@ namespace VelmeTor.TreeView.Style
                 if (_borderColor != value)
                 {
                     _borderColor = value;
+                    OnStyleChanged(new StyleEventArgs(this));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the color of the drop marker shown while dragging.
+        /// </summary>
+        public Color DropMarkerColor
+        {
+            get
+            {
+                return _dropMarkerColor;
+            }
+            set
+            {
+                if (_dropMarkerColor != value)
+                {
+                    _dropMarkerColor = value;
                     OnStyleChanged(new StyleEventArgs(this));
                 }
             }

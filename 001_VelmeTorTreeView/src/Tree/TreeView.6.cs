@@ -252,7 +252,7 @@ namespace VelmeTor.TreeView.Tree
     {
       if (cStyle != null)
       {
-        base.SetColorStyle((ListColorStyle) currentStyle, (ListColorStyle) cStyle);
+        base.SetColorStyle((ControlColorStyle) currentStyle, (ControlColorStyle) cStyle);
         // Only non-empty colours override the current style. Color.Empty means "inherit".
         if (cStyle.FocusFrameColor != Color.Empty)
           currentStyle.FocusFrameColor = cStyle.FocusFrameColor;
@@ -308,7 +308,7 @@ namespace VelmeTor.TreeView.Tree
         this.currentExpandBoxStyle.FillStyle = cStyle.FillStyle;
       if (cStyle.Transparency != (byte) 0)
         this.currentExpandBoxStyle.Transparency = cStyle.Transparency;
-      if (cStyle.TransparencyLevel != TransparencyLevel.None)
+      if (cStyle.TransparencyLevel != TransparencyLevel.Partial)
         this.currentExpandBoxStyle.TransparencyLevel = cStyle.TransparencyLevel;
       if (cStyle.CollapseImage != null)
         this.currentExpandBoxStyle.CollapseImage = cStyle.CollapseImage;
@@ -333,7 +333,7 @@ namespace VelmeTor.TreeView.Tree
     {
       if (fStyle == null)
         return;
-      base.SetFormatStyle((ListFormatStyle) currentStyle, (ListFormatStyle) fStyle);
+      base.SetFormatStyle((ControlFormatStyle) currentStyle, (ControlFormatStyle) fStyle);
       if (fStyle.LineStyle != LineStyle.None)
         currentStyle.LineStyle = fStyle.LineStyle;
     }
@@ -630,7 +630,7 @@ namespace VelmeTor.TreeView.Tree
         // Without themes, user colours are merged into the list style first and then copied into
         // the base colour style.
         this.SetColorStyle((TreeViewColorStyle) this.currentListColorStyle, this._colorStyle);
-        base.SetColorStyle((ListColorStyle) this.currentColorStyle, (ListColorStyle) this.currentListColorStyle);
+        base.SetColorStyle((ControlColorStyle) this.currentColorStyle, (ControlColorStyle) this.currentListColorStyle);
       }
     }
 
@@ -845,7 +845,7 @@ namespace VelmeTor.TreeView.Tree
       this.currentListFormatStyle.Reset();
       this.SetDefaultFormatStyle();
       this.SetFormatStyle((TreeViewFormatStyle) this.currentListFormatStyle, this._formatStyle);
-      base.SetFormatStyle((ListFormatStyle) this.currentFormatStyle, (ListFormatStyle) this.currentListFormatStyle);
+      base.SetFormatStyle((ControlFormatStyle) this.currentFormatStyle, (ControlFormatStyle) this.currentListFormatStyle);
     }
 
     protected void UpdateHorizontalScrollBar()
