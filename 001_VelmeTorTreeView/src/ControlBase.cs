@@ -5254,7 +5254,7 @@ namespace VelmeTor.TreeView
         /// Gets or sets a value indicating the drag-and-drop mode of the control.
         /// </summary>
         [Category("Behavior")]
-        [DefaultValue(DragDropMode.NotAllowed)]
+        [DefaultValue(DragDropMode.None)]
         [Description("Gets or sets the type of drag-and-drop operation.")]
         public DragDropMode DragDropMode
         {
@@ -5280,7 +5280,7 @@ namespace VelmeTor.TreeView
         /// </summary>
         [Category("Appearance")]
         [Description("Gets or sets the fading effect used during hovering.")]
-        [DefaultValue(FadingEffect.Simple)]
+        [DefaultValue(FadingEffect.Default)]
         public FadingEffect FadingEffect
         {
             get { return _fadingEffect; }

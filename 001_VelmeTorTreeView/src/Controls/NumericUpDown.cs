@@ -7,6 +7,7 @@ using VelmeTor.TreeView.Controls.Design;
 using VelmeTor.TreeView.Controls.Style;
 using VelmeTor.TreeView.Drawing;
 using VelmeTor.TreeView.Style;
+using BorderStyle = System.Windows.Forms.BorderStyle;
 
 namespace VelmeTor.TreeView.Controls
 {

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using VelmeTor.TreeView.Drawing;
 using VelmeTor.TreeView.Style;
-using VelmeTor.TreeView.Text;
 
 namespace VelmeTor.TreeView.Controls {
     [DesignTimeVisible(false)]

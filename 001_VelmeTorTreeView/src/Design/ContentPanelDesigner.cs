@@ -5,7 +5,6 @@ using System.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 
-using VelmeTor.TreeView.Panels;
 
 #endregion
 

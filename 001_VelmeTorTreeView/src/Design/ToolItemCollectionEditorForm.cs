@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using VelmeTor.TreeView.Controls;
 using VelmeTor.TreeView.Controls.Collections;
+using ComboBox = System.Windows.Forms.ComboBox;
 
 namespace VelmeTor.TreeView.Design
 {

@@ -4,6 +4,7 @@ using VelmeTor.TreeView.Style;
 using VelmeTor.TreeView.Controls;
 using VelmeTor.TreeView.Controls.Style;
 using System.Windows.Forms;
+using CheckBox = VelmeTor.TreeView.Controls.CheckBox;
 
 namespace VelmeTor.TreeView.Drawing {
     public partial class CommonMethods {

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using VelmeTor.TreeView.Enums;
 using VelmeTor.TreeView.Controls.Style;
 using VelmeTor.TreeView.Controls;
 using VelmeTor.TreeView.Style;
@@ -298,7 +297,7 @@ namespace VelmeTor.TreeView.Drawing
                     }
                 }
 
-                if (flag && (btnFormat.Visibility != CommandButtonMode.NoneButton))
+                if (flag && (btnFormat.Visibility != CommandButtonVisibility.None))
                 {
                     RectangleF btnRect = RectangleF.Empty;
                     foreach (CommandButton btn in ctrl.Buttons)
@@ -519,7 +518,7 @@ namespace VelmeTor.TreeView.Drawing
                     }
                 }
 
-                if (flag && (btnFormat.Visibility != CommandButtonMode.NoneButton))
+                if (flag && (btnFormat.Visibility != CommandButtonVisibility.None))
                 {
                     RectangleF btnRect = RectangleF.Empty;
                     foreach (CommandButton btn in ctrl.Buttons)

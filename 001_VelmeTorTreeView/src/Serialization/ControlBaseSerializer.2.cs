@@ -630,7 +630,7 @@ namespace VelmeTor.TreeView.Serialization
 			if (ctrl.ComparerObjectType != ComparerObjectType.String)
 				textWriter.WriteAttributeString("ComparerObjectType", ctrl.ComparerObjectType.ToString());
 
-			if (ctrl.DragDropMode != DragDropType.None)
+			if (ctrl.DragDropMode != DragDropMode.None)
 				textWriter.WriteAttributeString("DragDropMode", ctrl.DragDropMode.ToString());
 
 			if (ctrl.HideSelection)
@@ -660,7 +660,7 @@ namespace VelmeTor.TreeView.Serialization
 			if (!ctrl.ShowToolTips)
 				textWriter.WriteAttributeString("ShowToolTips", ctrl.ShowToolTips.ToString());
 
-			if (ctrl.Sorting != SortBy.NoSort)
+			if (ctrl.Sorting != SortOrder.None)
 				textWriter.WriteAttributeString("Sorting", ctrl.Sorting.ToString());
 
 			// Must follow the plain attributes above and come before the child elements, because

@@ -1,14 +1,9 @@
 namespace VelmeTor.TreeView.Serialization
 {
     using VelmeTor.TreeView.Controls;
-    using VelmeTor.TreeView.Data;
     using VelmeTor.TreeView.Serialization;
     using VelmeTor.TreeView.Style;
     using VelmeTor.TreeView.Tree;
-    using VelmeTor.TreeView.Tree.Defines;
-    using VelmeTor.TreeView.Tree.Filtering;
-    using VelmeTor.TreeView.Tree.Layout;
-    using VelmeTor.TreeView.Tree.Positions;
     using VelmeTor.TreeView.Tree.Style;
     using System;
     using System.ComponentModel.Design.Serialization;
@@ -24,6 +19,7 @@ namespace VelmeTor.TreeView.Serialization
     using MonthCalendar = VelmeTor.TreeView.Controls.MonthCalendar;
     using NumericUpDown = VelmeTor.TreeView.Controls.NumericUpDown;
     using ProgressBar = VelmeTor.TreeView.Controls.ProgressBar;
+    using BorderStyle = System.Windows.Forms.BorderStyle;
 
     public partial class ControlBaseSerializer
     {
@@ -630,7 +626,7 @@ namespace VelmeTor.TreeView.Serialization
             {
                 textWriter.WriteAttributeString("Minimum", ctrl.Minimum.ToString());
             }
-            if (ctrl.Orientation != ProgressBarOrientation.Horizontal)
+            if (ctrl.Orientation != Orientation.Horizontal)
             {
                 textWriter.WriteAttributeString("Orientation", ctrl.Orientation.ToString());
             }
@@ -698,7 +694,7 @@ namespace VelmeTor.TreeView.Serialization
             {
                 textWriter.WriteAttributeString("AllowSpace", ctrl.AllowSpace.ToString());
             }
-            if (ctrl.CharacterMode != CharCharacterMode.Common)
+            if (ctrl.CharacterMode != CharacterMode.AlphaNumeric)
             {
                 textWriter.WriteAttributeString("CharacterMode", ctrl.CharacterMode.ToString());
             }

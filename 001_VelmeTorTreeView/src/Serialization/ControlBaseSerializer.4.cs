@@ -7,7 +7,6 @@ using VelmeTor.TreeView.Style;
 using VelmeTor.TreeView.Controls;
 using VelmeTor.TreeView.Controls.Style;
 using VelmeTor.TreeView.Tree.Style;
-using VelmeTor.TreeView.Nodes;
 using VelmeTor.TreeView;
 
 using ListControl = VelmeTor.TreeView.Controls.ListControl;

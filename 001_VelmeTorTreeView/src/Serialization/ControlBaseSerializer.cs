@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using VelmeTor.TreeView.Controls;
 using VelmeTor.TreeView.Style;
 using VelmeTor.TreeView.Tree;
+using BorderStyle = System.Windows.Forms.BorderStyle;
 
 namespace VelmeTor.TreeView.Serialization
 {

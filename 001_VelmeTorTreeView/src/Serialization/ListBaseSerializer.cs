@@ -325,19 +325,19 @@ namespace VelmeTor.TreeView.Serialization
 			if (list.CheckBoxes)
 				textWriter.WriteAttributeString("CheckBoxes", list.CheckBoxes.ToString());
 
-			if (list.CheckMode != ItemCheckMode.RadioButtons)
+			if (list.CheckMode != CheckMode.TwoState)
 				textWriter.WriteAttributeString("CheckMode", list.CheckMode.ToString());
 
 			if (list.ComparerObjectType != ComparerObjectType.String)
 				textWriter.WriteAttributeString("ComparerObjectType", list.ComparerObjectType.ToString());
 
-			if (list.DragDropMode != DragDropMode.Reorder)
+			if (list.DragDropMode != DragDropMode.Predefined)
 				textWriter.WriteAttributeString("DragDropMode", list.DragDropMode.ToString());
 
 			if (!list.DragDropReorder)
 				textWriter.WriteAttributeString("DragDropReorder", list.DragDropReorder.ToString());
 
-			if (list.FadingEffect != FadingEffect.None)
+			if (list.FadingEffect != FadingEffect.Default)
 				textWriter.WriteAttributeString("FadingEffect", list.FadingEffect.ToString());
 
 			if (list.FadingSpeed != FadingSpeed.Normal)
@@ -352,7 +352,7 @@ namespace VelmeTor.TreeView.Serialization
 			if (list.ImageIndex >= 0)
 				textWriter.WriteAttributeString("ImageIndex", list.ImageIndex.ToString());
 
-			if (list.KeySearchMode != KeySearchMode.Alpha)
+			if (list.KeySearchMode != KeySearchMode.None)
 				textWriter.WriteAttributeString("KeySearchMode", list.KeySearchMode.ToString());
 
 			if (list.LabelEdit)

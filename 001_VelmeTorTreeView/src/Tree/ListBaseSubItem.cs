@@ -9,7 +9,6 @@ using VelmeTor.TreeView.Tree.Style;
 using VelmeTor.TreeView.Style;
 using VelmeTor.TreeView.Containers;
 using VelmeTor.TreeView.Design;
-using VelmeTor.TreeView.Helpers;
 using System.Drawing.Design;
 using VelmeTor.TreeView.Drawing;
 

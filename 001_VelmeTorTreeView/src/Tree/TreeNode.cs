@@ -8,6 +8,7 @@ using VelmeTor.TreeView.Tree;
 using VelmeTor.TreeView.Tree.Collections;
 using VelmeTor.TreeView.Tree.Style;
 using VelmeTor.TreeView.Containers;
+using TreeNodeCollection = VelmeTor.TreeView.Tree.Collections.TreeNodeCollection;
 
 namespace VelmeTor.TreeView.Tree
 {

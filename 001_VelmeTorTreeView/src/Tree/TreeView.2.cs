@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Drawing.Text;
 using System.Drawing.Drawing2D;
-using Support;
 
 using VelmeTor.TreeView.Style;
 using VelmeTor.TreeView.Tree.Style;

@@ -10,11 +10,10 @@ using VelmeTor.TreeView.Collections;
 using VelmeTor.TreeView.Containers;
 using VelmeTor.TreeView.Design;
 using VelmeTor.TreeView.Drawing;
-using VelmeTor.TreeView.Input;
-using VelmeTor.TreeView.Persistance;
 using VelmeTor.TreeView.Style;
 using VelmeTor.TreeView.Tree.Collections;
 using VelmeTor.TreeView.Tree.Style;
+using TreeNodeCollection = VelmeTor.TreeView.Tree.Collections.TreeNodeCollection;
 
 namespace VelmeTor.TreeView.Tree
 {
@@ -282,7 +281,7 @@ namespace VelmeTor.TreeView.Tree
             SuspendUpdate();
             // Every node is expanded without its own refresh; the current list is rebuilt once
             // afterwards.
-            foreach (var node in _flatNodes)
+            foreach (TreeNode node in _flatNodes)
             {
                 node.Expand(false);
             }
@@ -301,7 +300,7 @@ namespace VelmeTor.TreeView.Tree
         /// </summary>
         public TreeNode FindNode(string value, ListSearchCriteria criteria)
         {
-            foreach (var node in _flatNodes)
+            foreach (TreeNode node in _flatNodes)
             {
                 switch (criteria)
                 {
@@ -650,7 +649,7 @@ namespace VelmeTor.TreeView.Tree
             }
             else
             {
-                foreach (var node2 in _currentList)
+                foreach (TreeNode node2 in _currentList)
                 {
                     node = SearchNodes(node2, x, y, criteria, onlyVisible);
                     if (node != null)
@@ -757,7 +756,7 @@ namespace VelmeTor.TreeView.Tree
 
             editObjRect = RectangleF.Empty;
 
-            foreach (var cnt in node.ContentObjects)
+            foreach (ContentObject cnt in node.ContentObjects)
             {
                 if (cnt.Type != ContentObjectType.Text)
                 {
@@ -799,7 +798,7 @@ namespace VelmeTor.TreeView.Tree
         private int GetVerticalShift(TreeNode node)
         {
             var result = 0;
-            foreach (var item in node.Nodes)
+            foreach (TreeNode item in node.Nodes)
             {
                 result += item.Bounds.Height + _nodeSpacing;
                 if (item.IsExpanded)
@@ -1058,7 +1057,7 @@ namespace VelmeTor.TreeView.Tree
 
         private bool IsNodeWithChildren(TreeNode parentNode)
         {
-            foreach (var node in parentNode.Nodes)
+            foreach (TreeNode node in parentNode.Nodes)
             {
                 if ((CheckFilter(node)) && ((node.Visible) || (DesignOnly)))
                 {

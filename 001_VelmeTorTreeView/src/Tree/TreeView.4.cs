@@ -344,7 +344,7 @@ namespace VelmeTor.TreeView.Tree
 
                     OnNodeAdded(e);
 
-                    if (Sorting != Sorting.None)
+                    if (Sorting != SortOrder.None)
                     {
                         Sort();
                     }
@@ -532,7 +532,7 @@ namespace VelmeTor.TreeView.Tree
         /// </summary>
         protected override void OnDragDrop(DragEventArgs drgevent)
         {
-            if (DragDropMode == DragDropMode.Standard)
+            if (DragDropMode == DragDropMode.Predefined)
             {
                 if (drgevent.Data.GetDataPresent(typeof(TreeNode)))
                 {
@@ -749,7 +749,7 @@ namespace VelmeTor.TreeView.Tree
                     dragOverInProcess = false;
                 }
                 else
-                    if (DragDropMode == DragDropMode.Standard)
+                    if (DragDropMode == DragDropMode.Predefined)
                     {
                         dragOverInProcess = true;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Drawing;
 using VelmeTor.TreeView.Style;
 using System.Windows.Forms;
-using VelmeTor.Forms;
 using VelmeTor.TreeView.Tree.Collections;
 using VelmeTor.TreeView.Containers;
 

@@ -3,13 +3,12 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Windows.Forms;
-using VelmeTor.Controls;
-using VelmeTor.Design;
 using VelmeTor.TreeView.Containers;
 using VelmeTor.TreeView.Design;
 using VelmeTor.TreeView.Style;
 using VelmeTor.TreeView.Tree.Collections;
 using VelmeTor.TreeView.Tree.Style;
+using TreeNodeCollection = VelmeTor.TreeView.Tree.Collections.TreeNodeCollection;
 
 namespace VelmeTor.TreeView.Tree
 {
@@ -914,7 +913,7 @@ namespace VelmeTor.TreeView.Tree
 
         [Description("Gets or sets the value indicating how the drop marker is drawn.")]
         [Category("Appearance")]
-        [DefaultValue(DropMarkerType.Line)]
+        [DefaultValue(DropMarkerType.Full)]
         public DropMarkerType DropMarkerType
         {
             get { return _dropMarkerType; }

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using VelmeTor.TreeView.Collections;
 using VelmeTor.TreeView.Containers;
-using VelmeTor.TreeView.Controls.ImageTextBox;
-using VelmeTor.TreeView.Controls.ScrollBar;
 using VelmeTor.TreeView.Design;
 using VelmeTor.TreeView.Drawing;
 using VelmeTor.TreeView.Style;
