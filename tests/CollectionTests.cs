@@ -17,8 +17,7 @@ namespace Tests
             Assert.Equal(1, added);
             Assert.True(c.Remove("a"));
             Assert.Equal(0, removed);
-            Assert.Equal(1, c.Count);
-            Assert.Equal("b", c[0]);
+            Assert.Equal("b", Assert.Single(c));
         }
 
         [Fact]
@@ -32,8 +31,7 @@ namespace Tests
             c.Insert(0, "c");
             // Remove still reports the item as found, but it stays.
             Assert.True(c.Remove("a"));
-            Assert.Equal(1, c.Count);
-            Assert.Equal("a", c[0]);
+            Assert.Equal("a", Assert.Single(c));
         }
     }
 }
