@@ -6,6 +6,7 @@ using System.Drawing;
 using VelmeTor.TreeView.Drawing;
 using VelmeTor.TreeView.Style;
 using VelmeTor.TreeView.Controls.Style;
+using BorderStyle = System.Windows.Forms.BorderStyle;
 
 namespace VelmeTor.TreeView.Controls
 {

@@ -9,6 +9,7 @@ using VelmeTor.TreeView.Drawing;
 using VelmeTor.TreeView.Controls.Design;
 using VelmeTor.TreeView.Controls;
 using VelmeTor.TreeView.Controls.Style;
+using BorderStyle = System.Windows.Forms.BorderStyle;
 
 namespace VelmeTor.TreeView.Controls
 {
