@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using VelmeTor.TreeView.Enums;
 using VelmeTor.TreeView.Controls.Style;
 using VelmeTor.TreeView.Controls;
 using VelmeTor.TreeView.Style;
