@@ -4,12 +4,12 @@ using System.Windows.Forms;
 
 namespace VelmeTor.TreeView.Containers
 {
-    using VelmeTor.TreeView.Containers.Design;
+    using VelmeTor.TreeView.Design;
 
     /// <summary>
     /// Hidden from the toolbox and given its own designer.
     /// </summary>
-    [Designer(typeof(InnerPanelDesigner)), ToolboxItem(false)]
+    [Designer(typeof(ContentPanelDesigner)), ToolboxItem(false)]
     public class InnerPanel : Control
     {
         public InnerPanel()

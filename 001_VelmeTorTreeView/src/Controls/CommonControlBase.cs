@@ -410,6 +410,23 @@ namespace VelmeTor.TreeView.Controls
         #region Supporting Methods
 
         /// <summary>
+        /// Returns the size of the text measured as ControlBase does; lines limits the number of
+        /// lines measured (0 measures every line).
+        /// </summary>
+        protected static SizeF GetTextSize(Graphics g, string text, Font formatFont, int lines)
+        {
+            return ControlBase.GetTextSize(g, text, formatFont, lines);
+        }
+
+        /// <summary>
+        /// Returns the size of every line of the text.
+        /// </summary>
+        protected static SizeF GetTextSize(Graphics g, string text, Font formatFont)
+        {
+            return ControlBase.GetTextSize(g, text, formatFont, 0);
+        }
+
+        /// <summary>
         /// Updates the layout of control and suspend performing update.
         /// </summary>
         public virtual void SuspendUpdate()

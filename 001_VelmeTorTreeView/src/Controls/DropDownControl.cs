@@ -8,7 +8,6 @@ using VelmeTor.TreeView.Collections;
 using VelmeTor.TreeView.Controls.Collections;
 using VelmeTor.TreeView.Controls.Style;
 using VelmeTor.TreeView.Drawing;
-using VelmeTor.TreeView.Serialization;
 using VelmeTor.TreeView.Style;
 
 namespace VelmeTor.TreeView.Controls

@@ -18,7 +18,7 @@ namespace VelmeTor.TreeView.Controls
     /// Represents a Windows month calendar control.
     /// </summary>
     [ToolboxBitmap(typeof(MonthCalendar))]
-    [DesignerAttribute(typeof(Design.ControlBaseDesigner))]
+    [DesignerAttribute(typeof(VelmeTor.TreeView.Design.ControlBaseDesigner))]
     public class MonthCalendar : CommonControlBase
     {
         /// <summary>

@@ -662,7 +662,7 @@ namespace VelmeTor.TreeView.Controls
 
             if (UseTheme)
             {
-                EnumTheme currentThemeType = CommonMethods.GetActiveTheme();
+                CommonMethods.GetActiveTheme();
                 switch (VisualStyle)
                 {
                     case VisualStyle.Classic:

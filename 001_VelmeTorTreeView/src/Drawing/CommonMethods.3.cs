@@ -241,7 +241,7 @@ namespace VelmeTor.TreeView.Drawing
                     // The text is always measured with GDI rendering, whatever rendering tStyle
                     // uses. The height is used to center the value vertically in the text area,
                     // with a 2 px inset on the left and right.
-                    SizeF sz = ControlBase.GetTextSize(g, value, formatStyle.Font, TextRendering.GDI);
+                    SizeF sz = ControlBase.GetTextSize(g, value, formatStyle.Font, 1);
 
                     RectangleF valueRect = new RectangleF(textDrawRect.X + 2, textDrawRect.Y +
                         (textDrawRect.Height - sz.Height) / 2, textDrawRect.Width - 4, sz.Height);
@@ -465,7 +465,7 @@ namespace VelmeTor.TreeView.Drawing
                     textDrawRect.X += rect.X;
                     textDrawRect.Y += rect.Y;
 
-                    SizeF sz = ControlBase.GetTextSize(g, value, formatStyle.Font, TextRendering.GDI);
+                    SizeF sz = ControlBase.GetTextSize(g, value, formatStyle.Font, 1);
 
                     RectangleF valueRect = new RectangleF(textDrawRect.X + 2, textDrawRect.Y +
                         (textDrawRect.Height - sz.Height) / 2, textDrawRect.Width - 4, sz.Height);

@@ -5,7 +5,7 @@ using VelmeTor.TreeView.Containers;
 
 namespace VelmeTor.TreeView.Drawing
 {
-    public class CommonMethods
+    public partial class CommonMethods
     {
         /// <summary>
         /// Builds an open outline for a tab that hangs below the strip. The edge at rect.Y, which

@@ -257,6 +257,14 @@ namespace VelmeTor.TreeView.Drawing
         }
 
         /// <summary>
+        /// Paints the background with no excluded region.
+        /// </summary>
+        public static void DrawBackground(Graphics g, RectangleF rect, Brush fillBrush, BorderCornerShape bShape, Int32 cornerRadius)
+        {
+            DrawBackground(g, rect, fillBrush, bShape, cornerRadius, null);
+        }
+
+        /// <summary>
         /// Paints the background.
         /// </summary>
         /// <param name="g">The drawing surface.</param>

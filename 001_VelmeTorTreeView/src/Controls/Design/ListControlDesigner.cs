@@ -99,6 +99,47 @@ namespace VelmeTor.TreeView.Controls.Design
         }
     }
 
+    public class NumericUpDownDesigner : ControlBaseDesigner
+    {
+        // Properties
+        public override SelectionRules SelectionRules
+        {
+            get
+            {
+                // Only horizontal sizing is offered, because the height follows the font.
+                return (((SelectionRules.Moveable | SelectionRules.Visible) | SelectionRules.LeftSizeable) | SelectionRules.RightSizeable);
+            }
+        }
+    }
+
+    public class TextControlDesigner : ControlBaseDesigner
+    {
+        // Fields
+        private TextControl _textControl;
+
+        // Methods
+        public override void Initialize(IComponent component)
+        {
+            base.Initialize(component);
+            this._textControl = (TextControl) component;
+        }
+
+        // Properties
+        public override SelectionRules SelectionRules
+        {
+            get
+            {
+                // A single-line text control takes its height from the font, so only horizontal
+                // sizing is offered; a multiline one sizes freely.
+                if (!this._textControl.Multiline)
+                {
+                    return (((SelectionRules.Moveable | SelectionRules.Visible) | SelectionRules.LeftSizeable) | SelectionRules.RightSizeable);
+                }
+                return base.SelectionRules;
+            }
+        }
+    }
+
     public class ListControlDesigner : ControlBaseDesigner
     {
         // Fields
@@ -263,30 +304,30 @@ namespace VelmeTor.TreeView.Controls.Design
             Font font = new Font("MS Sans Serif", 8f);
 
             //Autofilled ListControl menu Header
-            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Header, null, _list.Text, font));
+            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Header, null, _list.Text, font, null));
 
             //Autofilled ListControl menu Standard Section
-            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Section, "Standard", font));
+            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Section, "Standard", font, null));
 
             //Autofilled ListControl menu Layout item
-            CommonDesignerMenuItem item = new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Layout", font);
-            item.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Bring to Front", font, new EventHandler(this.OnBringToFront)));
-            item.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Send to Back", font, new EventHandler(this.OnSendToBack)));
+            CommonDesignerMenuItem item = new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Layout", font, null);
+            item.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Bring to Front", font, new EventHandler(this.OnBringToFront), null));
+            item.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Send to Back", font, new EventHandler(this.OnSendToBack), null));
             cMenu.MenuItems.Add(item);
 
             //Autofilled ListControl menu Edit item
-            item = new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Edit", font);
-            item.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Cut", font, new EventHandler(this.OnCut)));
-            item.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Copy", font, new EventHandler(this.OnCopy)));
-            item.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Paste", font, new EventHandler(this.OnPaste)));
-            item.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Delete", font, new EventHandler(this.OnDelete)));
+            item = new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Edit", font, null);
+            item.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Cut", font, new EventHandler(this.OnCut), null));
+            item.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Copy", font, new EventHandler(this.OnCopy), null));
+            item.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Paste", font, new EventHandler(this.OnPaste), null));
+            item.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Delete", font, new EventHandler(this.OnDelete), null));
             cMenu.MenuItems.Add(item);
 			
             //Autofilled ListControl menu Style Section
-            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Section, "Style", font));
+            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Section, "Style", font, null));
 			
             //Autofilled ListControl menu VisualStyle item
-            item = new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "VisualStyle", font);
+            item = new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "VisualStyle", font, null);
             // The final true/bool pair marks the menu entry that matches the current visual style
             // as checked.
             item.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Classic", font, new EventHandler(this.OnVisualStyleClassic), true, _list.VisualStyle == VisualStyle.Classic, null));
@@ -295,19 +336,19 @@ namespace VelmeTor.TreeView.Controls.Design
             cMenu.MenuItems.Add(item);
 
             //Autofilled ListControl menu Nodes Section
-            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Section, "Nodes", font));
+            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Section, "Nodes", font, null));
 
             //Autofilled ListControl menu ListControl Editor item
-            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "ListControl Editor", font, new EventHandler(OnListControlEditor)));
+            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "ListControl Editor", font, new EventHandler(OnListControlEditor), null));
 
             //Autofilled ListControl menu General Section
-            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Section, "General", font));
+            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Section, "General", font, null));
 
             //Autofilled ListControl menu Properties item
-            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Properties", font, new EventHandler(this.OnProperties)));
+            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "Properties", font, new EventHandler(this.OnProperties), null));
 
             //Autofilled ListControl menu About item
-            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "About Zalvaren ListControl ...", font, new EventHandler(this.OnAbout)));
+            cMenu.MenuItems.Add(new CommonDesignerMenuItem(DesignerMenuItemType.Normal, null, "About Zalvaren ListControl ...", font, new EventHandler(this.OnAbout), null));
 
             cMenu.Show(_list, point);
 
