@@ -15,7 +15,7 @@ using VelmeTor.TreeView.Tree.Style;
 
 namespace VelmeTor.TreeView.Tree
 {
-  public class TreeView : ListBase
+  public partial class TreeView : ListBase
   {
     internal void Reset()
     {
