@@ -247,6 +247,14 @@ namespace VelmeTor.TreeView.Tree
         {
             return true;
         }
+        private System.Windows.Forms.Timer CreateTimer(int interval, EventHandler tick)
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            timer.Tick += tick;
+            timer.Interval = interval;
+            timer.Enabled = false;
+            return timer;
+        }
         /// <summary>
         /// Every style and timer subscription made in Initialize and in the style setters is
         /// undone, and a running busy popup is closed, so nothing that outlives the control keeps
@@ -672,7 +680,6 @@ namespace VelmeTor.TreeView.Tree
             this.currentItemParentFormatStyle = new ListItemFormatStyle();
             this._backgroundProcessStyle = new BackgroundProcessStyle();
             this._labelEditStyle = new LabelEditStyle();
-            this.ScrollBarStyle = new ScrollBarStyle();
             this.ToolTipStyle = new ToolTipStyle();
             this.hScroll = new ScrollBar();
             this.hScroll.Orientation = Orientation.Horizontal;
@@ -692,6 +699,8 @@ namespace VelmeTor.TreeView.Tree
             this.scrollCorner = new ScrollBarCorner();
             this.scrollCorner.Paint += new PaintEventHandler(this.scrollCorner_Paint);
             this.Controls.Add(this.scrollCorner);
+            // Set once the bars exist, so the setter hands the style to both of them.
+            this.ScrollBarStyle = new ScrollBarStyle();
             this._contentPanel = new InnerPanel();
             this._contentPanel.TabStop = false;
             this.Controls.Add(this._contentPanel);
@@ -716,14 +725,6 @@ namespace VelmeTor.TreeView.Tree
             this.vScroll.Hide();
             this.scrollCorner.Hide();
         }
-        private System.Windows.Forms.Timer CreateTimer(int interval, EventHandler tick)
-        {
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-            timer.Tick += tick;
-            timer.Interval = interval;
-            timer.Enabled = false;
-            return timer;
-        }
         /// <summary>
         /// While scrolling, a hosted control that is already on the panel is only moved.
         /// </summary>
@@ -732,6 +733,14 @@ namespace VelmeTor.TreeView.Tree
             return this._contentPanel.Controls.Contains(control) && control.Visible;
         }
         protected abstract bool IsItemHovered(ListBaseItem item);
+        /// <summary>
+        /// Unhighlighted rendering applies when ItemHighlightType is None, or when the item is
+        /// selected while HideSelection is on and the control has no focus.
+        /// </summary>
+        private bool IsItemUnhighlighted(ListBaseItem item)
+        {
+            return (this._itemHighlightType == ListItemHighlightType.None) || (!this.Focused && this._hideSelection && item.Selected);
+        }
         protected abstract void itemLabelControl_LostFocus(object sender, EventArgs e);
         protected abstract void itemLabelControl_TextChanged(object sender, EventArgs e);
         /// <summary>
@@ -1160,19 +1169,32 @@ namespace VelmeTor.TreeView.Tree
                 this.currentItemColorStyle.TextColor = Color.Black;
             }
         }
-        /// <summary>
-        /// The outermost suspension starts the busy popup when ShowProcessProgress is on.
-        /// BackgroundThread shows it only after 250 ms, so short updates never flash it.
-        /// </summary>
-        public override void SuspendUpdate(bool includeDrawing)
+        private void SetDefaults()
         {
-            if ((this.allowUpdate == 0) && this._showProcessProgress && !this.DesignMode && this.IsHandleCreated && this.Visible)
-            {
-                this.processThread = new BackgroundThread(this.RectangleToScreen(this.ClientRectangle), this.BackgroundProcessStyle, false);
-                this.processThread.UseTheme = this.UseTheme;
-                this.processThread.VisualStyle = this.VisualStyle;
-            }
-            base.SuspendUpdate(includeDrawing);
+            this._checkMode = CheckMode.TwoState;
+            this._comparerObjectType = ComparerObjectType.String;
+            this._hideSelection = true;
+            this._imageIndex = -1;
+            this._itemHighlightType = ListItemHighlightType.Full;
+            this._keySearchMode = KeySearchMode.None;
+            this._scrollable = true;
+            this._scrollMode = ScrollMode.Default;
+            this._selectedImageIndex = -1;
+            this._selectionMode = SelectionMode.One;
+            this._showHorizontalScroll = true;
+            this._showStateImages = true;
+            this._showToolTips = true;
+            this._showVerticalScroll = true;
+            this._wordWrap = true;
+            this.allowSelection = true;
+            this.cBtnSize = Size.Empty;
+            this.editObjRect = RectangleF.Empty;
+            this.imgSize = Size.Empty;
+            this.listSize = Size.Empty;
+            this.panelClientRect = Rectangle.Empty;
+            this.scrollPos = Point.Empty;
+            this.searchText = "";
+            this.stateSize = Size.Empty;
         }
         /// <summary>
         /// Blends every colour between the item's normal and hovered looks according to its fade
@@ -1225,7 +1247,7 @@ namespace VelmeTor.TreeView.Tree
         /// underline. Themed corner shapes set earlier therefore survive unless the user changed
         /// those values.
         /// </summary>
-        private void SetItemFormatStyle(ListBaseItem item)
+        private void SetItemFormatStyle(ListItemFormatStyle currentStyle, ListBaseItem item)
         {
             ListItemFormatStyle style = this._itemFormatStyle;
             if ((item != null) && !item.StyleFromParent)
@@ -1234,38 +1256,38 @@ namespace VelmeTor.TreeView.Tree
             }
             if (style != null)
             {
-                this.SetFormatStyle(this.currentItemFormatStyle, style);
+                this.SetFormatStyle(currentStyle, style);
                 if (style.ContentSpacing != 3)
                 {
-                    this.currentItemFormatStyle.ContentSpacing = style.ContentSpacing;
+                    currentStyle.ContentSpacing = style.ContentSpacing;
                 }
                 if (style.IconAlignment != VerticalAlignment.Center)
                 {
-                    this.currentItemFormatStyle.IconAlignment = style.IconAlignment;
+                    currentStyle.IconAlignment = style.IconAlignment;
                 }
                 if (style.ImageScaleFactor != new Point(100, 100))
                 {
-                    this.currentItemFormatStyle.ImageScaleFactor = style.ImageScaleFactor;
+                    currentStyle.ImageScaleFactor = style.ImageScaleFactor;
                 }
                 if (!style.ImageSize.IsEmpty)
                 {
-                    this.currentItemFormatStyle.ImageSize = style.ImageSize;
+                    currentStyle.ImageSize = style.ImageSize;
                 }
                 if (!style.Margin.Equals(Padding.Empty))
                 {
-                    this.currentItemFormatStyle.Margin = style.Margin;
+                    currentStyle.Margin = style.Margin;
                 }
                 if (!style.Padding.Equals(new Padding(2, 2, 2, 2)))
                 {
-                    this.currentItemFormatStyle.Padding = style.Padding;
+                    currentStyle.Padding = style.Padding;
                 }
                 if (style.StateImageAlignment != VerticalAlignment.Center)
                 {
-                    this.currentItemFormatStyle.StateImageAlignment = style.StateImageAlignment;
+                    currentStyle.StateImageAlignment = style.StateImageAlignment;
                 }
                 if (style.UnderlineStyle != LineStyle.None)
                 {
-                    this.currentItemFormatStyle.UnderlineStyle = style.UnderlineStyle;
+                    currentStyle.UnderlineStyle = style.UnderlineStyle;
                 }
             }
         }
@@ -1288,33 +1310,6 @@ namespace VelmeTor.TreeView.Tree
                 }
                 this.Invalidate();
             }
-        }
-        private void SetDefaults()
-        {
-            this._checkMode = CheckMode.TwoState;
-            this._comparerObjectType = ComparerObjectType.String;
-            this._hideSelection = true;
-            this._imageIndex = -1;
-            this._itemHighlightType = ListItemHighlightType.Full;
-            this._keySearchMode = KeySearchMode.None;
-            this._scrollable = true;
-            this._scrollMode = ScrollMode.Default;
-            this._selectedImageIndex = -1;
-            this._selectionMode = SelectionMode.One;
-            this._showHorizontalScroll = true;
-            this._showStateImages = true;
-            this._showToolTips = true;
-            this._showVerticalScroll = true;
-            this._wordWrap = true;
-            this.allowSelection = true;
-            this.cBtnSize = Size.Empty;
-            this.editObjRect = RectangleF.Empty;
-            this.imgSize = Size.Empty;
-            this.listSize = Size.Empty;
-            this.panelClientRect = Rectangle.Empty;
-            this.scrollPos = Point.Empty;
-            this.searchText = "";
-            this.stateSize = Size.Empty;
         }
         /// <summary>
         /// The scroll position is clamped at zero on both axes and handed to the scroll bars,
@@ -1491,14 +1486,6 @@ namespace VelmeTor.TreeView.Tree
                 this.currentItemColorStyle.TextColor = Color.Black;
             }
         }
-        /// <summary>
-        /// Unhighlighted rendering applies when ItemHighlightType is None, or when the item is
-        /// selected while HideSelection is on and the control has no focus.
-        /// </summary>
-        private bool IsItemUnhighlighted(ListBaseItem item)
-        {
-            return (this._itemHighlightType == ListItemHighlightType.None) || (!this.Focused && this._hideSelection && item.Selected);
-        }
         public abstract void Sort();
         public abstract void StopFadingEffect();
         private void StopTimer(System.Windows.Forms.Timer timer, EventHandler tick)
@@ -1512,6 +1499,20 @@ namespace VelmeTor.TreeView.Tree
                 }
                 timer.Tick -= tick;
             }
+        }
+        /// <summary>
+        /// The outermost suspension starts the busy popup when ShowProcessProgress is on.
+        /// BackgroundThread shows it only after 250 ms, so short updates never flash it.
+        /// </summary>
+        public override void SuspendUpdate(bool includeDrawing)
+        {
+            if ((this.allowUpdate == 0) && this._showProcessProgress && !this.DesignMode && this.IsHandleCreated && this.Visible)
+            {
+                this.processThread = new BackgroundThread(this.RectangleToScreen(this.ClientRectangle), this.BackgroundProcessStyle, false);
+                this.processThread.UseTheme = this.UseTheme;
+                this.processThread.VisualStyle = this.VisualStyle;
+            }
+            base.SuspendUpdate(includeDrawing);
         }
         /// <summary>
         /// Rebuilds currentCheckBoxStyle from scratch on every call. It resets, applies the
@@ -1713,18 +1714,13 @@ namespace VelmeTor.TreeView.Tree
         }
         private void UpdateItemFormatStyle(ListItemFormatStyle fStyle, ListBaseItem item)
         {
-            ListItemFormatStyle current = this.currentItemFormatStyle;
             fStyle.Reset();
             if (base.UseTheme)
             {
                 CornerShape shape = (base.VisualStyle == VisualStyle.Vista) ? CornerShape.Rounded : CornerShape.Squared;
                 fStyle.BorderCornerShape.SetCornerShape(shape, shape, shape, shape);
             }
-            // SetItemFormatStyle writes into currentItemFormatStyle, so the target is swapped in
-            // for the call.
-            this.currentItemFormatStyle = fStyle;
-            this.SetItemFormatStyle(item);
-            this.currentItemFormatStyle = current;
+            this.SetItemFormatStyle(fStyle, item);
         }
         /// <summary>
         /// Lays out the items for the parts named by updateFlag.
@@ -1796,7 +1792,7 @@ namespace VelmeTor.TreeView.Tree
                 }
             }
         }
-        [Description("Gets or sets whether the item check boxes have two or three states."), DefaultValue(0), Category("Behavior")]
+        [Description("Gets or sets whether the item check boxes have two or three states."), DefaultValue(CheckMode.TwoState), Category("Behavior")]
         public CheckMode CheckMode
         {
             get
@@ -1812,7 +1808,7 @@ namespace VelmeTor.TreeView.Tree
                 }
             }
         }
-        [Category("Behavior"), Description("Gets or sets a value by which items are sorted."), DefaultValue(2)]
+        [Category("Behavior"), Description("Gets or sets a value by which items are sorted."), DefaultValue(ComparerObjectType.String)]
         public ComparerObjectType ComparerObjectType
         {
             get
@@ -1901,7 +1897,7 @@ namespace VelmeTor.TreeView.Tree
                 }
             }
         }
-        [Category("Appearance"), Description("Gets or sets the value indicating how the item is highlighted."), DefaultValue(3)]
+        [Category("Appearance"), Description("Gets or sets the value indicating how the item is highlighted."), DefaultValue(ListItemHighlightType.Full)]
         public ListItemHighlightType ItemHighlightType
         {
             get
@@ -1917,7 +1913,7 @@ namespace VelmeTor.TreeView.Tree
                 }
             }
         }
-        [Description("Specifies the search method for an item when key is pressed."), Category("Behavior"), DefaultValue(0)]
+        [Description("Specifies the search method for an item when key is pressed."), Category("Behavior"), DefaultValue(KeySearchMode.None)]
         public KeySearchMode KeySearchMode
         {
             get
@@ -2061,7 +2057,7 @@ namespace VelmeTor.TreeView.Tree
                 }
             }
         }
-        [Description("Determines whether hosted item controls stay drawn while the list scrolls."), Category("Behavior"), DefaultValue(0)]
+        [Description("Determines whether hosted item controls stay drawn while the list scrolls."), Category("Behavior"), DefaultValue(ScrollMode.Default)]
         public ScrollMode ScrollMode
         {
             get
@@ -2177,7 +2173,7 @@ namespace VelmeTor.TreeView.Tree
                 }
             }
         }
-        [DefaultValue(0), Category("Behavior"), Description("Gets or sets the sort order for items in the control. You must specify the item's SortTag property. Applies only during run-time.")]
+        [DefaultValue(SortOrder.None), Category("Behavior"), Description("Gets or sets the sort order for items in the control. You must specify the item's SortTag property. Applies only during run-time.")]
         public SortOrder Sorting
         {
             get
