@@ -112,6 +112,8 @@ namespace VelmeTor.TreeView
         private float xmlTextShift;
         protected string xmlVAlign = String.Empty;
         protected bool xmlWordWrap = true;
+        protected ObjectCollection xmlControls;
+        protected ImageList xmlImageList;
 
 		#endregion
 	
@@ -380,6 +382,24 @@ namespace VelmeTor.TreeView
                     this.StartTableRowLayout();
                     break;
             }
+        }
+
+        /// <summary>
+        /// Calculate layout of the specified xml content inside the content area, with the
+        /// controls and images the content refers to.
+        /// </summary>
+        /// <param name="contentArea">Content area; a height of 0 lets the content size itself.</param>
+        /// <param name="value">Xml content string.</param>
+        /// <param name="ctrls">Controls the content's control elements refer to.</param>
+        /// <param name="imgList">Images the content's image elements refer to.</param>
+        /// <param name="wordWrap">True if text wraps at the content area's width.</param>
+        protected void CalcLayout(Rectangle contentArea, string value, ObjectCollection ctrls, ImageList imgList, bool wordWrap)
+        {
+            this.xmlControls = ctrls;
+            this.xmlImageList = imgList;
+            this.xmlWordWrap = wordWrap;
+            this.CalcLayout(value);
+            this.UpdateContentObjectLayout(null, contentArea);
         }
 
         /// <summary>

@@ -1029,7 +1029,7 @@ namespace VelmeTor.TreeView.Tree
             {
                 this.currentCheckBoxStyle.Transparency = cStyle.Transparency;
             }
-            if (cStyle.TransparencyLevel != TransparencyLevel.None)
+            if (cStyle.TransparencyLevel != TransparencyLevel.Partial)
             {
                 this.currentCheckBoxStyle.TransparencyLevel = cStyle.TransparencyLevel;
             }

@@ -575,7 +575,7 @@ namespace VelmeTor.TreeView.Tree
         }
       }
       else
-        this.EndEdit((IListItem) null);
+        this.EndEdit((TreeNode) null);
       return flag1;
     }
 

@@ -1,0 +1,11 @@
+using VelmeTor.TreeView.Design;
+
+namespace VelmeTor.TreeView.Tree.Design
+{
+    /// <summary>
+    /// Designer of the TreeView.
+    /// </summary>
+    public class TreeViewDesigner : ControlBaseDesigner
+    {
+    }
+}
