@@ -92,34 +92,34 @@ namespace VelmeTor
       Rectangle rc = new Rectangle ();
       if (m_XmlData != null)
       {
-				if (!m_XmlData.TryGetImage ("ButtonNormal", ref m_imgNormal))
+				if (!m_XmlData.TryGetImage ("ButtonNormal", out m_imgNormal))
 					m_imgNormal = null;
 
-				if (!m_XmlData.TryGetImage ("ButtonHover", ref m_imgHover))
+				if (!m_XmlData.TryGetImage ("ButtonHover", out m_imgHover))
 					m_imgHover = null;
 
-				if (!m_XmlData.TryGetImage ("ButtonDown", ref m_imgDown))
+				if (!m_XmlData.TryGetImage ("ButtonDown", out m_imgDown))
 					m_imgDown = null;
 
-				if (!m_XmlData.TryGetImage ("ButtonDisabled", ref m_imgDisabled))
+				if (!m_XmlData.TryGetImage ("ButtonDisabled", out m_imgDisabled))
 					m_imgDisabled = null;
 
-				if (!m_XmlData.TryGetImage ("ButtonDefault", ref m_imgDefault))
+				if (!m_XmlData.TryGetImage ("ButtonDefault", out m_imgDefault))
 					m_imgDefault = null;
 
 				// rc starts empty, so a skin without "ButtonBorders" yields all-zero borders
 				// rather than the initial 5,5,5,8.
-				m_XmlData.TryGetRect ("ButtonBorders", ref rc);
+				m_XmlData.TryGetRect ("ButtonBorders", out rc);
 				m_rcBorders = (RECT) rc;
 
-				if (!m_XmlData.TryGetFont ("ButtonFont", ref m_fntButton))
+				if (!m_XmlData.TryGetFont ("ButtonFont", out m_fntButton))
 					m_fntButton = null;
 
-				m_XmlData.TryGetColor ("ButtonNormal", ref m_clrNormal);
-				m_XmlData.TryGetColor ("ButtonHover", ref m_clrHover);
-				m_XmlData.TryGetColor ("ButtonDisabled", ref m_clrDisabled);
-				m_XmlData.TryGetColor ("ButtonDefault", ref m_clrDefault);
-				m_XmlData.TryGetColor ("ButtonDown", ref m_clrDown);
+				if (m_XmlData.TryGetColor ("ButtonNormal", out Color clrNormal)) m_clrNormal = clrNormal;
+				if (m_XmlData.TryGetColor ("ButtonHover", out Color clrHover)) m_clrHover = clrHover;
+				if (m_XmlData.TryGetColor ("ButtonDisabled", out Color clrDisabled)) m_clrDisabled = clrDisabled;
+				if (m_XmlData.TryGetColor ("ButtonDefault", out Color clrDefault)) m_clrDefault = clrDefault;
+				if (m_XmlData.TryGetColor ("ButtonDown", out Color clrDown)) m_clrDown = clrDown;
       }
     }
 

@@ -70,7 +70,9 @@ namespace VelmeTor
 			protected override void OnLostFocus(EventArgs e)
 			{
 				base.OnLostFocus(e);
-                Close();
+                // Under Mono, Close raises LostFocus again while it disposes the form.
+                if (!Disposing)
+                    Close();
 			}
 
 			/// <summary>

@@ -125,11 +125,11 @@ namespace VelmeTor
         if (!m_XmlData.TryGetImage("SysButtonsSelect", out m_imgSysButtonsSel)) m_imgSysButtonsSel = null;
 
         // Integers
-        m_XmlData.TryGetInteger("CaptionTop", ref m_szCaptionTop);
-        m_XmlData.TryGetInteger("CaptionBottom", ref m_szCaptionBottom);
+        if (m_XmlData.TryGetInteger("CaptionTop", out int szCaptionTop)) m_szCaptionTop = szCaptionTop;
+        if (m_XmlData.TryGetInteger("CaptionBottom", out int szCaptionBottom)) m_szCaptionBottom = szCaptionBottom;
 
         // Sizes
-        m_XmlData.TryGetSize("Icon", ref m_szIcon);
+        if (m_XmlData.TryGetSize("Icon", out Size szIcon)) m_szIcon = szIcon;
 
         // Rectangles
         m_XmlData.TryGetRect("MainBorders", out rc);
@@ -138,20 +138,20 @@ namespace VelmeTor
         m_rcBorders = new RECT(rc);
 
         // Points
-        m_XmlData.TryGetPoint("SysButtons", ref m_ptSysButtons);
+        if (m_XmlData.TryGetPoint("SysButtons", out Point ptSysButtons)) m_ptSysButtons = ptSysButtons;
 
         // Integers
-        m_XmlData.TryGetInteger("SysButtonsMaximizeOffset", ref m_szSysButtonsMaximizeOffset);
-        m_XmlData.TryGetInteger("SysButtonsCloseOffset", ref m_szSysButtonsCloseOffset);
+        if (m_XmlData.TryGetInteger("SysButtonsMaximizeOffset", out int szSysButtonsMaximizeOffset)) m_szSysButtonsMaximizeOffset = szSysButtonsMaximizeOffset;
+        if (m_XmlData.TryGetInteger("SysButtonsCloseOffset", out int szSysButtonsCloseOffset)) m_szSysButtonsCloseOffset = szSysButtonsCloseOffset;
 
         // Colors
-        m_XmlData.TryGetColor("CaptionFontColor", ref clrCaptionText);
+        if (m_XmlData.TryGetColor("CaptionFontColor", out Color clr)) clrCaptionText = clr;
 
         // Fonts
         m_XmlData.TryGetFont("CaptionFont", out m_fntCaptionFont);
 
         // Integers
-        m_XmlData.TryGetInteger("SpaceBetweenIconAndCaption", ref m_szSpaceBetweenIconAndCaption);
+        if (m_XmlData.TryGetInteger("SpaceBetweenIconAndCaption", out int szSpaceBetweenIconAndCaption)) m_szSpaceBetweenIconAndCaption = szSpaceBetweenIconAndCaption;
 
         // Cache border corners
         Bitmap img = BmpUtils.GetLeftTopBitmap(m_imgMain, m_rcBorders);
@@ -259,7 +259,7 @@ namespace VelmeTor
             if (MdiParent != null)
               break;
             NCCALCSIZE_PARAMS p = (NCCALCSIZE_PARAMS)m.GetLParam(typeof(NCCALCSIZE_PARAMS));
-            WINDOWPOS wPos = (WINDOWPOS)Marshal.PtrToStructure(p.lppos,
+            WINDOWPOS? wPos = (WINDOWPOS?)Marshal.PtrToStructure(p.lppos, // lppos is NULL under Mono
                                                     typeof(WINDOWPOS));
             // The proposed client rectangle is shrunk by the skin borders, so the client area
             // starts inside the drawn frame. For example, a 400x300 window gives a 370x250 client
@@ -637,7 +637,7 @@ namespace VelmeTor
           {
             // With the return flag, the chosen command id is returned instead of posted. Zero
             // means the menu was dismissed, otherwise the id is forwarded as WM_SYSCOMMAND.
-            uint btnClicked = Win32Api.TrackPopupMenu(hMenu, (uint)TPMFlags.Return, ptPopUp.X, ptPopUp.Y, 0, Handle, IntPtr.Zero);
+            uint btnClicked = Win32Api.TrackPopupMenu(hMenu, (uint)TPM.RETURNCMD, ptPopUp.X, ptPopUp.Y, 0, Handle, IntPtr.Zero);
             if (btnClicked != 0)
             {
               Win32Api.SendMessage(Handle, (uint)Win32Messages.WM_SYSCOMMAND, (IntPtr)btnClicked, IntPtr.Zero);

@@ -86,28 +86,28 @@ namespace VelmeTor
                 {
                     // A failed image lookup resets the field to null, so the drawing code can test
                     // for null alone.
-                    if(!m_XmlData.TryGetImage("Main",            ref m_imgMain))           m_imgMain = null;
-                    if(!m_XmlData.TryGetImage("SysButtons",      ref m_imgSysButtons))     m_imgSysButtons = null;
-                    if(!m_XmlData.TryGetImage("SysButtonsSelect",ref m_imgSysButtonsSel))  m_imgSysButtonsSel = null;
+                    if(!m_XmlData.TryGetImage("Main",            out m_imgMain))           m_imgMain = null;
+                    if(!m_XmlData.TryGetImage("SysButtons",      out m_imgSysButtons))     m_imgSysButtons = null;
+                    if(!m_XmlData.TryGetImage("SysButtonsSelect",out m_imgSysButtonsSel))  m_imgSysButtonsSel = null;
 
                     // The other TryGet calls leave the field at its default when the key is
                     // absent.
-                    m_XmlData.TryGetInteger("CaptionTop",      ref m_szCaptionTop);
-                    m_XmlData.TryGetInteger("CaptionBottom",   ref m_szCaptionBottom);
+                    if(m_XmlData.TryGetInteger("CaptionTop", out int szCaptionTop)) m_szCaptionTop = szCaptionTop;
+                    if(m_XmlData.TryGetInteger("CaptionBottom", out int szCaptionBottom)) m_szCaptionBottom = szCaptionBottom;
 
-                    m_XmlData.TryGetSize("Icon",      ref m_szIcon);
+                    if(m_XmlData.TryGetSize("Icon", out Size szIcon)) m_szIcon = szIcon;
 
                     // rc starts empty, so if "MainBorders" is absent the borders become all zero
                     // instead of the field defaults.
-                    m_XmlData.TryGetRect("MainBorders",      ref rc);
+                    m_XmlData.TryGetRect("MainBorders",      out rc);
                     m_rcBorders = new RECT(rc);
-                    m_XmlData.TryGetPoint("SysButtons",      ref m_ptSysButtons);
-                    m_XmlData.TryGetInteger("SysButtonsMaximizeOffset", ref m_szSysButtonsMaximizeOffset);
-                    m_XmlData.TryGetInteger("SysButtonsCloseOffset", ref m_szSysButtonsCloseOffset);
+                    if(m_XmlData.TryGetPoint("SysButtons", out Point ptSysButtons)) m_ptSysButtons = ptSysButtons;
+                    if(m_XmlData.TryGetInteger("SysButtonsMaximizeOffset", out int szSysButtonsMaximizeOffset)) m_szSysButtonsMaximizeOffset = szSysButtonsMaximizeOffset;
+                    if(m_XmlData.TryGetInteger("SysButtonsCloseOffset", out int szSysButtonsCloseOffset)) m_szSysButtonsCloseOffset = szSysButtonsCloseOffset;
 
-                    m_XmlData.TryGetColor("CaptionFontColor", ref clrCaptionText);
-                    m_XmlData.TryGetFont("CaptionFont", ref m_fntCaptionFont);
-                    m_XmlData.TryGetInteger("SpaceBetweenIconAndCaption", ref m_szSpaceBetweenIconAndCaption);
+                    if(m_XmlData.TryGetColor("CaptionFontColor", out Color clr)) clrCaptionText = clr;
+                    m_XmlData.TryGetFont("CaptionFont", out m_fntCaptionFont);
+                    if(m_XmlData.TryGetInteger("SpaceBetweenIconAndCaption", out int szSpaceBetweenIconAndCaption)) m_szSpaceBetweenIconAndCaption = szSpaceBetweenIconAndCaption;
 
                     // Each corner of Main is cut into a bitmap and traced into a path, which later
                     // forms the rounded window region. The bitmap is only needed while the path is
