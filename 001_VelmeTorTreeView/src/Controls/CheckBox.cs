@@ -177,6 +177,19 @@ namespace VelmeTor.TreeView.Controls{
         base.OnMouseDown(e);
         return;
       }
+      ToggleCheckState();
+      base.OnMouseDown(e);
+    }
+
+    /// <summary>
+    /// Space toggles the state as a click inside the box does.
+    /// </summary>
+    protected override void OnKeyDown(KeyEventArgs e){
+      if (e.KeyCode == Keys.Space) ToggleCheckState();
+      base.OnKeyDown(e);
+    }
+
+    private void ToggleCheckState(){
       // Three-state cycle is Unchecked, then Indeterminate, then Checked, then back to Unchecked.
       if (ThreeState){
         switch (CheckState){
@@ -192,7 +205,6 @@ namespace VelmeTor.TreeView.Controls{
         }
       } else Checked = !Checked;
       Invalidate();
-      base.OnMouseDown(e);
     }
 
     /// <summary>

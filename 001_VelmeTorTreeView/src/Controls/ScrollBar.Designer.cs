@@ -568,6 +568,7 @@ namespace VelmeTor.TreeView.Controls {
             this.scrollTimer.Interval = 500;
             this.Controls.Add(this.btnMiddle);
             this.Controls.Add(this.btnTopLeft);
+            this.Controls.Add(this.btnBottomRight);
             this.Name = "ScrollBar";
             this.Size = new Size(0x18, 0x72);
             this.ResumeLayout(false);
