@@ -398,6 +398,10 @@ namespace VelmeTor.TreeView
             this.xmlControls = ctrls;
             this.xmlImageList = imgList;
             this.xmlWordWrap = wordWrap;
+            // Percent widths in the markup are taken from the content area while it is read, and
+            // the objects of the previous layout are dropped.
+            this.xmlContentArea = contentArea;
+            this.xmlObjects.ClearAll();
             this.CalcLayout(value);
             this.UpdateContentObjectLayout(null, contentArea);
         }
@@ -1247,10 +1251,132 @@ namespace VelmeTor.TreeView
         }
 
         /// <summary>
+        /// Closes the element with the specified name: a container stops being the parent, a
+        /// table cell or row moves the table position on, and the style in force returns to the
+        /// parent's one.
+        /// </summary>
+        /// <param name="name">Lower-case element name.</param>
+        private void EndXmlElement(string name)
+        {
+            switch (name)
+            {
+                case "a":
+                    this.xmlHyperlink = String.Empty;
+                    break;
+                case "table":
+                    this.xmlCurrentTable = null;
+                    this.xmlCurrentParent = this.xmlCurrentParent.Parent;
+                    break;
+                case "td":
+                    this.xmlColIndex++;
+                    this.xmlCurrentParent = this.xmlCurrentParent.Parent;
+                    break;
+                case "tr":
+                    this.xmlColIndex = 0;
+                    this.xmlRowIndex++;
+                    this.xmlCurrentParent = this.xmlCurrentParent.Parent;
+                    break;
+                case "b":
+                case "div":
+                case "font":
+                case "i":
+                case "p":
+                case "r":
+                case "s":
+                case "u":
+                    this.xmlCurrentParent = this.xmlCurrentParent.Parent;
+                    break;
+            }
+            if (this.xmlCurrentParent != null)
+            {
+                this.UpdateContentObjectStyle(this.xmlObjStyle, this.xmlCurrentParent.Style);
+            }
+            else
+            {
+                this.xmlObjStyle = new ContentObjectStyle();
+                this.SetDefaultContentObjectStyle(this.xmlObjStyle);
+            }
+        }
+
+        /// <summary>
         /// Formats specified xml.
         /// </summary>
         /// <param name="reader">Xml reader.</param>
-        protected virtual void FormatXml(XmlReader reader) { }
+        protected virtual void FormatXml(XmlReader reader)
+        {
+            // The structure is built again from scratch. Each element becomes a content object of
+            // the current parent and changes the style in force (xmlObjStyle) until it ends.
+            this.xmlStructure.Objects.ClearAll();
+            this.xmlStyles.Clear();
+            this.xmlObjStyle = new ContentObjectStyle();
+            this.SetDefaultContentObjectStyle(this.xmlObjStyle);
+            this.xmlCurrentParent = null;
+            this.xmlCurrentObject = null;
+            this.xmlCurrentTable = null;
+            this.xmlHyperlink = String.Empty;
+            while (reader.Read())
+            {
+                switch (reader.NodeType)
+                {
+                    case XmlNodeType.Element:
+                        string name = reader.Name.ToLower();
+                        // An empty element has no end tag, so it is closed right after it is read.
+                        bool empty = reader.IsEmptyElement;
+                        switch (name)
+                        {
+                            case "a":
+                                this.InsertHyperlinkElement(reader);
+                                break;
+                            case "b":
+                            case "i":
+                            case "r":
+                            case "s":
+                            case "u":
+                                this.InsertFontStyleElement(reader);
+                                break;
+                            case "br":
+                                this.InsertBreakElement();
+                                break;
+                            case "control":
+                                this.InsertControlElement(reader, this.xmlControls);
+                                break;
+                            case "div":
+                                this.InsertDivElement(reader);
+                                break;
+                            case "font":
+                                this.InsertFontElement(reader);
+                                break;
+                            case "img":
+                                this.InsertImageElement(reader, this.xmlImageList);
+                                break;
+                            case "p":
+                                this.InsertParagraphElement(reader);
+                                break;
+                            case "style":
+                                this.InsertStyleElement(reader);
+                                break;
+                            case "table":
+                                this.InsertTableElement(reader);
+                                break;
+                            case "td":
+                                this.InsertTdElement(reader);
+                                break;
+                            case "tr":
+                                this.InsertTrElement(reader);
+                                break;
+                        }
+                        if (empty)
+                            this.EndXmlElement(name);
+                        break;
+                    case XmlNodeType.EndElement:
+                        this.EndXmlElement(reader.Name.ToLower());
+                        break;
+                    case XmlNodeType.Text:
+                        this.InsertTextElement(reader.Value);
+                        break;
+                }
+            }
+        }
 
         /// <summary>
         /// Returns content alignment from strings.
