@@ -1302,6 +1302,13 @@ namespace VelmeTor.TreeView.Tree
                 }
 
                 retval = true;
+                // The content object itself goes to ContentObjectClicking/Clicked.
+                ObjectCancelClickEventArgs coccea = new ObjectCancelClickEventArgs(cObject, MouseButtons, mousePos);
+                OnContentObjectClicking(coccea);
+                if (!coccea.Cancel)
+                {
+                    OnContentObjectClicked(new ObjectClickEventArgs(cObject, MouseButtons, mousePos));
+                }
                 LinkLabel ll = null;
                 object control = null;
 
