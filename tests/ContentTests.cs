@@ -126,9 +126,11 @@ namespace Tests
                 TreeView tree = new TreeView { ShowProcessProgress = true };
                 Show(f, tree, null);
                 tree.SuspendUpdate();
-                // The popup shows itself on its own thread after 250 ms of work.
-                System.Threading.Thread.Sleep(800);
-                Assert.Contains(Application.OpenForms.Cast<Form>(), o => o is BackgroundThreadForm && o.Visible);
+                // The popup shows itself on its own thread after 250 ms of work; this thread stays busy.
+                Func<bool> shown = () => Application.OpenForms.Cast<Form>().Any(o => o is BackgroundThreadForm && o.Visible);
+                for (int i = 0; i < 50 && !shown(); i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.True(shown());
                 tree.ResumeUpdate();
                 Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), o => o is BackgroundThreadForm);
             }
