@@ -70,6 +70,8 @@ namespace VelmeTor.TreeView.Style
                             {
                                 checkCount--;
                             }
+                            clb.SetItemChecked(0, false);
+                            clb.SetItemChecked(5, false);
                             switch (checkCount)
                             {
                                 case 0:
@@ -79,8 +81,6 @@ namespace VelmeTor.TreeView.Style
                                     clb.SetItemChecked(5, true);
                                     break;
                             }
-                            clb.SetItemChecked(0, false);
-                            clb.SetItemChecked(5, false);
                         
                         break;
                 }
