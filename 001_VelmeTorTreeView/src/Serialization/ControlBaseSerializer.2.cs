@@ -817,7 +817,7 @@ namespace VelmeTor.TreeView.Serialization
 					textWriter.WriteRaw("\t");
 
 				// start tag
-				textWriter.WriteStartElement("CommonColorStyle");
+				textWriter.WriteStartElement("ControlStripStyle");
 				
 				// attributes
 				if (!style.BackColor.IsEmpty)
@@ -968,6 +968,548 @@ namespace VelmeTor.TreeView.Serialization
 
 				// line
 				textWriter.WriteRaw("\r\n");				
+			}
+		}
+
+		/// <summary>
+		/// Writes the TextControl's own colour style, which hides the base ColorStyle, as a
+		/// TextControlColorStyle element. Like the base version it adds no indentation.
+		/// </summary>
+		void SaveControlColorStyle(TextControl ctrl, XmlTextWriter textWriter, int level)
+		{
+			if (IsControlColorStyleChanged(ctrl))
+			{
+				// start tag
+				textWriter.WriteStartElement("TextControlColorStyle");
+
+				// attributes
+				if (!ctrl.ColorStyle.BackColor.IsEmpty)
+					WriteColorAtt(textWriter, "BackColor", ctrl.ColorStyle.BackColor);
+
+				if (!ctrl.ColorStyle.BorderColor.IsEmpty)
+					WriteColorAtt(textWriter, "BorderColor", ctrl.ColorStyle.BorderColor);
+
+				if (!ctrl.ColorStyle.TextColor.IsEmpty)
+					WriteColorAtt(textWriter, "TextColor", ctrl.ColorStyle.TextColor);
+
+				// end tag
+				textWriter.WriteFullEndElement();
+
+				// line
+				textWriter.WriteRaw("\r\n");
+			}
+		}
+
+		/// <summary>
+		/// Writes the progress bar's own colour style, which hides the base ColorStyle, as a
+		/// ProgressBarColorStyle element. Like the base version it adds no indentation.
+		/// </summary>
+		void SaveControlColorStyle(ProgressBar ctrl, XmlTextWriter textWriter, int level)
+		{
+			if (IsControlColorStyleChanged(ctrl))
+			{
+				// start tag
+				textWriter.WriteStartElement("ProgressBarColorStyle");
+
+				// attributes
+				if (!ctrl.ColorStyle.BackColor.IsEmpty)
+					WriteColorAtt(textWriter, "BackColor", ctrl.ColorStyle.BackColor);
+
+				if (!ctrl.ColorStyle.BackFadeColor.IsEmpty)
+					WriteColorAtt(textWriter, "BackFadeColor", ctrl.ColorStyle.BackFadeColor);
+
+				if (ctrl.ColorStyle.BarImage != null)
+					textWriter.WriteAttributeString("BarImage", ControlBase.ImageToString(ctrl.ColorStyle.BarImage));
+
+				if (!ctrl.ColorStyle.BorderColor.IsEmpty)
+					WriteColorAtt(textWriter, "BorderColor", ctrl.ColorStyle.BorderColor);
+
+				if (ctrl.ColorStyle.FillStyle != FillStyle.BackwardVertical)
+					textWriter.WriteAttributeString("FillStyle", ctrl.ColorStyle.FillStyle.ToString());
+
+				if (!ctrl.ColorStyle.ProgressColor.IsEmpty)
+					WriteColorAtt(textWriter, "ProgressColor", ctrl.ColorStyle.ProgressColor);
+
+				if (!ctrl.ColorStyle.ProgressFadeColor.IsEmpty)
+					WriteColorAtt(textWriter, "ProgressFadeColor", ctrl.ColorStyle.ProgressFadeColor);
+
+				if (ctrl.ColorStyle.Transparency > 0)
+					textWriter.WriteAttributeString("Transparency", ctrl.ColorStyle.Transparency.ToString());
+
+				if (ctrl.ColorStyle.TransparencyLevel != TransparencyLevel.Partial)
+					textWriter.WriteAttributeString("TransparencyLevel", ctrl.ColorStyle.TransparencyLevel.ToString());
+
+				// end tag
+				textWriter.WriteFullEndElement();
+
+				// line
+				textWriter.WriteRaw("\r\n");
+			}
+		}
+
+		/// <summary>
+		/// The format counterpart of SaveControlColorStyle: writes into the element already open
+		/// for the control and adds no indentation before the FormatStyle tag.
+		/// </summary>
+		void SaveControlFormatStyle(CommonControlBase ctrl, XmlTextWriter textWriter, int level)
+		{
+			if (IsControlFormatStyleChanged(ctrl))
+			{
+				// start tag
+				textWriter.WriteStartElement("FormatStyle");
+
+				// attributes
+				if (ctrl.FormatStyle.BorderCornerRadius != 3)
+					textWriter.WriteAttributeString("BorderCornerRadius", ctrl.FormatStyle.BorderCornerRadius.ToString());
+
+				WriteBorderCornerShapeAtt(textWriter, ctrl.FormatStyle.BorderCornerShape);
+
+				if (ctrl.FormatStyle.BorderLineStyle != LineStyle.Solid)
+					textWriter.WriteAttributeString("BorderLineStyle", ctrl.FormatStyle.BorderLineStyle.ToString());
+
+				if (ctrl.FormatStyle.BorderVisibility != BorderVisibility.All)
+					WriteBorderVisibilityAtt(textWriter, ctrl.FormatStyle.BorderVisibility);
+
+				WriteFontAtt(textWriter, ctrl.FormatStyle.Font);
+
+				if (ctrl.FormatStyle.TextAlign != ContentAlignment.MiddleLeft)
+					textWriter.WriteAttributeString("TextAlign", ctrl.FormatStyle.TextAlign.ToString());
+
+				if (ctrl.FormatStyle.TextRendering != System.Drawing.Text.TextRenderingHint.SystemDefault)
+					textWriter.WriteAttributeString("TextRendering", ctrl.FormatStyle.TextRendering.ToString());
+
+				// end tag
+				textWriter.WriteFullEndElement();
+
+				// line
+				textWriter.WriteRaw("\r\n");
+			}
+		}
+
+		/// <summary>
+		/// Writes the TextControl's own format style, which hides the base FormatStyle, as a
+		/// TextControlFormatStyle element.
+		/// </summary>
+		void SaveControlFormatStyle(TextControl ctrl, XmlTextWriter textWriter, int level)
+		{
+			if (IsControlFormatStyleChanged(ctrl))
+			{
+				// start tag
+				textWriter.WriteStartElement("TextControlFormatStyle");
+
+				// attributes
+				if (ctrl.FormatStyle.BorderCornerRadius != 3)
+					textWriter.WriteAttributeString("BorderCornerRadius", ctrl.FormatStyle.BorderCornerRadius.ToString());
+
+				WriteBorderCornerShapeAtt(textWriter, ctrl.FormatStyle.BorderCornerShape);
+
+				if (ctrl.FormatStyle.BorderLineStyle != LineStyle.Solid)
+					textWriter.WriteAttributeString("BorderLineStyle", ctrl.FormatStyle.BorderLineStyle.ToString());
+
+				if (ctrl.FormatStyle.BorderVisibility != BorderVisibility.All)
+					WriteBorderVisibilityAtt(textWriter, ctrl.FormatStyle.BorderVisibility);
+
+				WriteFontAtt(textWriter, ctrl.FormatStyle.Font);
+
+				if (ctrl.FormatStyle.TextAlign != ContentAlignment.MiddleLeft)
+					textWriter.WriteAttributeString("TextAlign", ctrl.FormatStyle.TextAlign.ToString());
+
+				// end tag
+				textWriter.WriteFullEndElement();
+
+				// line
+				textWriter.WriteRaw("\r\n");
+			}
+		}
+
+		/// <summary>
+		/// Writes one calendar header colour style under the caller's element name, indented by
+		/// level tabs. Nothing is written for a null or unchanged style.
+		/// </summary>
+		void SaveControlHeaderColorStyle(ControlHeaderColorStyle cStyle, 
+			string attName, XmlTextWriter textWriter, int level)
+		{
+			if ((cStyle != null) && cStyle.IsStyleChanged())
+			{
+				// level
+				for (int i = 0; i < level; i++)
+					textWriter.WriteRaw("\t");
+
+				// start tag
+				textWriter.WriteStartElement(attName);
+
+				// attributes
+				if (!cStyle.BackColor.IsEmpty)
+					WriteColorAtt(textWriter, "BackColor", cStyle.BackColor);
+
+				if (!cStyle.BackFadeColor.IsEmpty)
+					WriteColorAtt(textWriter, "BackFadeColor", cStyle.BackFadeColor);
+
+				if (cStyle.BackImage != null)
+					textWriter.WriteAttributeString("BackImage", ControlBase.ImageToString(cStyle.BackImage));
+
+				if (!cStyle.BorderColor.IsEmpty)
+					WriteColorAtt(textWriter, "BorderColor", cStyle.BorderColor);
+
+				if (cStyle.FillStyle != FillStyle.BackwardVertical)
+					textWriter.WriteAttributeString("FillStyle", cStyle.FillStyle.ToString());
+
+				if (!cStyle.TextColor.IsEmpty)
+					WriteColorAtt(textWriter, "TextColor", cStyle.TextColor);
+
+				if (!cStyle.TextShadowColor.IsEmpty)
+					WriteColorAtt(textWriter, "TextShadowColor", cStyle.TextShadowColor);
+
+				if (cStyle.Transparency > 0)
+					textWriter.WriteAttributeString("Transparency", cStyle.Transparency.ToString());
+
+				if (cStyle.TransparencyLevel != TransparencyLevel.Partial)
+					textWriter.WriteAttributeString("TransparencyLevel", cStyle.TransparencyLevel.ToString());
+
+				// end tag
+				textWriter.WriteFullEndElement();
+
+				// line
+				textWriter.WriteRaw("\r\n");
+			}
+		}
+
+		/// <summary>
+		/// Writes a calendar header format style under the caller's element name. Padding is
+		/// written with all four sides, "left,top,right,bottom", the order GetPadding reads.
+		/// </summary>
+		void SaveControlHeaderFormatStyle(ControlHeaderFormatStyle fStyle, 
+			string attName, XmlTextWriter textWriter, int level)
+		{
+			if ((fStyle != null) && fStyle.IsStyleChanged())
+			{
+				// level
+				for (int i = 0; i < level; i++)
+					textWriter.WriteRaw("\t");
+
+				// start tag
+				textWriter.WriteStartElement(attName);
+
+				// attributes
+				if (fStyle.BorderCornerRadius != 3)
+					textWriter.WriteAttributeString("BorderCornerRadius", fStyle.BorderCornerRadius.ToString());
+
+				WriteBorderCornerShapeAtt(textWriter, fStyle.BorderCornerShape);
+
+				if (fStyle.BorderLineStyle != LineStyle.Solid)
+					textWriter.WriteAttributeString("BorderLineStyle", fStyle.BorderLineStyle.ToString());
+
+				if (fStyle.BorderVisibility != BorderVisibility.All)
+					WriteBorderVisibilityAtt(textWriter, fStyle.BorderVisibility);
+
+				if (fStyle.ContentSpacing != 3)
+					textWriter.WriteAttributeString("ContentSpacing", fStyle.ContentSpacing.ToString());
+
+				WriteFontAtt(textWriter, fStyle.Font);
+
+				if (fStyle.Padding != new Padding(2))
+					textWriter.WriteAttributeString("Padding", fStyle.Padding.Left.ToString() + "," + fStyle.Padding.Top.ToString() + 
+						"," + fStyle.Padding.Right.ToString() + "," + fStyle.Padding.Bottom.ToString());
+
+				if (fStyle.TextAlign != ContentAlignment.MiddleLeft)
+					textWriter.WriteAttributeString("TextAlign", fStyle.TextAlign.ToString());
+
+				if (fStyle.TextRendering != System.Drawing.Text.TextRenderingHint.SystemDefault)
+					textWriter.WriteAttributeString("TextRendering", fStyle.TextRendering.ToString());
+
+				// end tag
+				textWriter.WriteFullEndElement();
+
+				// line
+				textWriter.WriteRaw("\r\n");
+			}
+		}
+
+		/// <summary>
+		/// Writes a changed scroll bar style as one indented line, like the other list styles.
+		/// </summary>
+		protected void SaveControlScrollBarStyle(ScrollBarStyle style, XmlTextWriter textWriter)
+		{
+			if ((style != null) && style.IsStyleChanged())
+			{
+				// level
+				textWriter.WriteRaw("\t\t");
+
+				// start tag
+				textWriter.WriteStartElement("ScrollBarStyle");
+
+				// attributes
+				if (!style.ArrowColor.IsEmpty)
+					WriteColorAtt(textWriter, "ArrowColor", style.ArrowColor);
+
+				if (!style.BackColor.IsEmpty)
+					WriteColorAtt(textWriter, "BackColor", style.BackColor);
+
+				if (!style.BackFadeColor.IsEmpty)
+					WriteColorAtt(textWriter, "BackFadeColor", style.BackFadeColor);
+
+				if (!style.BorderColor.IsEmpty)
+					WriteColorAtt(textWriter, "BorderColor", style.BorderColor);
+
+				if (!style.ButtonColor.IsEmpty)
+					WriteColorAtt(textWriter, "ButtonColor", style.ButtonColor);
+
+				if (!style.ButtonFadeColor.IsEmpty)
+					WriteColorAtt(textWriter, "ButtonFadeColor", style.ButtonFadeColor);
+
+				if (style.ButtonFillStyle != FillStyle.BackwardDiagonal)
+					textWriter.WriteAttributeString("ButtonFillStyle", style.ButtonFillStyle.ToString());
+
+				if (style.FillStyle != FillStyle.BackwardVertical)
+					textWriter.WriteAttributeString("FillStyle", style.FillStyle.ToString());
+
+				if (style.Transparency > 0)
+					textWriter.WriteAttributeString("Transparency", style.Transparency.ToString());
+
+				if (style.TransparencyLevel != TransparencyLevel.Partial)
+					textWriter.WriteAttributeString("TransparencyLevel", style.TransparencyLevel.ToString());
+
+				// end tag
+				textWriter.WriteFullEndElement();
+
+				// line
+				textWriter.WriteRaw("\r\n");
+			}
+		}
+
+		/// <summary>
+		/// Writes a changed tool tip style as one indented line. The delays default to 5000 and
+		/// 500 milliseconds.
+		/// </summary>
+		protected void SaveControlToolTipStyle(ToolTipStyle style, XmlTextWriter textWriter)
+		{
+			if ((style != null) && style.IsStyleChanged())
+			{
+				// level
+				textWriter.WriteRaw("\t\t");
+
+				// start tag
+				textWriter.WriteStartElement("ToolTipStyle");
+
+				// attributes
+				if (style.AutoPopDelay != 5000)
+					textWriter.WriteAttributeString("AutoPopDelay", style.AutoPopDelay.ToString());
+
+				if (!style.BackColor.IsEmpty)
+					WriteColorAtt(textWriter, "BackColor", style.BackColor);
+
+				if (!style.BackFadeColor.IsEmpty)
+					WriteColorAtt(textWriter, "BackFadeColor", style.BackFadeColor);
+
+				if (!style.BorderColor.IsEmpty)
+					WriteColorAtt(textWriter, "BorderColor", style.BorderColor);
+
+				if (style.BorderCornerRadius != 3)
+					textWriter.WriteAttributeString("BorderCornerRadius", style.BorderCornerRadius.ToString());
+
+				WriteBorderCornerShapeAtt(textWriter, style.BorderCornerShape);
+
+				if (style.FillStyle != FillStyle.BackwardVertical)
+					textWriter.WriteAttributeString("FillStyle", style.FillStyle.ToString());
+
+				WriteFontAtt(textWriter, style.Font);
+
+				if (style.InitialDelay != 500)
+					textWriter.WriteAttributeString("InitialDelay", style.InitialDelay.ToString());
+
+				if (!style.TextColor.IsEmpty)
+					WriteColorAtt(textWriter, "TextColor", style.TextColor);
+
+				if (style.TextRendering != System.Drawing.Text.TextRenderingHint.SystemDefault)
+					textWriter.WriteAttributeString("TextRendering", style.TextRendering.ToString());
+
+				if (!style.TextShadowColor.IsEmpty)
+					WriteColorAtt(textWriter, "TextShadowColor", style.TextShadowColor);
+
+				if (style.Transparency > 0)
+					textWriter.WriteAttributeString("Transparency", style.Transparency.ToString());
+
+				if (style.TransparencyLevel != TransparencyLevel.Partial)
+					textWriter.WriteAttributeString("TransparencyLevel", style.TransparencyLevel.ToString());
+
+				// end tag
+				textWriter.WriteFullEndElement();
+
+				// line
+				textWriter.WriteRaw("\r\n");
+			}
+		}
+
+		/// <summary>
+		/// Writes the attributes shared by the standard Windows Forms controls onto the element
+		/// the caller has just started, each only when it differs from its default. These are the
+		/// attributes SetButtonAtt, SetCheckBoxAtt, SetProgressBarAtt and SetTextBoxAtt read back.
+		/// </summary>
+		void SaveCtrlAtt(Control ctrl, XmlTextWriter textWriter)
+		{
+			if (ctrl.AutoSize)
+				textWriter.WriteAttributeString("AutoSize", ctrl.AutoSize.ToString());
+
+			if (ctrl.BackColor != Control.DefaultBackColor)
+				WriteColorAtt(textWriter, "BackColor", ctrl.BackColor);
+
+			if (ctrl.BackgroundImage != null)
+				textWriter.WriteAttributeString("BackgroundImage", ControlBase.ImageToString(ctrl.BackgroundImage));
+
+			if (ctrl.BackgroundImageLayout != ImageLayout.Tile)
+				textWriter.WriteAttributeString("BackgroundImageLayout", ctrl.BackgroundImageLayout.ToString());
+
+			if (!ctrl.Enabled)
+				textWriter.WriteAttributeString("Enabled", ctrl.Enabled.ToString());
+
+			if (ctrl.ForeColor != Control.DefaultForeColor)
+				WriteColorAtt(textWriter, "ForeColor", ctrl.ForeColor);
+
+			// "width,height", as GetSize reads it.
+			if (!ctrl.Size.IsEmpty)
+				textWriter.WriteAttributeString("Size", ctrl.Size.Width.ToString() + "," + ctrl.Size.Height.ToString());
+
+			// Only a string Tag is saved.
+			if (ctrl.Tag is string)
+				textWriter.WriteAttributeString("Tag", (string)ctrl.Tag);
+
+			if (!string.IsNullOrEmpty(ctrl.Text))
+				textWriter.WriteAttributeString("Text", ctrl.Text);
+
+			if (!ctrl.Visible)
+				textWriter.WriteAttributeString("Visible", ctrl.Visible.ToString());
+		}
+
+		/// <summary>
+		/// Writes each changed date colour style of the calendar as its own element, indented by
+		/// level tabs, in the order Normal, Hover, Selected, Today, Trailing.
+		/// </summary>
+		void SaveDateColorStyle(MonthCalendar ctrl, XmlTextWriter textWriter, int level)
+		{
+			ControlColorStyle cStyle = null;
+			string attName = "";
+
+			for (int i = 0; i < 5; i++)
+			{
+				switch (i)
+				{
+					case 1:
+					{
+						cStyle = ctrl.HoverDateStyle;
+						attName = "HoverDateStyle";
+						break;
+					}
+
+					case 2:
+					{
+						cStyle = ctrl.SelectedDateStyle;
+						attName = "SelectedDateStyle";
+						break;
+					}
+
+					case 3:
+					{
+						cStyle = ctrl.TodayDateStyle;
+						attName = "TodayDateStyle";
+						break;
+					}
+
+					case 4:
+					{
+						cStyle = ctrl.TrailingDateStyle;
+						attName = "TrailingDateStyle";
+						break;
+					}
+
+					default:
+					{
+						cStyle = ctrl.NormalDateStyle;
+						attName = "NormalDateStyle";
+						break;
+					}
+				}
+
+				if ((cStyle != null) && cStyle.IsStyleChanged())
+				{
+					// level
+					for (int j = 0; j < level; j++)
+						textWriter.WriteRaw("\t");
+
+					// start tag
+					textWriter.WriteStartElement(attName);
+
+					// attributes
+					if (!cStyle.BackColor.IsEmpty)
+						WriteColorAtt(textWriter, "BackColor", cStyle.BackColor);
+
+					if (!cStyle.BackFadeColor.IsEmpty)
+						WriteColorAtt(textWriter, "BackFadeColor", cStyle.BackFadeColor);
+
+					if (cStyle.BackImage != null)
+						textWriter.WriteAttributeString("BackImage", ControlBase.ImageToString(cStyle.BackImage));
+
+					if (!cStyle.BorderColor.IsEmpty)
+						WriteColorAtt(textWriter, "BorderColor", cStyle.BorderColor);
+
+					if (cStyle.FillStyle != FillStyle.BackwardVertical)
+						textWriter.WriteAttributeString("FillStyle", cStyle.FillStyle.ToString());
+
+					if (!cStyle.FocusFrameColor.IsEmpty)
+						WriteColorAtt(textWriter, "FocusFrameColor", cStyle.FocusFrameColor);
+
+					if (!cStyle.TextColor.IsEmpty)
+						WriteColorAtt(textWriter, "TextColor", cStyle.TextColor);
+
+					if (!cStyle.TextShadowColor.IsEmpty)
+						WriteColorAtt(textWriter, "TextShadowColor", cStyle.TextShadowColor);
+
+					if (cStyle.Transparency > 0)
+						textWriter.WriteAttributeString("Transparency", cStyle.Transparency.ToString());
+
+					if (cStyle.TransparencyLevel != TransparencyLevel.Partial)
+						textWriter.WriteAttributeString("TransparencyLevel", cStyle.TransparencyLevel.ToString());
+
+					// end tag
+					textWriter.WriteFullEndElement();
+
+					// line
+					textWriter.WriteRaw("\r\n");
+				}
+			}
+		}
+
+		/// <summary>
+		/// Writes the border of the calendar's date cells as a DateFormatStyle element, read back
+		/// by SetDateFormatStyleAtt.
+		/// </summary>
+		void SaveDateFormatStyle(MonthCalendar ctrl, XmlTextWriter textWriter, int level)
+		{
+			if (IsDateFormatStyleChanged(ctrl))
+			{
+				// level
+				for (int i = 0; i < level; i++)
+					textWriter.WriteRaw("\t");
+
+				// start tag
+				textWriter.WriteStartElement("DateFormatStyle");
+
+				// attributes
+				if (ctrl.DateFormatStyle.BorderCornerRadius != 3)
+					textWriter.WriteAttributeString("BorderCornerRadius", ctrl.DateFormatStyle.BorderCornerRadius.ToString());
+
+				WriteBorderCornerShapeAtt(textWriter, ctrl.DateFormatStyle.BorderCornerShape);
+
+				if (ctrl.DateFormatStyle.BorderLineStyle != LineStyle.Solid)
+					textWriter.WriteAttributeString("BorderLineStyle", ctrl.DateFormatStyle.BorderLineStyle.ToString());
+
+				if (ctrl.DateFormatStyle.BorderVisibility != BorderVisibility.All)
+					WriteBorderVisibilityAtt(textWriter, ctrl.DateFormatStyle.BorderVisibility);
+
+				// end tag
+				textWriter.WriteFullEndElement();
+
+				// line
+				textWriter.WriteRaw("\r\n");
 			}
 		}
 		#endregion save ControlBase

@@ -296,7 +296,7 @@ namespace VelmeTor.TreeView.Serialization
             if (ctrl.ButtonStripStyle.IsStyleChanged())
             {
                 textWriter.WriteRaw("\r\n");
-                this.SaveControlStripStyle(ctrl.ButtonStripStyle, textWriter, level + 1);
+                this.SaveCommonColorStyle(ctrl.ButtonStripStyle, textWriter, level + 1);
             }
             // The cast selects the DropDownControl overload of SaveCommandButtonStyle.
             this.SaveCommandButtonStyle((DropDownControl) ctrl, textWriter, level + 1);
@@ -451,7 +451,7 @@ namespace VelmeTor.TreeView.Serialization
             if (ctrl.ButtonStripStyle.IsStyleChanged())
             {
                 textWriter.WriteRaw("\r\n");
-                this.SaveControlStripStyle(ctrl.ButtonStripStyle, textWriter, level + 1);
+                this.SaveCommonColorStyle(ctrl.ButtonStripStyle, textWriter, level + 1);
             }
             this.SaveCommandButtonStyle((DropDownControl) ctrl, textWriter, level + 1);
             textWriter.WriteRaw("\r\n");

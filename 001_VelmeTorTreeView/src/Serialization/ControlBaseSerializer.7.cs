@@ -379,6 +379,35 @@ namespace VelmeTor.TreeView.Serialization
         }
 
         /// <summary>
+        /// Writes a BorderCornerShape attribute when any corner differs from its default: one
+        /// shape when all four corners share it, otherwise four in the order TopLeft, TopRight,
+        /// BottomRight, BottomLeft, the indices 0 to 3 that GetCornerShape reads back.
+        /// </summary>
+        protected void WriteBorderCornerShapeAtt(XmlTextWriter textWriter, BorderCornerShape shape)
+        {
+            if (shape.IsBorderChanged())
+            {
+                if (shape.IsAllCorners(shape.TopLeft))
+                {
+                    textWriter.WriteAttributeString("BorderCornerShape", shape.TopLeft.ToString());
+                }
+                else
+                {
+                    textWriter.WriteAttributeString("BorderCornerShape", shape.TopLeft.ToString() + "," + shape.TopRight.ToString() + "," + shape.BottomRight.ToString() + "," + shape.BottomLeft.ToString());
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes a BorderVisibility attribute as the visible sides without spaces, e.g.
+        /// "Left,Bottom", or "None", the forms GetBorderVisibility reads back.
+        /// </summary>
+        protected void WriteBorderVisibilityAtt(XmlTextWriter textWriter, BorderVisibility value)
+        {
+            textWriter.WriteAttributeString("BorderVisibility", value.ToString().Replace(" ", ""));
+        }
+
+        /// <summary>
         /// Known colors, which include system colors such as Control, are written by name so that
         /// the name survives a round trip. Every other color is written as "#" followed by
         /// GetColorValue's text.
@@ -392,6 +421,20 @@ namespace VelmeTor.TreeView.Serialization
             else
             {
                 textWriter.WriteAttributeString(attName, "#" + GetColorValue(value));
+            }
+        }
+
+        /// <summary>
+        /// Writes a Font attribute when the font is not 8-point Microsoft Sans Serif, as
+        /// "name,size,style" with r (regular) or b, then i, s and u, e.g. "Arial,10,bi", the form
+        /// ControlBase.GetFontAtt reads back.
+        /// </summary>
+        protected void WriteFontAtt(XmlTextWriter textWriter, Font font)
+        {
+            if ((font.Name != "Microsoft Sans Serif") || (font.Size != 8f))
+            {
+                textWriter.WriteAttributeString("Font", font.Name + "," + font.Size.ToString() + "," + (font.Bold ? "b" : "r") +
+                    (font.Italic ? "i" : "") + (font.Strikeout ? "s" : "") + (font.Underline ? "u" : ""));
             }
         }
     }

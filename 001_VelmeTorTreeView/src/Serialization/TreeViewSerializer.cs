@@ -3,6 +3,7 @@ namespace VelmeTor.TreeView.Serialization
     using VelmeTor.TreeView.Controls;
     using VelmeTor.TreeView.Style;
     using VelmeTor.TreeView.Tree;
+    using VelmeTor.TreeView.Collections;
     using VelmeTor.TreeView.Tree.Collections;
     using VelmeTor.TreeView.Tree.Style;
     using System;
@@ -536,6 +537,22 @@ namespace VelmeTor.TreeView.Serialization
                 // the file.
                 tree.CollapseAll();
                 tree.ResumeUpdate();
+            }
+        }
+
+        /// <summary>
+        /// Writes each control of a node's Controls collection as a Control element at the given
+        /// level. Each element starts and ends its own line; objects that are not controls, and
+        /// control types SaveControl does not know, write nothing.
+        /// </summary>
+        private void SaveControls(ObjectCollection controls, XmlTextWriter textWriter, int level)
+        {
+            foreach (object obj in controls)
+            {
+                if (obj is Control)
+                {
+                    this.SaveControl((Control) obj, textWriter, level);
+                }
             }
         }
 
