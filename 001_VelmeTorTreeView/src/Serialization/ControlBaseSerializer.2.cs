@@ -575,7 +575,7 @@ namespace VelmeTor.TreeView.Serialization
 				if (fStyle.BorderCornerShape.IsBorderChanged())
 				{
 					// When all four corners share one shape, a single value is written; otherwise
-					// four values in the order TopLeft, TopRight, BottomLeft, BottomRight. A
+					// four values in the order TopLeft, TopRight, BottomRight, BottomLeft. A
 					// reader must accept both forms.
 					if (fStyle.BorderCornerShape.IsAllCorners(fStyle.BorderCornerShape.TopLeft))
 					{
@@ -586,8 +586,8 @@ namespace VelmeTor.TreeView.Serialization
 					{
 						textWriter.WriteAttributeString("BorderCornerShape", fStyle.BorderCornerShape.TopLeft.ToString() + 
 							"," + fStyle.BorderCornerShape.TopRight.ToString() +
-							"," + fStyle.BorderCornerShape.BottomLeft.ToString() +
-							"," + fStyle.BorderCornerShape.BottomRight.ToString());
+							"," + fStyle.BorderCornerShape.BottomRight.ToString() +
+							"," + fStyle.BorderCornerShape.BottomLeft.ToString());
 					}
 				}
 

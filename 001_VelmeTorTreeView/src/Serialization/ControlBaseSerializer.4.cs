@@ -74,17 +74,15 @@ namespace VelmeTor.TreeView.Serialization
             if (format.BorderCornerShape.IsBorderChanged())
             {
                 // When all four corners share one shape, a single value is written; otherwise four
-                // comma-separated values go out in the order TopLeft, TopRight, BottomLeft,
-                // BottomRight.
+                // comma-separated values go out in the order TopLeft, TopRight, BottomRight,
+                // BottomLeft, the corner indices 0 to 3 the readers pass to GetCornerShape.
                 if (format.BorderCornerShape.IsAllCorners(format.BorderCornerShape.TopLeft))
                 {
                     textWriter.WriteAttributeString("BorderCornerShape", format.BorderCornerShape.TopLeft.ToString());
                 }
                 else
                 {
-                    // This order is not the one the command button reader uses, which takes index
-                    // 2 as BottomRight and index 3 as BottomLeft.
-                    textWriter.WriteAttributeString("BorderCornerShape", format.BorderCornerShape.TopLeft.ToString() + "," + format.BorderCornerShape.TopRight.ToString() + "," + format.BorderCornerShape.BottomLeft.ToString() + "," + format.BorderCornerShape.BottomRight.ToString());
+                    textWriter.WriteAttributeString("BorderCornerShape", format.BorderCornerShape.TopLeft.ToString() + "," + format.BorderCornerShape.TopRight.ToString() + "," + format.BorderCornerShape.BottomRight.ToString() + "," + format.BorderCornerShape.BottomLeft.ToString());
                 }
             }
 
@@ -160,32 +158,33 @@ namespace VelmeTor.TreeView.Serialization
             // 8. A style change alone, with the default name and size, is not saved.
             if (format.Font.Name != "Microsoft Sans Serif" || format.Font.Size != 8)
             {
-                // Format is name, size, then style letters, where B or R comes first and then I, S
-                // and U as they apply. For example, a bold italic Arial at 10 gives "Arial,10,BI".
+                // Format is name, size, then style letters, where b or r comes first and then i, s
+                // and u as they apply (the lower case ControlBase.GetFontAtt reads). For example, a
+                // bold italic Arial at 10 gives "Arial,10,bi".
                 attValue = format.Font.Name + "," + format.Font.Size.ToString() + ",";
 
                 if (format.Font.Bold)
                 {
-                    attValue += "B";
+                    attValue += "b";
                 }
                 else
                 {
-                    attValue += "R";
+                    attValue += "r";
                 }
 
                 if (format.Font.Italic)
                 {
-                    attValue += "I";
+                    attValue += "i";
                 }
 
                 if (format.Font.Strikeout)
                 {
-                    attValue += "S";
+                    attValue += "s";
                 }
 
                 if (format.Font.Underline)
                 {
-                    attValue += "U";
+                    attValue += "u";
                 }
 
                 textWriter.WriteAttributeString("Font", attValue);
@@ -204,55 +203,12 @@ namespace VelmeTor.TreeView.Serialization
                 textWriter.WriteAttributeString("ImageSize", format.ImageSize.Width.ToString() + ", " + format.ImageSize.Height.ToString());
             }
 
-            // The default padding is 2 on every side. Once any side differs, each side is written
-            // unless it is 0, so the count of values varies and their position alone does not say
-            // which side they belong to. For example, Left=0, Top=4, Right=2, Bottom=2 gives
-            // "4,2,2".
+            // The default padding is 2 on every side. Once any side differs, all four sides are
+            // written in the order GetPadding reads them. For example, Left=0, Top=4, Right=2,
+            // Bottom=2 gives "0,4,2,2".
             if (format.Padding.Left != 2 || format.Padding.Top != 2 || format.Padding.Right != 2 || format.Padding.Bottom != 2)
             {
-                attValue = "";
-
-                if (format.Padding.Left != 0)
-                {
-                    if (attValue != "")
-                    {
-                        attValue = attValue + ",";
-                    }
-
-                    attValue = attValue + format.Padding.Left.ToString();
-                }
-
-                if (format.Padding.Top != 0)
-                {
-                    if (attValue != "")
-                    {
-                        attValue += ",";
-                    }
-
-                    attValue += format.Padding.Top.ToString();
-                }
-
-                if (format.Padding.Right != 0)
-                {
-                    if (attValue != "")
-                    {
-                        attValue += ",";
-                    }
-
-                    attValue += format.Padding.Right.ToString();
-                }
-
-                if (format.Padding.Bottom != 0)
-                {
-                    if (attValue != "")
-                    {
-                        attValue += ",";
-                    }
-
-                    attValue += format.Padding.Bottom.ToString();
-                }
-
-                textWriter.WriteAttributeString("Padding", attValue);
+                textWriter.WriteAttributeString("Padding", format.Padding.Left.ToString() + "," + format.Padding.Top.ToString() + "," + format.Padding.Right.ToString() + "," + format.Padding.Bottom.ToString());
             }
 
             if (format.TextAlign != ContentAlignment.MiddleLeft)

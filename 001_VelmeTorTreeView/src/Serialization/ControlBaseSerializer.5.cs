@@ -343,7 +343,7 @@ namespace VelmeTor.TreeView.Serialization
 							fStyle.BorderVisibility = GetBorderVisibility(reader.Value);
 							break;
 						case formatFontAtt:
-							fStyle.Font = ControlBase.GetFont(reader.Value);
+							fStyle.Font = ControlBase.GetFontAtt(reader.Value);
 							break;
 						case "textalign":
 							fStyle.TextAlign = GetTextAlignment(reader.Value);
@@ -480,7 +480,7 @@ namespace VelmeTor.TreeView.Serialization
 							fStyle.ContentSpacing = Convert.ToInt32(reader.Value);
 							break;
 						case formatFontAtt:
-							fStyle.Font = ControlBase.GetFont(reader.Value);
+							fStyle.Font = ControlBase.GetFontAtt(reader.Value);
 							break;
 						case "padding":
 							fStyle.Padding = ControlBase.GetPadding(reader.Value);
@@ -649,7 +649,7 @@ namespace VelmeTor.TreeView.Serialization
 							fStyle.ContentSpacing = Convert.ToInt32(reader.Value);
 							break;
 						case formatFontAtt:
-							fStyle.Font = ControlBase.GetFont(reader.Value);
+							fStyle.Font = ControlBase.GetFontAtt(reader.Value);
 							break;
 						case formatImageScaleFactorAtt:
 							fStyle.ImageScaleFactor = GetPoint(reader.Value);
@@ -735,7 +735,8 @@ namespace VelmeTor.TreeView.Serialization
 		}
 
 		/// <summary>
-		/// Only ComboBox and DateTimePicker have a button strip. Both are the library's own types.
+		/// ComboBox, DateTimePicker and NumericUpDown have a button strip. All are the library's
+		/// own types.
 		/// </summary>
 		protected void SetControlStripStyleAtt(System.Windows.Forms.Control ctrl, XmlTextReader reader)
 		{
@@ -748,6 +749,45 @@ namespace VelmeTor.TreeView.Serialization
 				else if (ctrl.GetType() == typeof(DateTimePicker))
 				{
 					this.SetControlStripStyleAtt((ctrl as DateTimePicker).ButtonStripStyle, reader);
+				}
+				else if (ctrl.GetType() == typeof(NumericUpDown))
+				{
+					this.SetControlStripStyleAtt((ctrl as NumericUpDown).ButtonStripStyle, reader);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Reads the border of a calendar's date cells, written by SaveDateFormatStyle. Any other
+		/// control type is ignored.
+		/// </summary>
+		protected void SetDateFormatStyleAtt(System.Windows.Forms.Control ctrl, XmlTextReader reader)
+		{
+			if ((ctrl != null) && (ctrl.GetType() == typeof(MonthCalendar)) && reader.HasAttributes)
+			{
+				VelmeTor.TreeView.Style.BorderStyle fStyle = (ctrl as MonthCalendar).DateFormatStyle;
+				while (reader.MoveToNextAttribute())
+				{
+					switch (reader.Name.ToLower())
+					{
+						case formatBorderCornerRadiusAtt:
+							fStyle.BorderCornerRadius = Convert.ToInt32(reader.Value);
+							break;
+						case formatBorderCornerShapeAtt:
+							fStyle.BorderCornerShape.TopLeft = GetCornerShape(reader.Value, 0);
+							fStyle.BorderCornerShape.TopRight = GetCornerShape(reader.Value, 1);
+							fStyle.BorderCornerShape.BottomRight = GetCornerShape(reader.Value, 2);
+							fStyle.BorderCornerShape.BottomLeft = GetCornerShape(reader.Value, 3);
+							break;
+						case formatBorderLineStyleAtt:
+							fStyle.BorderLineStyle = GetLineStyle(reader.Value);
+							break;
+						case formatBorderVisibilityAtt:
+							fStyle.BorderVisibility = GetBorderVisibility(reader.Value);
+							break;
+						default:
+							break;
+					}
 				}
 			}
 		}

@@ -318,7 +318,7 @@ namespace VelmeTor.TreeView.Serialization
                         case formatBorderCornerShapeAtt: fStyle.BorderCornerShape.TopLeft = GetCornerShape(reader.Value, 0); fStyle.BorderCornerShape.TopRight = GetCornerShape(reader.Value, 1); fStyle.BorderCornerShape.BottomRight = GetCornerShape(reader.Value, 2); fStyle.BorderCornerShape.BottomLeft = GetCornerShape(reader.Value, 3); break;
                         case formatBorderLineStyleAtt: fStyle.BorderLineStyle = GetLineStyle(reader.Value); break;
                         case formatBorderVisibilityAtt: fStyle.BorderVisibility = GetBorderVisibility(reader.Value); break;
-                        case formatFontAtt: fStyle.Font = ControlBase.GetFont(reader.Value); break;
+                        case formatFontAtt: fStyle.Font = ControlBase.GetFontAtt(reader.Value); break;
                         case "textalign": fStyle.TextAlign = GetTextAlignment(reader.Value); break;
                     }
                 }
@@ -356,7 +356,7 @@ namespace VelmeTor.TreeView.Serialization
                         // Same four-corner order as the text format style: top-left, top-right,
                         // bottom-right, bottom-left.
                         case formatBorderCornerShapeAtt: style.BorderCornerShape.TopLeft = GetCornerShape(reader.Value, 0); style.BorderCornerShape.TopRight = GetCornerShape(reader.Value, 1); style.BorderCornerShape.BottomRight = GetCornerShape(reader.Value, 2); style.BorderCornerShape.BottomLeft = GetCornerShape(reader.Value, 3); break;
-                        case formatFontAtt: style.Font = ControlBase.GetFont(reader.Value); break;
+                        case formatFontAtt: style.Font = ControlBase.GetFontAtt(reader.Value); break;
                         case styleInitialDelayAtt: style.InitialDelay = Convert.ToInt32(reader.Value); break;
                         case styleTextColorAtt: style.TextColor = GetStyleColor(reader.Value); break;
                         case formatTextRenderingAtt: style.TextRendering = GetTextRendering(reader.Value); break;

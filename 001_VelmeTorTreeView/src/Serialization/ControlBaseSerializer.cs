@@ -587,12 +587,12 @@ namespace VelmeTor.TreeView.Serialization
 		/// <summary>
 		/// Constant used to read and write the <code>textcontrolcolorstyle</code> property of a nodecontrol
 		/// </summary>
-		protected const string ctrlTextControlColorStyleAtt = "textControlcolorstyle";
+		protected const string ctrlTextControlColorStyleAtt = "textcontrolcolorstyle";
 
 		/// <summary>
 		/// Constant used to read and write the <code>textcontrolformatstyle</code> property of a nodecontrol
 		/// </summary>
-		protected const string ctrlTextControlFormatStyleAtt = "textControlformatstyle";
+		protected const string ctrlTextControlFormatStyleAtt = "textcontrolformatstyle";
 
 		/// <summary>
 		/// Constant used to read and write the <code>textimagerelation</code> property of a control

@@ -331,7 +331,7 @@ namespace VelmeTor.TreeView.Serialization
 			if (list.ComparerObjectType != ComparerObjectType.String)
 				textWriter.WriteAttributeString("ComparerObjectType", list.ComparerObjectType.ToString());
 
-			if (list.DragDropMode != DragDropMode.Predefined)
+			if (list.DragDropMode != DragDropMode.None)
 				textWriter.WriteAttributeString("DragDropMode", list.DragDropMode.ToString());
 
 			if (!list.DragDropReorder)
@@ -427,8 +427,8 @@ namespace VelmeTor.TreeView.Serialization
 				if (!list.BackgroundProcessStyle.BorderColor.IsEmpty)
 					WriteColorAtt(textWriter, "BorderColor", list.BackgroundProcessStyle.BorderColor);
 
-				// 3 is the default corner radius.
-				if (list.BackgroundProcessStyle.BorderCornerRadius != 3)
+				// 7 is the default corner radius.
+				if (list.BackgroundProcessStyle.BorderCornerRadius != 7)
 					textWriter.WriteAttributeString("BorderCornerRadius", list.BackgroundProcessStyle.BorderCornerRadius.ToString());
 
 				// A shape shared by all four corners is written once, e.g. "Round". Otherwise four
@@ -445,66 +445,37 @@ namespace VelmeTor.TreeView.Serialization
 				if (list.BackgroundProcessStyle.FillStyle != FillStyle.BackwardVertical)
 					textWriter.WriteAttributeString("FillStyle", list.BackgroundProcessStyle.FillStyle.ToString());
 
-				// The font is stored as "name,size,flags", where flags start with B for bold or R
-				// for regular, followed by I, S and U for italic, strikeout and underline. For
-				// example Tahoma 9 bold italic gives "Tahoma,9,BI". Microsoft Sans Serif at 8
+				// The font is stored as "name,size,flags", where flags start with b for bold or r
+				// for regular, followed by i, s and u for italic, strikeout and underline (the lower
+				// case ControlBase.GetFontAtt reads). For example Tahoma 9 bold italic gives
+				// "Tahoma,9,bi". Microsoft Sans Serif at 8
 				// points counts as the default and is not written, whatever the style flags.
 				if (list.BackgroundProcessStyle.Font.Name != "Microsoft Sans Serif" || list.BackgroundProcessStyle.Font.Size != 8f)
 				{
 					tmpStr = list.BackgroundProcessStyle.Font.Name + "," + list.BackgroundProcessStyle.Font.Size.ToString() + ",";
 
 					if (list.BackgroundProcessStyle.Font.Bold)
-						tmpStr = tmpStr + "B";
+						tmpStr = tmpStr + "b";
 					else
-						tmpStr = tmpStr + "R";
+						tmpStr = tmpStr + "r";
 
 					if (list.BackgroundProcessStyle.Font.Italic)
-						tmpStr = tmpStr + "I";
+						tmpStr = tmpStr + "i";
 
 					if (list.BackgroundProcessStyle.Font.Strikeout)
-						tmpStr = tmpStr + "S";
+						tmpStr = tmpStr + "s";
 
 					if (list.BackgroundProcessStyle.Font.Underline)
-						tmpStr = tmpStr + "U";
+						tmpStr = tmpStr + "u";
 
 					textWriter.WriteAttributeString("Font", tmpStr);
 				}
 
-				// Padding is written only when some side differs from the default of 2 on every
+				// Padding is written only when some side differs from the default of 7 on every
 				// side.
-				if (list.BackgroundProcessStyle.Padding.Left != 2 || list.BackgroundProcessStyle.Padding.Top != 2 || list.BackgroundProcessStyle.Padding.Right != 2 || list.BackgroundProcessStyle.Padding.Bottom != 2)
+				if (list.BackgroundProcessStyle.Padding.Left != 7 || list.BackgroundProcessStyle.Padding.Top != 7 || list.BackgroundProcessStyle.Padding.Right != 7 || list.BackgroundProcessStyle.Padding.Bottom != 7)
 				{
-					tmpStr = "";
-
-					if (list.BackgroundProcessStyle.Padding.Left != 0)
-					{
-						if (tmpStr != "")
-							tmpStr = tmpStr + ",";
-						tmpStr = tmpStr + list.BackgroundProcessStyle.Padding.Left.ToString();
-					}
-
-					if (list.BackgroundProcessStyle.Padding.Top != 0)
-					{
-						if (tmpStr != "")
-							tmpStr = tmpStr + ",";
-						tmpStr = tmpStr + list.BackgroundProcessStyle.Padding.Top.ToString();
-					}
-
-					if (list.BackgroundProcessStyle.Padding.Right != 0)
-					{
-						if (tmpStr != "")
-							tmpStr = tmpStr + ",";
-						tmpStr = tmpStr + list.BackgroundProcessStyle.Padding.Right.ToString();
-					}
-
-					if (list.BackgroundProcessStyle.Padding.Bottom != 0)
-					{
-						if (tmpStr != "")
-							tmpStr = tmpStr + ",";
-						tmpStr = tmpStr + list.BackgroundProcessStyle.Padding.Bottom.ToString();
-					}
-
-					textWriter.WriteAttributeString("Padding", tmpStr);
+					textWriter.WriteAttributeString("Padding", list.BackgroundProcessStyle.Padding.Left.ToString() + "," + list.BackgroundProcessStyle.Padding.Top.ToString() + "," + list.BackgroundProcessStyle.Padding.Right.ToString() + "," + list.BackgroundProcessStyle.Padding.Bottom.ToString());
 				}
 
 				// Text is written even when empty.
@@ -768,18 +739,18 @@ namespace VelmeTor.TreeView.Serialization
 					tmpStr = list.FormatStyle.Font.Name + "," + list.FormatStyle.Font.Size.ToString() + ",";
 
 					if (list.FormatStyle.Font.Bold)
-						tmpStr = tmpStr + "B";
+						tmpStr = tmpStr + "b";
 					else
-						tmpStr = tmpStr + "R";
+						tmpStr = tmpStr + "r";
 
 					if (list.FormatStyle.Font.Italic)
-						tmpStr = tmpStr + "I";
+						tmpStr = tmpStr + "i";
 
 					if (list.FormatStyle.Font.Strikeout)
-						tmpStr = tmpStr + "S";
+						tmpStr = tmpStr + "s";
 
 					if (list.FormatStyle.Font.Underline)
-						tmpStr = tmpStr + "U";
+						tmpStr = tmpStr + "u";
 
 					textWriter.WriteAttributeString("Font", tmpStr);
 				}
@@ -853,7 +824,7 @@ namespace VelmeTor.TreeView.Serialization
 							break;
 
 						case formatFontAtt:
-							list.BackgroundProcessStyle.Font = ControlBase.GetFont(reader.Value);
+							list.BackgroundProcessStyle.Font = ControlBase.GetFontAtt(reader.Value);
 							break;
 
 						case "padding":
@@ -1036,7 +1007,7 @@ namespace VelmeTor.TreeView.Serialization
 							break;
 
 						case formatFontAtt:
-							list.FormatStyle.Font = ControlBase.GetFont(reader.Value);
+							list.FormatStyle.Font = ControlBase.GetFontAtt(reader.Value);
 							break;
 
 						case "textalign":
@@ -1152,7 +1123,7 @@ namespace VelmeTor.TreeView.Serialization
 							break;
 
 						case formatFontAtt:
-							list.ToolTipStyle.Font = ControlBase.GetFont(reader.Value);
+							list.ToolTipStyle.Font = ControlBase.GetFontAtt(reader.Value);
 							break;
 
 						case styleInitialDelayAtt:

@@ -7,6 +7,7 @@ namespace VelmeTor.TreeView.Serialization
     using VelmeTor.TreeView.Tree.Collections;
     using VelmeTor.TreeView.Tree.Style;
     using System;
+    using System.Collections;
     using System.Drawing;
     using System.IO;
     using System.Text;
@@ -79,6 +80,7 @@ namespace VelmeTor.TreeView.Serialization
                 Control control = null;
                 Image image = null;
                 ImageList imageList = null;
+                ArrayList expandedNodes = new ArrayList();
                 // Holds the name of the element whose text is being read, so that Text events can
                 // tell an Image's content apart from other text. It is cleared at every end tag.
                 string nodeKind = string.Empty;
@@ -102,6 +104,10 @@ namespace VelmeTor.TreeView.Serialization
                                 nodeKind = reader.Name;
                                 switch (reader.Name.ToLower())
                                 {
+                                    case "treeview":
+                                        this.SetTreeViewAtt(tree, reader);
+                                        break;
+
                                     case "backgroundprocessstyle":
                                         this.SetBackgroundProcessStyleAtt(tree, reader);
                                         break;
@@ -205,6 +211,12 @@ namespace VelmeTor.TreeView.Serialization
                                             parentNode.Nodes.Add(node);
                                         }
                                         parentNode = node;
+                                        // Expanding needs the child nodes, so the node is only
+                                        // noted here and expanded once the whole tree is read.
+                                        if (reader.GetAttribute("Expanded") != null)
+                                        {
+                                            expandedNodes.Add(node);
+                                        }
                                         this.SetTreeNodeAtt(node, reader);
                                         // This runs after the attributes are read, so Checked and
                                         // Selected already hold their loaded values. The Contains
@@ -396,6 +408,17 @@ namespace VelmeTor.TreeView.Serialization
                                         }
                                         break;
 
+                                    case "dateformatstyle":
+                                        if (calendar != null)
+                                        {
+                                            this.SetDateFormatStyleAtt((Control) calendar, reader);
+                                        }
+                                        else if (parentCtrl != null)
+                                        {
+                                            this.SetDateFormatStyleAtt(parentCtrl, reader);
+                                        }
+                                        break;
+
                                     case ctrlProgressBarColorStyleAtt:
                                         this.SetProgressBarColorStyleAtt(parentCtrl, reader);
                                         break;
@@ -533,9 +556,13 @@ namespace VelmeTor.TreeView.Serialization
                         reader.Close();
                     }
                 }
-                // Every node is collapsed after loading, so expansion state is not restored from
-                // the file.
+                // Every node is collapsed after loading, then the nodes saved as expanded are
+                // expanded again, parents before their children.
                 tree.CollapseAll();
+                foreach (TreeNode expandedNode in expandedNodes)
+                {
+                    expandedNode.Expand();
+                }
                 tree.ResumeUpdate();
             }
         }
@@ -672,11 +699,15 @@ namespace VelmeTor.TreeView.Serialization
 
         /// <summary>
         /// ShowControl and ShowPlusMinus are written only when false, because true is their
-        /// default.
+        /// default. Expanded is written only for an expanded node.
         /// </summary>
         private void SaveTreeNodeAtt(TreeView tree, TreeNode node, XmlTextWriter textWriter)
         {
             this.SaveItemAtt(node, textWriter);
+            if (node.IsExpanded)
+            {
+                textWriter.WriteAttributeString("Expanded", node.IsExpanded.ToString());
+            }
             if (!node.ShowControl)
             {
                 textWriter.WriteAttributeString("ShowControl", node.ShowControl.ToString());
@@ -911,29 +942,29 @@ namespace VelmeTor.TreeView.Serialization
                 }
                 if ((style.Font.Name != "Microsoft Sans Serif") || (style.Font.Size != 8f))
                 {
-                    // The format is name, size, then a style code: B for bold or R for regular,
-                    // followed by any of I, S and U. For example, a 10-point bold italic Arial
-                    // font is written as "Arial,10,BI".
+                    // The format is name, size, then a style code: b for bold or r for regular,
+                    // followed by any of i, s and u (the lower case ControlBase.GetFontAtt reads).
+                    // For example, a 10-point bold italic Arial font is written as "Arial,10,bi".
                     str = style.Font.Name + "," + style.Font.Size.ToString() + ",";
                     if (style.Font.Bold)
                     {
-                        str = str + "B";
+                        str = str + "b";
                     }
                     else
                     {
-                        str = str + "R";
+                        str = str + "r";
                     }
                     if (style.Font.Italic)
                     {
-                        str = str + "I";
+                        str = str + "i";
                     }
                     if (style.Font.Strikeout)
                     {
-                        str = str + "S";
+                        str = str + "s";
                     }
                     if (style.Font.Underline)
                     {
-                        str = str + "U";
+                        str = str + "u";
                     }
                     textWriter.WriteAttributeString("Font", str);
                 }
@@ -947,40 +978,7 @@ namespace VelmeTor.TreeView.Serialization
                 }
                 if ((((style.Padding.Left != 2) || (style.Padding.Top != 2)) || (style.Padding.Right != 2)) || (style.Padding.Bottom != 2))
                 {
-                    str = "";
-                    if (style.Padding.Left != 0)
-                    {
-                        if (str != "")
-                        {
-                            str = str + ",";
-                        }
-                        str = str + style.Padding.Left.ToString();
-                    }
-                    if (style.Padding.Top != 0)
-                    {
-                        if (str != "")
-                        {
-                            str = str + ",";
-                        }
-                        str = str + style.Padding.Top.ToString();
-                    }
-                    if (style.Padding.Right != 0)
-                    {
-                        if (str != "")
-                        {
-                            str = str + ",";
-                        }
-                        str = str + style.Padding.Right.ToString();
-                    }
-                    if (style.Padding.Bottom != 0)
-                    {
-                        if (str != "")
-                        {
-                            str = str + ",";
-                        }
-                        str = str + style.Padding.Bottom.ToString();
-                    }
-                    textWriter.WriteAttributeString("Padding", str);
+                    textWriter.WriteAttributeString("Padding", style.Padding.Left.ToString() + "," + style.Padding.Top.ToString() + "," + style.Padding.Right.ToString() + "," + style.Padding.Bottom.ToString());
                 }
                 if (style.TextAlign != ContentAlignment.MiddleLeft)
                 {
@@ -1144,6 +1142,10 @@ namespace VelmeTor.TreeView.Serialization
                 string str = "";
                 textWriter.WriteRaw("\t\t");
                 textWriter.WriteStartElement("FormatStyle");
+                if (tree.FormatStyle.BorderCornerRadius != 3)
+                {
+                    textWriter.WriteAttributeString("BorderCornerRadius", tree.FormatStyle.BorderCornerRadius.ToString());
+                }
                 if (tree.FormatStyle.BorderCornerShape.IsBorderChanged())
                 {
                     if (tree.FormatStyle.BorderCornerShape.IsAllCorners(tree.FormatStyle.BorderCornerShape.TopLeft))
@@ -1208,23 +1210,23 @@ namespace VelmeTor.TreeView.Serialization
                     str = tree.FormatStyle.Font.Name + "," + tree.FormatStyle.Font.Size.ToString() + ",";
                     if (tree.FormatStyle.Font.Bold)
                     {
-                        str = str + "B";
+                        str = str + "b";
                     }
                     else
                     {
-                        str = str + "R";
+                        str = str + "r";
                     }
                     if (tree.FormatStyle.Font.Italic)
                     {
-                        str = str + "I";
+                        str = str + "i";
                     }
                     if (tree.FormatStyle.Font.Strikeout)
                     {
-                        str = str + "S";
+                        str = str + "s";
                     }
                     if (tree.FormatStyle.Font.Underline)
                     {
-                        str = str + "U";
+                        str = str + "u";
                     }
                     textWriter.WriteAttributeString("Font", str);
                 }
@@ -1380,7 +1382,7 @@ namespace VelmeTor.TreeView.Serialization
                             break;
 
                         case formatFontAtt:
-                            tree.FormatStyle.Font = ControlBase.GetFont(reader.Value);
+                            tree.FormatStyle.Font = ControlBase.GetFontAtt(reader.Value);
                             break;
 
                         case formatLineStyleAtt:
@@ -1562,7 +1564,7 @@ namespace VelmeTor.TreeView.Serialization
                                 break;
 
                             case formatFontAtt:
-                                style.Font = ControlBase.GetFont(reader.Value);
+                                style.Font = ControlBase.GetFontAtt(reader.Value);
                                 break;
 
                             case formatImageScaleFactorAtt:

@@ -143,7 +143,9 @@ namespace VelmeTor.TreeView.Tree
                     {
                         if (toAdd)
                         {
-                            _checkedNodes.Add(node);
+                            // A node that registered itself when checked is not listed twice.
+                            if (!_checkedNodes.Contains(node))
+                                _checkedNodes.Add(node);
                         }
                         else
                         {

@@ -1,0 +1,140 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+using VelmeTor.TreeView.Serialization;
+using VelmeTor.TreeView.Style;
+using CheckBox = VelmeTor.TreeView.Controls.CheckBox;
+using NumericUpDown = VelmeTor.TreeView.Controls.NumericUpDown;
+using TextControl = VelmeTor.TreeView.Controls.TextControl;
+using TreeNode = VelmeTor.TreeView.Tree.TreeNode;
+using TreeView = VelmeTor.TreeView.Tree.TreeView;
+
+namespace Tests
+{
+    public class SerializationTests
+    {
+        static TreeView BuildTree()
+        {
+            var tree = new TreeView();
+            tree.CheckBoxes = true;
+            tree.CheckMode = VelmeTor.TreeView.Tree.CheckMode.ThreeState;
+            tree.Indent = 12;
+            tree.PathSeparator = "/";
+            tree.ShowLines = false;
+            tree.LabelEdit = true;
+            tree.ItemHighlightType = VelmeTor.TreeView.Tree.ListItemHighlightType.Partial;
+            tree.VisualStyle = VisualStyle.XP;
+            tree.ColorStyle.BackColor = Color.FromArgb(10, 20, 30);
+            tree.ColorStyle.LineColor = Color.Red;
+            tree.FormatStyle.BorderCornerRadius = 6;
+            tree.FormatStyle.Font = new Font(FontFamily.GenericSansSerif, 10f, FontStyle.Bold | FontStyle.Italic);
+            tree.ExpandBoxStyle.ButtonColor = Color.Green;
+            tree.ScrollBarStyle.ArrowColor = Color.Blue;
+            tree.ToolTipStyle.AutoPopDelay = 1234;
+            tree.NormalNodeStyle.TextColor = Color.Navy;
+            tree.NodeFormatStyle.Padding = new Padding(0, 1, 2, 3);
+            tree.NodeFormatStyle.BorderCornerShape.BottomLeft = CornerShape.Squared;
+            tree.NodeFormatStyle.BorderVisibility = BorderVisibility.Left | BorderVisibility.Bottom;
+
+            var root = new TreeNode("Root") { Key = "r", Tag = "tag<&>", TagString = "ts", Content = "<b>Root</b>" };
+            var child = new TreeNode("Child") { Key = "c" };
+            child.StyleFromParent = false;
+            child.NormalStyle.BackColor = Color.Yellow;
+            child.FormatStyle.Font = new Font(FontFamily.GenericMonospace, 9f);
+            child.Nodes.Add(new TreeNode("Leaf") { Key = "l" });
+            root.Nodes.Add(child);
+            root.Nodes.Add(new TreeNode("Second"));
+            tree.Nodes.Add(root);
+            tree.Nodes.Add(new TreeNode("Other"));
+            child.Checked = true;
+            root.Expand();
+
+            var check = new CheckBox { Text = "check", Checked = true };
+            check.FormatStyle.BorderCornerRadius = 5;
+            var text = new TextControl { Text = "edit", Size = new Size(80, 20) };
+            text.FormatStyle.BorderLineStyle = LineStyle.Dash;
+            root.Controls.Add(check);
+            root.Controls.Add(new NumericUpDown { Maximum = 50, Value = 7 });
+            child.Controls.Add(new Button { Text = "button", Size = new Size(60, 20) });
+            child.Controls.Add(text);
+            return tree;
+        }
+
+        static void AssertSameNodes(VelmeTor.TreeView.Tree.Collections.TreeNodeCollection expected,
+            VelmeTor.TreeView.Tree.Collections.TreeNodeCollection actual)
+        {
+            Assert.Equal(expected.Count, actual.Count);
+            for (int i = 0; i < expected.Count; i++)
+            {
+                TreeNode e = expected[i], a = actual[i];
+                Assert.Equal(e.Text, a.Text);
+                Assert.Equal(e.Content, a.Content);
+                Assert.Equal(e.Key, a.Key);
+                Assert.Equal(e.Tag, a.Tag);
+                Assert.Equal(e.TagString, a.TagString);
+                Assert.Equal(e.CheckState, a.CheckState);
+                Assert.Equal(e.IsExpanded, a.IsExpanded);
+                Assert.Equal(e.StyleFromParent, a.StyleFromParent);
+                Assert.Equal(e.NormalStyle.BackColor.ToArgb(), a.NormalStyle.BackColor.ToArgb());
+                Assert.Equal(e.FormatStyle.Font.Name, a.FormatStyle.Font.Name);
+                Assert.Equal(e.Controls.Count, a.Controls.Count);
+                for (int j = 0; j < e.Controls.Count; j++)
+                {
+                    Control ec = (Control)e.Controls[j], ac = (Control)a.Controls[j];
+                    Assert.Equal(ec.GetType(), ac.GetType());
+                    Assert.Equal(ec.Text, ac.Text);
+                    Assert.Equal(ec.Size, ac.Size);
+                }
+                Assert.Same(a, a.Nodes.Count > 0 ? a.Nodes[0].Parent : a);
+                AssertSameNodes(e.Nodes, a.Nodes);
+            }
+        }
+
+        [Fact]
+        public void SaveAndLoad_GiveBackTheSameTree()
+        {
+            TreeView tree = BuildTree();
+            string file = Path.GetTempFileName();
+            new TreeViewSerializer().SaveToXml(tree, file);
+            var loaded = new TreeView();
+            new TreeViewSerializer().LoadFromXml(loaded, file);
+            File.WriteAllText("/tmp/ser_out.xml", File.ReadAllText(file));
+            File.Delete(file);
+
+            Assert.True(loaded.CheckBoxes);
+            Assert.Equal(tree.CheckMode, loaded.CheckMode);
+            Assert.Equal(12, loaded.Indent);
+            Assert.Equal("/", loaded.PathSeparator);
+            Assert.False(loaded.ShowLines);
+            Assert.True(loaded.LabelEdit);
+            Assert.Equal(tree.ItemHighlightType, loaded.ItemHighlightType);
+            Assert.Equal(VisualStyle.XP, loaded.VisualStyle);
+            Assert.Equal(tree.HideSelection, loaded.HideSelection);
+            Assert.Equal(tree.Text, loaded.Text);
+            Assert.Equal(tree.ColorStyle.BackColor.ToArgb(), loaded.ColorStyle.BackColor.ToArgb());
+            Assert.Equal(Color.Red, loaded.ColorStyle.LineColor);
+            Assert.Equal(6, loaded.FormatStyle.BorderCornerRadius);
+            Assert.Equal(tree.FormatStyle.Font.Name, loaded.FormatStyle.Font.Name);
+            Assert.Equal(tree.FormatStyle.Font.Style, loaded.FormatStyle.Font.Style);
+            Assert.Equal(tree.FormatStyle.Font.Size, loaded.FormatStyle.Font.Size);
+            Assert.Equal(Color.Green, loaded.ExpandBoxStyle.ButtonColor);
+            Assert.Equal(Color.Blue, loaded.ScrollBarStyle.ArrowColor);
+            Assert.Equal(1234, loaded.ToolTipStyle.AutoPopDelay);
+            Assert.Equal(Color.Navy, loaded.NormalNodeStyle.TextColor);
+            Assert.Equal(new Padding(0, 1, 2, 3), loaded.NodeFormatStyle.Padding);
+            Assert.Equal(CornerShape.Squared, loaded.NodeFormatStyle.BorderCornerShape.BottomLeft);
+            Assert.Equal(CornerShape.Rounded, loaded.NodeFormatStyle.BorderCornerShape.BottomRight);
+            Assert.Equal(BorderVisibility.Left | BorderVisibility.Bottom, loaded.NodeFormatStyle.BorderVisibility);
+            AssertSameNodes(tree.Nodes, loaded.Nodes);
+            Assert.Same(loaded.Nodes[0].Nodes[0], Assert.Single(loaded.CheckedNodes));
+
+            var check = (CheckBox)loaded.Nodes[0].Controls[0];
+            Assert.True(check.Checked);
+            Assert.Equal(5, check.FormatStyle.BorderCornerRadius);
+            Assert.Equal(7m, ((NumericUpDown)loaded.Nodes[0].Controls[1]).Value);
+            Assert.Equal(LineStyle.Dash, ((TextControl)loaded.Nodes[0].Nodes[0].Controls[1]).FormatStyle.BorderLineStyle);
+        }
+    }
+}
