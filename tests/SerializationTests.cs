@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using System.Xml;
 using Xunit;
 using VelmeTor.TreeView.Serialization;
 using VelmeTor.TreeView.Style;
@@ -47,7 +48,7 @@ namespace Tests
             root.Nodes.Add(child);
             root.Nodes.Add(new TreeNode("Second"));
             tree.Nodes.Add(root);
-            tree.Nodes.Add(new TreeNode("Other"));
+            tree.Nodes.Add(new TreeNode("Grüße"));
             child.Checked = true;
             root.Expand();
 
@@ -100,7 +101,6 @@ namespace Tests
             new TreeViewSerializer().SaveToXml(tree, file);
             var loaded = new TreeView();
             new TreeViewSerializer().LoadFromXml(loaded, file);
-            File.WriteAllText("/tmp/ser_out.xml", File.ReadAllText(file));
             File.Delete(file);
 
             Assert.True(loaded.CheckBoxes);
@@ -135,6 +135,48 @@ namespace Tests
             Assert.Equal(5, check.FormatStyle.BorderCornerRadius);
             Assert.Equal(7m, ((NumericUpDown)loaded.Nodes[0].Controls[1]).Value);
             Assert.Equal(LineStyle.Dash, ((TextControl)loaded.Nodes[0].Nodes[0].Controls[1]).FormatStyle.BorderLineStyle);
+        }
+
+        [Fact]
+        public void Load_IgnoresUnknownElementsAndAttributes()
+        {
+            string xml = "<?xml version=\"1.0\"?><TreeView Version=\"9\" Bogus=\"1\" ShowLines=\"False\">" +
+                "<Extra Color=\"Red\"><Deeper/></Extra><Nodes><Node Text=\"A\" Unknown=\"x\" Key=\"a\">" +
+                "<Whatever></Whatever><Nodes><Node Text=\"B\"></Node></Nodes></Node></Nodes></TreeView>";
+            var tree = new TreeView();
+            new TreeViewSerializer().LoadFromStream(tree, new MemoryStream(System.Text.Encoding.ASCII.GetBytes(xml)));
+
+            Assert.False(tree.ShowLines);
+            TreeNode a = (TreeNode)Assert.Single(tree.Nodes);
+            Assert.Equal("a", a.Key);
+            Assert.Equal("B", ((TreeNode)Assert.Single(a.Nodes)).Text);
+        }
+
+        [Fact]
+        public void Save_LeavesOutDefaults()
+        {
+            var tree = new TreeView();
+            tree.Nodes.Add(new TreeNode("Only"));
+            var stream = new MemoryStream();
+            new TreeViewSerializer().SaveToStream(tree, stream, false);
+            stream.Position = 0;
+            var doc = new XmlDocument();
+            doc.Load(stream);
+
+            // Only the version and the text are always written. Under Mono the default font is
+            // substituted, so a style element may carry a Font (and the popup style its Text).
+            Assert.Equal(new[] { "Version", "Text" }, Names(doc.DocumentElement.Attributes));
+            foreach (XmlElement style in doc.SelectNodes("/TreeView/TreeStyle/*"))
+                Assert.Empty(Array.FindAll(Names(style.Attributes), n => n != "Font" && n != "Text"));
+            Assert.Equal(new[] { "Text" }, Names(doc.SelectSingleNode("/TreeView/Nodes/Node").Attributes));
+        }
+
+        static string[] Names(XmlAttributeCollection attributes)
+        {
+            var names = new string[attributes.Count];
+            for (int i = 0; i < names.Length; i++)
+                names[i] = attributes[i].Name;
+            return names;
         }
     }
 }

@@ -238,7 +238,7 @@ namespace VelmeTor.TreeView.Serialization
 			SaveCtrlAtt(ctrl, textWriter);
 
 			// attributes
-			if (!ctrl.AutoEllipsis)
+			if (ctrl.AutoEllipsis)
 				textWriter.WriteAttributeString("AutoEllipsis", ctrl.AutoEllipsis.ToString());
 
 			if (ctrl.Image != null)
@@ -284,7 +284,7 @@ namespace VelmeTor.TreeView.Serialization
 			if (!ctrl.AutoCheck)
 				textWriter.WriteAttributeString("AutoCheck", ctrl.AutoCheck.ToString());
 
-			if (!ctrl.AutoEllipsis)
+			if (ctrl.AutoEllipsis)
 				textWriter.WriteAttributeString("AutoEllipsis", ctrl.AutoEllipsis.ToString());
 
 			if (ctrl.Checked)
@@ -293,10 +293,10 @@ namespace VelmeTor.TreeView.Serialization
 			if (ctrl.CheckState != CheckState.Unchecked)
 				textWriter.WriteAttributeString("CheckState", ctrl.CheckState.ToString());
 
-			if (ctrl.ImageAlign != ContentAlignment.MiddleCenter)
+			if (ctrl.ImageAlign != ContentAlignment.MiddleLeft)
 				textWriter.WriteAttributeString("ImageAlign", ctrl.ImageAlign.ToString());
 
-			if (ctrl.TextAlign != ContentAlignment.MiddleCenter)
+			if (ctrl.TextAlign != ContentAlignment.MiddleLeft)
 				textWriter.WriteAttributeString("TextAlign", ctrl.TextAlign.ToString());
 
 			if (ctrl.TextImageRelation != TextImageRelation.Overlay)

@@ -47,11 +47,12 @@ namespace VelmeTor.TreeView.Serialization
             ((((((tree.BackgroundProcessStyle != null) && tree.BackgroundProcessStyle.IsStyleChanged()) || ((tree.CheckBoxStyle != null) && tree.CheckBoxStyle.IsStyleChanged())) || (((tree.ColorStyle != null) && tree.ColorStyle.IsStyleChanged()) || ((tree.ExpandBoxStyle != null) && tree.ExpandBoxStyle.IsStyleChanged()))) || ((((tree.FormatStyle != null) && tree.FormatStyle.IsStyleChanged()) || ((tree.ScrollBarStyle != null) && tree.ScrollBarStyle.IsStyleChanged())) || (((tree.ToolTipStyle != null) && tree.ToolTipStyle.IsStyleChanged()) || ((tree.DisabledNodeStyle != null) && tree.DisabledNodeStyle.IsStyleChanged())))) || ((((tree.FocusedNodeStyle != null) && tree.FocusedNodeStyle.IsStyleChanged()) || ((tree.HoverNodeStyle != null) && tree.HoverNodeStyle.IsStyleChanged())) || (((tree.SelectedNodeStyle != null) && tree.SelectedNodeStyle.IsStyleChanged()) || ((tree.NormalNodeStyle != null) && tree.NormalNodeStyle.IsStyleChanged())))) || ((tree.NodeFormatStyle != null) && tree.NodeFormatStyle.IsStyleChanged());
 
         /// <summary>
-        /// Reads the stream as ASCII, matching the encoding SaveToStream writes.
+        /// Reads the stream as UTF-8, matching the encoding SaveToStream writes. Text that is
+        /// plain ASCII reads the same.
         /// </summary>
         public void LoadFromStream(TreeView tree, Stream s)
         {
-            this.LoadTreeView(tree, new XmlTextReader(new StreamReader(s, Encoding.ASCII)));
+            this.LoadTreeView(tree, new XmlTextReader(new StreamReader(s, Encoding.UTF8)));
         }
 
         public void LoadFromXml(TreeView tree, string fileName)
@@ -689,12 +690,12 @@ namespace VelmeTor.TreeView.Serialization
         /// </summary>
         public void SaveToStream(TreeView tree, Stream s, bool closeOnEnd)
         {
-            this.WriteTreeView(tree, new XmlTextWriter(new StreamWriter(s, Encoding.ASCII)), closeOnEnd);
+            this.WriteTreeView(tree, new XmlTextWriter(new StreamWriter(s, Encoding.UTF8)), closeOnEnd);
         }
 
         public void SaveToXml(TreeView tree, string fileName)
         {
-            this.WriteTreeView(tree, new XmlTextWriter(fileName, Encoding.ASCII), true);
+            this.WriteTreeView(tree, new XmlTextWriter(fileName, Encoding.UTF8), true);
         }
 
         /// <summary>
