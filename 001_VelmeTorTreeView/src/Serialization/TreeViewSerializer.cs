@@ -3,9 +3,11 @@ namespace VelmeTor.TreeView.Serialization
     using VelmeTor.TreeView.Controls;
     using VelmeTor.TreeView.Style;
     using VelmeTor.TreeView.Tree;
+    using VelmeTor.TreeView.Collections;
     using VelmeTor.TreeView.Tree.Collections;
     using VelmeTor.TreeView.Tree.Style;
     using System;
+    using System.Collections;
     using System.Drawing;
     using System.IO;
     using System.Text;
@@ -45,11 +47,12 @@ namespace VelmeTor.TreeView.Serialization
             ((((((tree.BackgroundProcessStyle != null) && tree.BackgroundProcessStyle.IsStyleChanged()) || ((tree.CheckBoxStyle != null) && tree.CheckBoxStyle.IsStyleChanged())) || (((tree.ColorStyle != null) && tree.ColorStyle.IsStyleChanged()) || ((tree.ExpandBoxStyle != null) && tree.ExpandBoxStyle.IsStyleChanged()))) || ((((tree.FormatStyle != null) && tree.FormatStyle.IsStyleChanged()) || ((tree.ScrollBarStyle != null) && tree.ScrollBarStyle.IsStyleChanged())) || (((tree.ToolTipStyle != null) && tree.ToolTipStyle.IsStyleChanged()) || ((tree.DisabledNodeStyle != null) && tree.DisabledNodeStyle.IsStyleChanged())))) || ((((tree.FocusedNodeStyle != null) && tree.FocusedNodeStyle.IsStyleChanged()) || ((tree.HoverNodeStyle != null) && tree.HoverNodeStyle.IsStyleChanged())) || (((tree.SelectedNodeStyle != null) && tree.SelectedNodeStyle.IsStyleChanged()) || ((tree.NormalNodeStyle != null) && tree.NormalNodeStyle.IsStyleChanged())))) || ((tree.NodeFormatStyle != null) && tree.NodeFormatStyle.IsStyleChanged());
 
         /// <summary>
-        /// Reads the stream as ASCII, matching the encoding SaveToStream writes.
+        /// Reads the stream as UTF-8, matching the encoding SaveToStream writes. Text that is
+        /// plain ASCII reads the same.
         /// </summary>
         public void LoadFromStream(TreeView tree, Stream s)
         {
-            this.LoadTreeView(tree, new XmlTextReader(new StreamReader(s, Encoding.ASCII)));
+            this.LoadTreeView(tree, new XmlTextReader(new StreamReader(s, Encoding.UTF8)));
         }
 
         public void LoadFromXml(TreeView tree, string fileName)
@@ -78,6 +81,7 @@ namespace VelmeTor.TreeView.Serialization
                 Control control = null;
                 Image image = null;
                 ImageList imageList = null;
+                ArrayList expandedNodes = new ArrayList();
                 // Holds the name of the element whose text is being read, so that Text events can
                 // tell an Image's content apart from other text. It is cleared at every end tag.
                 string nodeKind = string.Empty;
@@ -101,6 +105,10 @@ namespace VelmeTor.TreeView.Serialization
                                 nodeKind = reader.Name;
                                 switch (reader.Name.ToLower())
                                 {
+                                    case "treeview":
+                                        this.SetTreeViewAtt(tree, reader);
+                                        break;
+
                                     case "backgroundprocessstyle":
                                         this.SetBackgroundProcessStyleAtt(tree, reader);
                                         break;
@@ -204,6 +212,12 @@ namespace VelmeTor.TreeView.Serialization
                                             parentNode.Nodes.Add(node);
                                         }
                                         parentNode = node;
+                                        // Expanding needs the child nodes, so the node is only
+                                        // noted here and expanded once the whole tree is read.
+                                        if (reader.GetAttribute("Expanded") != null)
+                                        {
+                                            expandedNodes.Add(node);
+                                        }
                                         this.SetTreeNodeAtt(node, reader);
                                         // This runs after the attributes are read, so Checked and
                                         // Selected already hold their loaded values. The Contains
@@ -395,6 +409,17 @@ namespace VelmeTor.TreeView.Serialization
                                         }
                                         break;
 
+                                    case "dateformatstyle":
+                                        if (calendar != null)
+                                        {
+                                            this.SetDateFormatStyleAtt((Control) calendar, reader);
+                                        }
+                                        else if (parentCtrl != null)
+                                        {
+                                            this.SetDateFormatStyleAtt(parentCtrl, reader);
+                                        }
+                                        break;
+
                                     case ctrlProgressBarColorStyleAtt:
                                         this.SetProgressBarColorStyleAtt(parentCtrl, reader);
                                         break;
@@ -532,10 +557,30 @@ namespace VelmeTor.TreeView.Serialization
                         reader.Close();
                     }
                 }
-                // Every node is collapsed after loading, so expansion state is not restored from
-                // the file.
+                // Every node is collapsed after loading, then the nodes saved as expanded are
+                // expanded again, parents before their children.
                 tree.CollapseAll();
+                foreach (TreeNode expandedNode in expandedNodes)
+                {
+                    expandedNode.Expand();
+                }
                 tree.ResumeUpdate();
+            }
+        }
+
+        /// <summary>
+        /// Writes each control of a node's Controls collection as a Control element at the given
+        /// level. Each element starts and ends its own line; objects that are not controls, and
+        /// control types SaveControl does not know, write nothing.
+        /// </summary>
+        private void SaveControls(ObjectCollection controls, XmlTextWriter textWriter, int level)
+        {
+            foreach (object obj in controls)
+            {
+                if (obj is Control)
+                {
+                    this.SaveControl((Control) obj, textWriter, level);
+                }
             }
         }
 
@@ -645,21 +690,25 @@ namespace VelmeTor.TreeView.Serialization
         /// </summary>
         public void SaveToStream(TreeView tree, Stream s, bool closeOnEnd)
         {
-            this.WriteTreeView(tree, new XmlTextWriter(new StreamWriter(s, Encoding.ASCII)), closeOnEnd);
+            this.WriteTreeView(tree, new XmlTextWriter(new StreamWriter(s, Encoding.UTF8)), closeOnEnd);
         }
 
         public void SaveToXml(TreeView tree, string fileName)
         {
-            this.WriteTreeView(tree, new XmlTextWriter(fileName, Encoding.ASCII), true);
+            this.WriteTreeView(tree, new XmlTextWriter(fileName, Encoding.UTF8), true);
         }
 
         /// <summary>
         /// ShowControl and ShowPlusMinus are written only when false, because true is their
-        /// default.
+        /// default. Expanded is written only for an expanded node.
         /// </summary>
         private void SaveTreeNodeAtt(TreeView tree, TreeNode node, XmlTextWriter textWriter)
         {
             this.SaveItemAtt(node, textWriter);
+            if (node.IsExpanded)
+            {
+                textWriter.WriteAttributeString("Expanded", node.IsExpanded.ToString());
+            }
             if (!node.ShowControl)
             {
                 textWriter.WriteAttributeString("ShowControl", node.ShowControl.ToString());
@@ -894,29 +943,29 @@ namespace VelmeTor.TreeView.Serialization
                 }
                 if ((style.Font.Name != "Microsoft Sans Serif") || (style.Font.Size != 8f))
                 {
-                    // The format is name, size, then a style code: B for bold or R for regular,
-                    // followed by any of I, S and U. For example, a 10-point bold italic Arial
-                    // font is written as "Arial,10,BI".
+                    // The format is name, size, then a style code: b for bold or r for regular,
+                    // followed by any of i, s and u (the lower case ControlBase.GetFontAtt reads).
+                    // For example, a 10-point bold italic Arial font is written as "Arial,10,bi".
                     str = style.Font.Name + "," + style.Font.Size.ToString() + ",";
                     if (style.Font.Bold)
                     {
-                        str = str + "B";
+                        str = str + "b";
                     }
                     else
                     {
-                        str = str + "R";
+                        str = str + "r";
                     }
                     if (style.Font.Italic)
                     {
-                        str = str + "I";
+                        str = str + "i";
                     }
                     if (style.Font.Strikeout)
                     {
-                        str = str + "S";
+                        str = str + "s";
                     }
                     if (style.Font.Underline)
                     {
-                        str = str + "U";
+                        str = str + "u";
                     }
                     textWriter.WriteAttributeString("Font", str);
                 }
@@ -930,40 +979,7 @@ namespace VelmeTor.TreeView.Serialization
                 }
                 if ((((style.Padding.Left != 2) || (style.Padding.Top != 2)) || (style.Padding.Right != 2)) || (style.Padding.Bottom != 2))
                 {
-                    str = "";
-                    if (style.Padding.Left != 0)
-                    {
-                        if (str != "")
-                        {
-                            str = str + ",";
-                        }
-                        str = str + style.Padding.Left.ToString();
-                    }
-                    if (style.Padding.Top != 0)
-                    {
-                        if (str != "")
-                        {
-                            str = str + ",";
-                        }
-                        str = str + style.Padding.Top.ToString();
-                    }
-                    if (style.Padding.Right != 0)
-                    {
-                        if (str != "")
-                        {
-                            str = str + ",";
-                        }
-                        str = str + style.Padding.Right.ToString();
-                    }
-                    if (style.Padding.Bottom != 0)
-                    {
-                        if (str != "")
-                        {
-                            str = str + ",";
-                        }
-                        str = str + style.Padding.Bottom.ToString();
-                    }
-                    textWriter.WriteAttributeString("Padding", str);
+                    textWriter.WriteAttributeString("Padding", style.Padding.Left.ToString() + "," + style.Padding.Top.ToString() + "," + style.Padding.Right.ToString() + "," + style.Padding.Bottom.ToString());
                 }
                 if (style.TextAlign != ContentAlignment.MiddleLeft)
                 {
@@ -1127,6 +1143,10 @@ namespace VelmeTor.TreeView.Serialization
                 string str = "";
                 textWriter.WriteRaw("\t\t");
                 textWriter.WriteStartElement("FormatStyle");
+                if (tree.FormatStyle.BorderCornerRadius != 3)
+                {
+                    textWriter.WriteAttributeString("BorderCornerRadius", tree.FormatStyle.BorderCornerRadius.ToString());
+                }
                 if (tree.FormatStyle.BorderCornerShape.IsBorderChanged())
                 {
                     if (tree.FormatStyle.BorderCornerShape.IsAllCorners(tree.FormatStyle.BorderCornerShape.TopLeft))
@@ -1191,23 +1211,23 @@ namespace VelmeTor.TreeView.Serialization
                     str = tree.FormatStyle.Font.Name + "," + tree.FormatStyle.Font.Size.ToString() + ",";
                     if (tree.FormatStyle.Font.Bold)
                     {
-                        str = str + "B";
+                        str = str + "b";
                     }
                     else
                     {
-                        str = str + "R";
+                        str = str + "r";
                     }
                     if (tree.FormatStyle.Font.Italic)
                     {
-                        str = str + "I";
+                        str = str + "i";
                     }
                     if (tree.FormatStyle.Font.Strikeout)
                     {
-                        str = str + "S";
+                        str = str + "s";
                     }
                     if (tree.FormatStyle.Font.Underline)
                     {
-                        str = str + "U";
+                        str = str + "u";
                     }
                     textWriter.WriteAttributeString("Font", str);
                 }
@@ -1363,7 +1383,7 @@ namespace VelmeTor.TreeView.Serialization
                             break;
 
                         case formatFontAtt:
-                            tree.FormatStyle.Font = ControlBase.GetFont(reader.Value);
+                            tree.FormatStyle.Font = ControlBase.GetFontAtt(reader.Value);
                             break;
 
                         case formatLineStyleAtt:
@@ -1545,7 +1565,7 @@ namespace VelmeTor.TreeView.Serialization
                                 break;
 
                             case formatFontAtt:
-                                style.Font = ControlBase.GetFont(reader.Value);
+                                style.Font = ControlBase.GetFontAtt(reader.Value);
                                 break;
 
                             case formatImageScaleFactorAtt:
