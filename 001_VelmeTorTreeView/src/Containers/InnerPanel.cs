@@ -20,6 +20,9 @@ namespace VelmeTor.TreeView.Containers
             // Must be set before BackColor becomes Color.Transparent. Control rejects a
             // transparent back colour without this style.
             SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+            // Mono focuses a selectable control on a click, which would take the focus from the
+            // list that hosts the panel; the list focuses itself.
+            SetStyle(ControlStyles.Selectable, false);
             BackColor = Color.Transparent;
         }
 

@@ -1970,22 +1970,6 @@ namespace VelmeTor.TreeView.Tree
                 }
             }
         }
-        [Description("Gets or sets the IComparer class used to sort the items."), Category("Behavior"), DefaultValue((string) null)]
-        public IComparer ListItemSorter
-        {
-            get
-            {
-                return this._itemComparer;
-            }
-            set
-            {
-                if (this._itemComparer != value)
-                {
-                    this._itemComparer = value;
-                    this.Sort();
-                }
-            }
-        }
         /// <summary>
         /// While set, removing an item from the checked collection keeps the item's check state.
         /// </summary>
@@ -2330,7 +2314,7 @@ namespace VelmeTor.TreeView.Tree
             }
         }
         /// <summary>
-        /// The default comparer used by Sort when ListItemSorter is null. It sorts by
+        /// The default comparer used by Sort when no item comparer is set. It sorts by
         /// ListBaseItem.SortTag, interpreted as ComparerObjectType, in the direction given by
         /// SortOrder.
         /// </summary>

@@ -444,7 +444,7 @@ namespace VelmeTor.TreeView.Tree
                 // hoverTimer does the selection itself once it fires. This only starts the timer
                 // for a hovered node that is not selected yet, and returns true only on the call
                 // that starts it.
-                if (_hoverSelection && _hoverNode != null && _hoverNode != _selectedNode)
+                if (HoverSelection && _hoverNode != null && _hoverNode != _selectedNode)
                 {
                     if (!hoverTimer.Enabled)
                     {

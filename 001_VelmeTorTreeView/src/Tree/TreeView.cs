@@ -809,7 +809,6 @@ namespace VelmeTor.TreeView.Tree
         private TreeNode prevSelNode;
         private Point tempScrollPos;
         private int visibleItemCount;
-        private bool _hoverSelection = false;
 
         #endregion Fields
     }
