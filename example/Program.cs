@@ -27,7 +27,8 @@ namespace Example
             form.Controls.Add(button);
 
             // The tree view: a few levels of nodes, check boxes and one node with rich content.
-            T.TreeView tree = new T.TreeView { Bounds = new Rectangle(12, 52, 240, 250), CheckBoxes = true, LabelEdit = true, ShowProcessProgress = true };
+            T.TreeView tree = new T.TreeView { Bounds = new Rectangle(12, 52, 240, 250), CheckBoxes = true, LabelEdit = true, ShowProcessProgress = true,
+                AllowDrag = true, AllowDrop = true, DragDropMode = VelmeTor.TreeView.DragDropMode.Predefined, DragDropReorder = true, KeySearchMode = T.KeySearchMode.Partial };
             for (int i = 1; i <= 3; i++)
             {
                 T.TreeNode node = new T.TreeNode("Node " + i);
