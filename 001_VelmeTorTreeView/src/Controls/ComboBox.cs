@@ -720,16 +720,12 @@ namespace VelmeTor.TreeView.Controls
 			}
 			set
 			{
-				// Has no effect when nothing is selected yet, when the value is unchanged, or when
-				// it is out of range; it also leaves SelectedItem and the text unchanged.
-				if(listCtrl != null && listCtrl.SelectedItem != null &&
-					listCtrl.SelectedItem.Index != value && 
+				// Has no effect when the value is unchanged or out of range; SelectedItem raises
+				// the change events.
+				if(listCtrl != null && SelectedIndex != value && 
 					value >= 0 && value < listCtrl.Items.Count)
 				{
-					listCtrl.SelectedItem = listCtrl.Items[value];
-					
-					if(listCtrl.SelectedItem != null)
-						OnSelectedIndexChanged(new ObjectEventArgs(value));
+					SelectedItem = listCtrl.Items[value];
 				}
 			}
 		}
@@ -756,6 +752,8 @@ namespace VelmeTor.TreeView.Controls
 					if(_selectedItem != null)
 						OnSelectedItemChanged(new ObjectEventArgs(_selectedItem));
 
+					Text = _selectedItem != null ? _selectedItem.Text : string.Empty;
+					OnSelectedIndexChanged(new ObjectEventArgs(SelectedIndex));
 					Invalidate();
 				}
 			}
@@ -778,8 +776,8 @@ namespace VelmeTor.TreeView.Controls
 					_sorted = value;
 
 					// Turning Sorted off does not restore the previous order.
-					if(listCtrl != null && _sorted)
-						listCtrl.Sort();
+					if(listCtrl != null)
+						listCtrl.Sorting = _sorted ? SortOrder.Ascending : SortOrder.None;
 				}
 			}
 		}

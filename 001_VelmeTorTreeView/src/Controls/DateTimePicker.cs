@@ -259,6 +259,36 @@ namespace VelmeTor.TreeView.Controls
         }
 
         /// <summary>
+        /// A typed digit is appended to the focused part; a part that gets out of range starts
+        /// anew with the digit, e.g. day 13 and "2", "5" give 2, then 25.
+        /// </summary>
+        /// <param name="e">A <see cref="KeyPressEventArgs"/> that contains the event data.</param>
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            if (char.IsDigit(e.KeyChar))
+            {
+                int digit = e.KeyChar - '0';
+                int[] parts = { Value.Day, Value.Month, Value.Year };
+                int[] maxParts = { GetLastDay(Value), 12, 9999 };
+
+                parts[inputFocus] = parts[inputFocus] * 10 + digit;
+                if (parts[inputFocus] > maxParts[inputFocus])
+                {
+                    parts[inputFocus] = digit;
+                }
+
+                // a zero part waits for the next digit; the day is kept within the new month
+                if (parts[inputFocus] > 0)
+                {
+                    parts[0] = Math.Min(parts[0], GetLastDay(new DateTime(parts[2], parts[1], 1)));
+                    Value = new DateTime(parts[2], parts[1], parts[0]);
+                }
+            }
+
+            base.OnKeyPress(e);
+        }
+
+        /// <summary>
         /// The value in the drop-down calendar has been changed.
         /// </summary>
         /// <param name="e"><see cref="ObjectEventArgs"/> that contains the event data.</param>
@@ -304,6 +334,30 @@ namespace VelmeTor.TreeView.Controls
                     // Returning true marks the key as handled, so the form's accept button does
                     // not also fire.
                     return true;
+                }
+
+                // arrow keys edit the focused part (0 day, 1 month, 2 year); Left and Right move
+                // the focus between the parts
+                switch (keyData)
+                {
+                    case Keys.Up:
+                        ProcessKeyUp();
+                        return true;
+                    case Keys.Down:
+                        ProcessKeyDown();
+                        return true;
+                    case Keys.Home:
+                        ProcessKeyHome();
+                        return true;
+                    case Keys.End:
+                        ProcessKeyEnd();
+                        return true;
+                    case Keys.Left:
+                        inputFocus = (inputFocus + 2) % 3;
+                        return true;
+                    case Keys.Right:
+                        inputFocus = (inputFocus + 1) % 3;
+                        return true;
                 }
             }
 

@@ -176,6 +176,12 @@ namespace VelmeTor.TreeView.Controls
 			{
 				_buttonStripStyle.StyleChanged -= new StyleEventHandler(OnStyleChanged);
 			}
+			// The popup and the list or calendar it hosts belong to this control (Mono's control
+			// host would otherwise dispose them from the finalizer thread).
+			if (disposing && _popupWindow != null)
+			{
+				_popupWindow.Dispose();
+			}
 
 			base.Dispose(disposing);
 		}
@@ -550,7 +556,9 @@ namespace VelmeTor.TreeView.Controls
 				return;
 			}
 
-			OnButtonAdding(new ObjectCancelEventArgs(cmdButton));
+			ObjectCancelEventArgs args = new ObjectCancelEventArgs(cmdButton);
+			OnButtonAdding(args);
+			e.Cancel = args.Cancel;
 		}
 
 		private void OnButtonCollectionCleared(object sender, EventArgs e)
@@ -575,7 +583,9 @@ namespace VelmeTor.TreeView.Controls
 				return;
 			}
 
-			OnButtonRemoving(new ObjectCancelEventArgs((CommandButton)e.Value));
+			ObjectCancelEventArgs args = new ObjectCancelEventArgs((CommandButton)e.Value);
+			OnButtonRemoving(args);
+			e.Cancel = args.Cancel;
 		}
 
 		protected virtual void OnButtonRemoved(ObjectEventArgs e)

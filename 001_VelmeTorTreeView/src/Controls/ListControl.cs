@@ -1973,7 +1973,8 @@ namespace VelmeTor.TreeView.Controls
             else
             {
                 ListControlItem item = (ListControlItem) e.Value;
-                if (!this.ItemChanging(item, "Adding") && (item.Parent != null))
+                e.Cancel = this.ItemChanging(item, "Adding");
+                if (!e.Cancel && (item.Parent != null))
                 {
                     item.Parent.Items.Remove(item);
                 }
@@ -2004,7 +2005,7 @@ namespace VelmeTor.TreeView.Controls
             }
             else
             {
-                this.ItemChanging((ListControlItem) e.Value, "Removing");
+                e.Cancel = this.ItemChanging((ListControlItem) e.Value, "Removing");
             }
         }
         protected virtual void OnItemDrag(ItemDragEventArgs e)

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 
 using VelmeTor.TreeView.Drawing;
@@ -111,6 +112,12 @@ namespace VelmeTor.TreeView.Controls {
         /// </summary>
         protected override void OnClosed(ToolStripDropDownClosedEventArgs e) {
             _value = _content.Text;
+
+            // Mono hands the keyboard back only when a drop-down is dismissed by a click outside,
+            // not when it is closed in code, and would keep every key of the form.
+            PropertyInfo keyboardActive = typeof(ToolStrip).GetProperty("KeyboardActive", BindingFlags.Instance | BindingFlags.NonPublic);
+            if(keyboardActive != null)
+                keyboardActive.SetValue(this, false, null);
         }
 
         protected override void OnPaint(PaintEventArgs e) {
@@ -134,6 +141,17 @@ namespace VelmeTor.TreeView.Controls {
         /// </summary>
         protected void OnStyleChanged(object sender, StyleEventArgs e) {
             UpdateControlFromStyle(e.Action);
+        }
+
+        /// <summary>
+        /// Keys other than Escape go on to the focused content, as they do on Windows; Mono hands
+        /// them to the drop-down first, whose item navigation would swallow them.
+        /// </summary>
+        protected override bool ProcessDialogKey(Keys keyData) {
+            if(keyData != Keys.Escape && _content.ContainsFocus)
+                return false;
+
+            return base.ProcessDialogKey(keyData);
         }
 
         protected virtual void SetClassicColorStyle() {
