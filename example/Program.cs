@@ -56,6 +56,12 @@ namespace Example
             form.Controls.Add(new C.NumericUpDown { Bounds = new Rectangle(262, 102, 90, 22), DecimalPlaces = 1 });
             form.Controls.Add(new C.TextControl { Bounds = new Rectangle(262, 130, 150, 22), CharacterMode = C.CharacterMode.Numeric });
             form.Controls.Add(new C.ScrollBar { Orientation = Orientation.Horizontal, Bounds = new Rectangle(262, 160, 150, 15), Maximum = 100 });
+            C.ComboBox combo = new C.ComboBox { Bounds = new Rectangle(262, 186, 150, 22) };
+            foreach (string colour in new[] { "Red", "Green", "Blue" })
+                combo.Items.Add(new C.ListControlItem(colour));
+            combo.SelectedIndex = 0;
+            form.Controls.Add(combo);
+            form.Controls.Add(new C.DateTimePicker { Bounds = new Rectangle(262, 216, 160, 22) });
 
             // A right click on the form opens the skinned menu once the click is over, so the
             // menu keeps the mouse capture that lets a click outside close it.
