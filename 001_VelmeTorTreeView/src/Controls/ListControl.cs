@@ -1578,8 +1578,9 @@ namespace VelmeTor.TreeView.Controls
                     this.itemToolTip.Text = this._hoverItem.ToolTip;
                     // The tooltip is placed just below the cursor image, using the cursor height
                     // minus its hotspot. If that would run past the bottom of the working area, it
-                    // is placed above the cursor instead.
-                    Point location = new Point(Control.MousePosition.X, (Control.MousePosition.Y + Cursor.Size.Height) - Cursor.HotSpot.Y);
+                    // is placed above the cursor instead. Mono's standard cursors have no image (empty
+                    // Size), so the system cursor size stands in.
+                    Point location = new Point(Control.MousePosition.X, (Control.MousePosition.Y + (Cursor.Size.IsEmpty ? SystemInformation.CursorSize : Cursor.Size).Height) - Cursor.HotSpot.Y);
                     if ((location.Y + this.itemToolTip.Height) > SystemInformation.WorkingArea.Height)
                     {
                         location = new Point(Control.MousePosition.X, Control.MousePosition.Y - this.itemToolTip.Height);

@@ -278,6 +278,9 @@ namespace VelmeTor.TreeView.Controls
             this.AutoScaleMode = AutoScaleMode.Font;
             this.BackColor = Color.Magenta;
             this.ClientSize = new Size(10, 10);
+            // Mono focuses a form when shown, whatever ShowWithoutActivation says; a disabled form
+            // cannot take the focus, so the focused control keeps it.
+            this.Enabled = false;
             this.FormBorderStyle = FormBorderStyle.None;
             this.MinimumSize = new Size(2, 2);
             this.Name = "ToolTip";

@@ -296,8 +296,9 @@ namespace VelmeTor.TreeView.Tree
                     itemToolTip.TransparencyKey = itemToolTip.BackColor;
                     itemToolTip.Text = _hoverNode.ToolTip;
                     // The tooltip is placed below the cursor image. The offset is the cursor
-                    // height minus the hotspot Y, so the tooltip does not cover the cursor.
-                    Point pt = new Point(Control.MousePosition.X, Control.MousePosition.Y + Cursor.Size.Height - Cursor.HotSpot.Y);
+                    // height minus the hotspot Y, so the tooltip does not cover the cursor. Mono's
+                    // standard cursors have no image (empty Size), so the system cursor size stands in.
+                    Point pt = new Point(Control.MousePosition.X, Control.MousePosition.Y + (Cursor.Size.IsEmpty ? SystemInformation.CursorSize : Cursor.Size).Height - Cursor.HotSpot.Y);
 
                     // When the tooltip would extend past the bottom of the working area, it is
                     // moved above the pointer instead.
