@@ -39,6 +39,7 @@ namespace Example
             tree.Nodes.Add(new T.TreeNode { Content = "<div>Rich <b>bold</b> text, <a href=\"http://example.org\">a link</a><table cellpadding=\"2\"><tr><td>A1</td><td>B1</td></tr></table></div>" });
             tree.ContentObjectClicked += (s, e) => form.Text = "Clicked " + ((VelmeTor.TreeView.Containers.ContentObject)e.Object).Content;
             tree.Nodes[0].Expand();
+            tree.Nodes[0].ToolTip = "Tip of the first node";
             form.Controls.Add(tree);
 
             // Save and load the tree to a file next to the program.
