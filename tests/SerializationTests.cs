@@ -6,7 +6,10 @@ using System.Xml;
 using Xunit;
 using VelmeTor.TreeView.Serialization;
 using VelmeTor.TreeView.Style;
+using VelmeTor.TreeView.Controls;
 using CheckBox = VelmeTor.TreeView.Controls.CheckBox;
+using ListControl = VelmeTor.TreeView.Controls.ListControl;
+using MonthCalendar = VelmeTor.TreeView.Controls.MonthCalendar;
 using NumericUpDown = VelmeTor.TreeView.Controls.NumericUpDown;
 using TextControl = VelmeTor.TreeView.Controls.TextControl;
 using TreeNode = VelmeTor.TreeView.Tree.TreeNode;
@@ -135,6 +138,45 @@ namespace Tests
             Assert.Equal(5, check.FormatStyle.BorderCornerRadius);
             Assert.Equal(7m, ((NumericUpDown)loaded.Nodes[0].Controls[1]).Value);
             Assert.Equal(LineStyle.Dash, ((TextControl)loaded.Nodes[0].Nodes[0].Controls[1]).FormatStyle.BorderLineStyle);
+        }
+
+        [Fact]
+        public void SaveAndLoad_GiveBackImageIndexesAndControlValues()
+        {
+            var tree = new TreeView();
+            var node = new TreeNode("Node") { SelectedImageIndex = 2, StateImageIndex = 1 };
+            var list = new ListControl();
+            list.Items.Add(new ListControlItem("item") { StyleFromParent = false });
+            list.Items[0].FormatStyle.BorderCornerRadius = 7;
+            var numeric = new NumericUpDown();
+            numeric.ButtonFormatStyle.Visibility = CommandButtonVisibility.OnHover;
+            node.Controls.Add(new MonthCalendar { DisplayMode = CalendarDisplayMode.Year });
+            node.Controls.Add(list);
+            node.Controls.Add(numeric);
+            tree.Nodes.Add(node);
+            string file = Path.GetTempFileName();
+            new TreeViewSerializer().SaveToXml(tree, file);
+            var loaded = new TreeView();
+            new TreeViewSerializer().LoadFromXml(loaded, file);
+            File.Delete(file);
+
+            TreeNode a = (TreeNode)Assert.Single(loaded.Nodes);
+            Assert.Equal(2, a.SelectedImageIndex);
+            Assert.Equal(1, a.StateImageIndex);
+            Assert.Equal(CalendarDisplayMode.Year, ((MonthCalendar)a.Controls[0]).DisplayMode);
+            Assert.Equal(7, ((ListControl)a.Controls[1]).Items[0].FormatStyle.BorderCornerRadius);
+            Assert.Equal(CommandButtonVisibility.OnHover, ((NumericUpDown)a.Controls[2]).ButtonFormatStyle.Visibility);
+        }
+
+        [Fact]
+        public void Load_MissingFileLeavesTheTreeAsItWas()
+        {
+            TreeView tree = BuildTree();
+            tree.Text = "kept";
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            Assert.Throws<FileNotFoundException>(() => new TreeViewSerializer().LoadFromXml(tree, file));
+            Assert.Equal(2, tree.Nodes.Count);
+            Assert.Equal("kept", tree.Text);
         }
 
         [Fact]

@@ -112,9 +112,9 @@ namespace VelmeTor.TreeView.Serialization
 		protected const string ctrlButtonStripStyleAtt = "buttonstripstyle";
 
 		/// <summary>
-		/// Constant used to read and write the <code>calendardisplaymode</code> property of a calendar
+		/// Constant used to read and write the <code>displaymode</code> property of a calendar
 		/// </summary>
-		protected const string ctrlCalendarDisplayModeAtt = "calendardisplaymode";
+		protected const string ctrlCalendarDisplayModeAtt = "displaymode";
 
 		/// <summary>
 		/// Constant used to read and write the <code>charactercasing</code> property of a textbox control
@@ -685,9 +685,9 @@ namespace VelmeTor.TreeView.Serialization
 		protected const string formatBorderVisibilityAtt = "bordervisibility";
 
 		/// <summary>
-		/// Constant used to read and write the <code>buttonvisibility</code> property of a formatstyle
+		/// Constant used to read and write the <code>visibility</code> property of a formatstyle
 		/// </summary>
-		protected const string formatButtonVisibilityAtt = "buttonvisibility";
+		protected const string formatButtonVisibilityAtt = "visibility";
 
 		/// <summary>
 		/// Constant used to read and write the <code>contentsize</code> property of a formatstyle

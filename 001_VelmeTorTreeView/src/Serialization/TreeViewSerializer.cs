@@ -57,7 +57,7 @@ namespace VelmeTor.TreeView.Serialization
 
         public void LoadFromXml(TreeView tree, string fileName)
         {
-            this.LoadTreeView(tree, new XmlTextReader(fileName));
+            this.LoadTreeView(tree, new XmlTextReader(File.OpenRead(fileName)));
         }
 
         /// <summary>
@@ -366,6 +366,10 @@ namespace VelmeTor.TreeView.Serialization
                                         {
                                             this.SetControlItemColorStyleAtt((object) parentCtrl, reader, reader.Name.ToLower());
                                         }
+                                        break;
+
+                                    case ctrlItemFormatStyleAtt:
+                                        this.SetControlItemFormatStyleAtt(item ?? (object) parentCtrl, reader);
                                         break;
 
                                     case ctrlDisabledHeaderStyleAtt:
