@@ -7,6 +7,7 @@ using Xunit;
 using VelmeTor.TreeView.Containers;
 using VelmeTor.TreeView.Controls;
 using VelmeTor.TreeView.Controls.Collections;
+using VelmeTor.TreeView.Controls.Design;
 using VelmeTor.TreeView.Design;
 using VelmeTor.TreeView.Style;
 using VelmeTor.TreeView.Tree.Collections;
@@ -139,7 +140,36 @@ namespace Tests
             Assert.Equal("toolLabel1", list.Items[0]);
             Click(form, "btnMoveUp");
             Assert.Equal(new[] { ToolItemType.Button, ToolItemType.Label }, Types(form.Items));
+            // The first entry stays first and selected.
+            Click(form, "btnMoveUp");
+            Assert.Equal(0, list.SelectedIndex);
             Assert.Single(items);
+            form.Close();
+        }
+
+        [Fact]
+        public void ToolItemCollectionEditorForm_WithoutItems_AddsAButton()
+        {
+            var form = new ToolItemCollectionEditorForm();
+            form.Show();
+            Click(form, "btnAdd");
+            Assert.Equal(new[] { ToolItemType.Button }, Types(form.Items));
+            form.Close();
+        }
+
+        [Fact]
+        public void ListControlEditorForm_NeverReusesAName()
+        {
+            var listControl = new ListControl();
+            listControl.Items.Add(new ListControlItem("Item1"));
+            var form = new ListControlEditorForm(listControl);
+            form.Show();
+            Click(form, "Add");
+            form.ListControl.SelectedItem = form.ListControl.Items[0];
+            Click(form, "Remove");
+            Click(form, "Add");
+            Assert.Equal("Item2", form.ListControl.Items[0].Text);
+            Assert.Equal("Item3", form.ListControl.Items[1].Text);
             form.Close();
         }
 
@@ -167,6 +197,12 @@ namespace Tests
             d.Initialize(control);
             Assert.Same(control, d.Component);
             Assert.NotEqual(SelectionRules.None, d.SelectionRules);
+            // An auto-sized check box is not locked: it can only be moved.
+            if (control is CheckBox)
+            {
+                control.AutoSize = true;
+                Assert.Equal(SelectionRules.Moveable | SelectionRules.Visible, d.SelectionRules);
+            }
             // The tree and the list offer their item editor.
             Assert.Equal(verbs, d.Verbs.Count);
             d.Dispose();

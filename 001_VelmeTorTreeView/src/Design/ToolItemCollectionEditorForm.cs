@@ -39,6 +39,7 @@ namespace VelmeTor.TreeView.Design
         {
             this.components = null;
             this.InitializeComponent();
+            this.chooseItem.SelectedIndex = 0;
         }
 
         public ToolItemCollectionEditorForm( TreeView.Controls.Collections.ToolItemCollection items )
@@ -79,7 +80,7 @@ namespace VelmeTor.TreeView.Design
             }
             // The list box and _items are kept in step, index for index; the list shows names and
             // _items holds the objects.
-            this._items.Add( item1 );
+            this.Items.Add( item1 );
             this.itemList.Items.Add( item1.Text );
             this.itemList.SelectedIndex = ( this.itemList.Items.Count - 1 );
             this.UpdatePropertyGrid();
@@ -104,7 +105,7 @@ namespace VelmeTor.TreeView.Design
         private void btnMoveUp_Click( object sender, EventArgs e )
         {
             int selectedIndex = this.itemList.SelectedIndex;
-            if ( selectedIndex >= 0 )
+            if ( selectedIndex > 0 )
             {
                 if ( selectedIndex < this._items.Count )
                     this._items.SetChildIndex( this._items[ selectedIndex ], ( selectedIndex - 1 ) );

@@ -36,7 +36,7 @@ namespace VelmeTor.TreeView.Controls.Design
                 {
                     // An auto-sized check box can only be moved. It gets no resize handles, since
                     // its size comes from its content.
-                    return (SelectionRules.Moveable | SelectionRules.Visible | SelectionRules.Locked);
+                    return (SelectionRules.Moveable | SelectionRules.Visible);
                 }
                 return base.SelectionRules;
             }

@@ -16,12 +16,14 @@ namespace VelmeTor.TreeView.Controls.Design
         private Button btnRemove;
         private Button btnOK;
         private Button btnCancel;
+        private int itemNumber;
 
         public ListControlEditorForm(ListControl list)
         {
             this.listControl = new ListControl();
             foreach (ListControlItem item in list.Items)
                 this.listControl.Items.Add(item.Clone());
+            this.itemNumber = list.Items.Count;
 
             this.listControl.SetBounds(8, 8, 200, 220);
             this.txtText = new System.Windows.Forms.TextBox();
@@ -53,7 +55,7 @@ namespace VelmeTor.TreeView.Controls.Design
             };
             this.btnAdd.Click += delegate(object sender, EventArgs e)
             {
-                ListControlItem item = new ListControlItem("Item" + (this.listControl.Items.Count + 1));
+                ListControlItem item = new ListControlItem("Item" + (++this.itemNumber));
                 this.listControl.Items.Add(item);
                 this.listControl.SelectedItem = item;
             };
