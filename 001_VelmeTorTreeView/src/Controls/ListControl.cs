@@ -2484,9 +2484,10 @@ namespace VelmeTor.TreeView.Controls
         /// </summary>
         private int ProcessKeyDown(Rectangle clientArea)
         {
+            ListControlItem item = this._selectedItem;
             while (true)
             {
-                ListControlItem item = this._selectedItem;
+                ListControlItem last = item;
                 if (item.Index < (this._items.Count - 1))
                 {
                     item = this._items[item.Index + 1];
@@ -2495,7 +2496,7 @@ namespace VelmeTor.TreeView.Controls
                 {
                     this.vScroll.Value += item.Bounds.Height + this._itemSpacing;
                 }
-                if ((item == null) || (this._selectedItem == item))
+                if ((item == null) || (last == item))
                 {
                     break;
                 }
@@ -2657,9 +2658,10 @@ namespace VelmeTor.TreeView.Controls
         /// </summary>
         private int ProcessKeyUp(Rectangle clientArea)
         {
+            ListControlItem item = this._selectedItem;
             while (true)
             {
-                ListControlItem item = this._selectedItem;
+                ListControlItem last = item;
                 if (item.Index > 0)
                 {
                     item = this._items[item.Index - 1];
@@ -2668,7 +2670,7 @@ namespace VelmeTor.TreeView.Controls
                 {
                     this.vScroll.Value -= item.Bounds.Height + this._itemSpacing;
                 }
-                if ((item == null) || (this._selectedItem == item))
+                if ((item == null) || (last == item))
                 {
                     break;
                 }
