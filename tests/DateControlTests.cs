@@ -105,7 +105,23 @@ namespace Tests
         }
 
         [Fact]
-        public void DateTimePicker_DropDownPick_CommitsDateOnClose()
+        public void DateTimePicker_HomeEndOnYear_KeepTheDayInTheMonth()
+        {
+            DateTimePicker p = new DateTimePicker { Value = new DateTime(2024, 2, 29) };
+            using (Form f = Ui.Show(p))
+            {
+                // Left from the day goes round to the year.
+                Ui.Key(p, Keys.Left);
+                Ui.Key(p, Keys.End);
+                Assert.Equal(new DateTime(3000, 2, 28), p.Value);
+                p.Value = new DateTime(2024, 2, 29);
+                Ui.Key(p, Keys.Home);
+                Assert.Equal(new DateTime(1, 2, 28), p.Value);
+            }
+        }
+
+        [Fact]
+        public void DateTimePicker_ReturnOpensDropDown_PickCommitsDateOnClose()
         {
             DateTimePicker p = new DateTimePicker { Value = new DateTime(2026, 12, 13) };
             p.Format = DateTimePickerFormat.Custom;
@@ -114,7 +130,7 @@ namespace Tests
             {
                 DateTime picked = DateTime.MinValue;
                 p.ValueChanged += (s, e) => picked = p.Value;
-                p.Expanded = true;
+                Ui.Key(p, Keys.Return);
                 TestSkin.Pump();
                 Assert.True(p.DropDownCalendar.Visible);
                 Assert.Equal(p.Value, p.DropDownCalendar.SelectedDate);

@@ -501,7 +501,7 @@ namespace VelmeTor.TreeView.Controls
                     break;
                 case 2:
                     // last supported year
-                    Value = new DateTime(3000, Value.Month, Value.Day);
+                    Value = Value.AddYears(3000 - Value.Year);
                     break;
                 default:
                     // end of month
@@ -515,8 +515,8 @@ namespace VelmeTor.TreeView.Controls
         /// </summary>
         private void ProcessKeyEnter()
         {
-            // process drop down button
-            ProcessDropDownButton();
+            // toggle drop down as the drop-down button does
+            Expanded = !Expanded;
         }
 
         /// <summary>
@@ -533,7 +533,7 @@ namespace VelmeTor.TreeView.Controls
                     break;
                 case 2:
                     // first supported year
-                    Value = new DateTime(1, Value.Month, Value.Day);
+                    Value = Value.AddYears(1 - Value.Year);
                     break;
                 default:
                     // start of month
