@@ -184,6 +184,13 @@ namespace Tests
                     Assert.Equal(1234.5m, nud.Value);
                     Assert.Equal("1,234.50", nud.Text);
                     Assert.Equal("1,234.50", nud.Content.Text);
+                    // Text that is no number keeps the value, on Return and on leaving the box.
+                    nud.Content.Text = "1-2";
+                    Send(nud.Content, WM_KEYDOWN, (int)Keys.Enter, 0);
+                    Assert.Equal("1,234.50", nud.Content.Text);
+                    nud.Content.Text = "1-2";
+                    Ui.Call(nud, "OnTextBoxLostFocus", nud.Content, EventArgs.Empty);
+                    Assert.Equal(1234.5m, nud.Value);
                     nud.AllowInput = false;
                     Assert.False(nud.Content.Visible);
                 }

@@ -1329,11 +1329,13 @@ namespace VelmeTor.TreeView.Controls
 						OnButtonClicked(new ObjectClickEventArgs(downLeftButton, Control.MouseButtons, Point.Empty));
 						break;
 					case Keys.Enter:
-						// Empty text leaves the value unchanged. Non-empty text goes through the
-						// Value setter, so it is clamped to the limits and can be cancelled by
-						// ValueChanging.
-						if (!string.IsNullOrEmpty(_textBox.Text))
-							this.Value = Convert.ToDecimal(_textBox.Text);
+						// Text that is no number leaves the value unchanged and shows it again. A
+						// number goes through the Value setter, so it is clamped to the limits and
+						// can be cancelled by ValueChanging.
+						if (decimal.TryParse(_textBox.Text, out decimal value))
+							this.Value = value;
+						else
+							_textBox.Text = Text;
 						break;
 				}
 			}
@@ -1361,8 +1363,8 @@ namespace VelmeTor.TreeView.Controls
 			{
 				// Leaving the edit box commits its text through the same path as Enter and then
 				// hides it. From then on DrawValue paints the number instead.
-				if (!string.IsNullOrEmpty(_textBox.Text))
-					this.Value = Convert.ToDecimal(_textBox.Text);
+				if (decimal.TryParse(_textBox.Text, out decimal value))
+					this.Value = value;
 				_textBox.Hide();
 			}
 			Invalidate();
