@@ -105,7 +105,7 @@ namespace Tests
         public void ProgressBar_StepsClampedToRange_FillPainted()
         {
             ProgressBar h = new ProgressBar { Size = new Size(100, 18) };
-            ProgressBar v = new ProgressBar { Size = new Size(18, 100), Orientation = Orientation.Vertical, Value = 50 };
+            ProgressBar v = new ProgressBar { Size = new Size(18, 100), Orientation = Orientation.Vertical, Maximum = 120, Minimum = 80, Value = 100 };
             using (Host(h, v))
             {
                 int changed = 0;
@@ -116,10 +116,15 @@ namespace Tests
                 h.Increment(500);
                 Assert.Equal(100, h.Maximum);
                 Assert.Equal(100, h.Value);
+                // Past the maximum while at it: nothing changes, no event.
+                h.Value = 200;
                 h.Value = -5;
                 Assert.Equal(0, h.Value);
                 Assert.Equal(4, changed);
-                h.Value = 50;
+                // The fill scales from Minimum: 100 in 80..120 is half.
+                h.Minimum = 80;
+                h.Maximum = 120;
+                h.Value = 100;
                 using (Bitmap b = new Bitmap(100, 18))
                 {
                     h.DrawToBitmap(b, new Rectangle(0, 0, 100, 18));

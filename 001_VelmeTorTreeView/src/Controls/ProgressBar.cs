@@ -47,11 +47,10 @@ namespace VelmeTor.TreeView.Controls
             RectangleF clientRect = base.clientRect;
             if (this._orientation == Orientation.Horizontal)
             {
-                // Fill width scales with the raw value over the maximum and does not subtract the
-                // minimum, so a nonzero Minimum shifts the fill. Example: client width 100, value
-                // 30, maximum 100 gives width 30. A maximum of zero makes this a float division by
-                // zero.
-                clientRect.Width = ((this.clientRect.Width * this._value) / this._maximum);
+                // Fill width scales with the value's offset from the minimum over the range.
+                // Example: client width 100, minimum 50, value 100, maximum 150 gives width 50. A
+                // maximum equal to the minimum makes this an integer division by zero.
+                clientRect.Width = ((this.clientRect.Width * (this._value - this._minimum)) / (this._maximum - this._minimum));
                 if (this.currentProgressColorStyle.BarImage == null)
                 {
                     // Without a bar image the gradient is one pixel shorter. The horizontal case
@@ -69,7 +68,7 @@ namespace VelmeTor.TreeView.Controls
             {
                 // Vertical fill grows by the same ratio as the horizontal case. Example: height
                 // 50, value 40, maximum 100 gives height 20.
-                clientRect.Height = ((this.clientRect.Height * this._value) / this._maximum);
+                clientRect.Height = ((this.clientRect.Height * (this._value - this._minimum)) / (this._maximum - this._minimum));
                 if (base.RightToLeft == RightToLeft.Yes)
                 {
                     // For right-to-left in vertical mode, the fill is anchored to the bottom edge,
@@ -666,9 +665,9 @@ namespace VelmeTor.TreeView.Controls
             }
             set
             {
-                // The change check uses the unclamped value. So setting something past a limit
+                // The change check uses the clamped value. So setting something past a limit
                 // while already at that limit is a no-op, and no event fires.
-                if (this._value != value)
+                if (this._value != Math.Min(Math.Max(value, this._minimum), this._maximum))
                 {
                     if (value < this._minimum)
                     {
