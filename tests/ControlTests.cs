@@ -290,6 +290,21 @@ namespace Tests
                 Click(hsb.Controls[2], 5, 5);
                 Assert.Equal(1, hsb.Value);
                 Assert.True(hsb.Controls[2].Left > hsb.Controls[1].Right);
+                // Both thumbs take their length from LargeChange.
+                Assert.Equal(thumb.Height, hsb.Controls[0].Width);
+            }
+        }
+
+        [Fact]
+        public void ScrollBar_ValueAndArrowsStopAtMinimum()
+        {
+            ScrollBar sb = new ScrollBar { Size = new Size(15, 150), Minimum = 10 };
+            using (Host(sb))
+            {
+                sb.Value = 5;
+                Assert.Equal(10, sb.Value);
+                Click(sb.Controls[1], 5, 5);
+                Assert.Equal(10, sb.Value);
             }
         }
 

@@ -846,7 +846,7 @@ namespace VelmeTor.TreeView.Controls {
             this._prevValue = this._value;
             this._value = value;
             if (this._value > this._max)  { this._value = _max; } 
-            else { if (this._value < 0) { this._value = 0; } }
+            else { if (this._value < this._min) { this._value = _min; } }
         }
         private void SetVistaStyle() {
             currentStyle.ArrowColor = Color.Black;
@@ -922,8 +922,8 @@ namespace VelmeTor.TreeView.Controls {
                     this.btnBottomRight.Size = new Size(this.Height, this.Height);
                     tLength = this.Width - 2*(btnTopLeft.Width + 1);
                     float newWidth = 0;
-                    if ((_max + tLength) > 0) {
-                        newWidth = (tLength*tLength) / (_max + tLength);
+                    if ((_max + this.LargeChange) > 0) {
+                        newWidth = (tLength*this.LargeChange) / (float)(_max + this.LargeChange);
                     }
                     if (_max <= 0) {
                         newWidth = tLength;
