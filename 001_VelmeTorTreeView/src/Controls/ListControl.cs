@@ -1456,7 +1456,7 @@ namespace VelmeTor.TreeView.Controls
                     if (change == "Removed")
                     {
                         item._parent = null;
-                        if (this._items.Count == 0)
+                        if (this._selectedItem == item)
                         {
                             this._selectedItem = null;
                         }
