@@ -160,6 +160,7 @@ namespace VelmeTor.TreeView.Controls
 					// The list is synced to the committed selection before showing, so an item
 					// highlighted during an earlier cancelled drop-down is not kept.
 					listCtrl.SelectedItem = SelectedItem;
+					currentSelectedItem = SelectedItem;
 					listCtrl.Visible = true;
 					// The popup is sized from the list after assignment, so both end up with the
 					// same size.
