@@ -105,7 +105,7 @@ namespace Tests
         public void ProgressBar_StepsClampedToRange_FillPainted()
         {
             ProgressBar h = new ProgressBar { Size = new Size(100, 18) };
-            ProgressBar v = new ProgressBar { Size = new Size(18, 100), Orientation = Orientation.Vertical, Value = 50 };
+            ProgressBar v = new ProgressBar { Size = new Size(18, 100), Orientation = Orientation.Vertical, Maximum = 120, Minimum = 80, Value = 100 };
             using (Host(h, v))
             {
                 int changed = 0;
@@ -116,10 +116,15 @@ namespace Tests
                 h.Increment(500);
                 Assert.Equal(100, h.Maximum);
                 Assert.Equal(100, h.Value);
+                // Past the maximum while at it: nothing changes, no event.
+                h.Value = 200;
                 h.Value = -5;
                 Assert.Equal(0, h.Value);
                 Assert.Equal(4, changed);
-                h.Value = 50;
+                // The fill scales from Minimum: 100 in 80..120 is half.
+                h.Minimum = 80;
+                h.Maximum = 120;
+                h.Value = 100;
                 using (Bitmap b = new Bitmap(100, 18))
                 {
                     h.DrawToBitmap(b, new Rectangle(0, 0, 100, 18));
@@ -184,6 +189,13 @@ namespace Tests
                     Assert.Equal(1234.5m, nud.Value);
                     Assert.Equal("1,234.50", nud.Text);
                     Assert.Equal("1,234.50", nud.Content.Text);
+                    // Text that is no number keeps the value, on Return and on leaving the box.
+                    nud.Content.Text = "1-2";
+                    Send(nud.Content, WM_KEYDOWN, (int)Keys.Enter, 0);
+                    Assert.Equal("1,234.50", nud.Content.Text);
+                    nud.Content.Text = "1-2";
+                    Ui.Call(nud, "OnTextBoxLostFocus", nud.Content, EventArgs.Empty);
+                    Assert.Equal(1234.5m, nud.Value);
                     nud.AllowInput = false;
                     Assert.False(nud.Content.Visible);
                 }
@@ -278,6 +290,21 @@ namespace Tests
                 Click(hsb.Controls[2], 5, 5);
                 Assert.Equal(1, hsb.Value);
                 Assert.True(hsb.Controls[2].Left > hsb.Controls[1].Right);
+                // Both thumbs take their length from LargeChange.
+                Assert.Equal(thumb.Height, hsb.Controls[0].Width);
+            }
+        }
+
+        [Fact]
+        public void ScrollBar_ValueAndArrowsStopAtMinimum()
+        {
+            ScrollBar sb = new ScrollBar { Size = new Size(15, 150), Minimum = 10 };
+            using (Host(sb))
+            {
+                sb.Value = 5;
+                Assert.Equal(10, sb.Value);
+                Click(sb.Controls[1], 5, 5);
+                Assert.Equal(10, sb.Value);
             }
         }
 
