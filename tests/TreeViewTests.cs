@@ -199,6 +199,25 @@ namespace Tests
         }
 
         [Fact]
+        public void CancelledNodeAddingAndRemoving_LeaveTheNodesWhereTheyWere()
+        {
+            var tree = Host(out var form);
+            using (form)
+            {
+                TreeNode r2 = tree.Nodes[2], child = tree.Nodes[1].Nodes[0];
+                tree.NodeAdding += (s, e) => e.Cancel = true;
+                tree.NodeRemoving += (s, e) => e.Cancel = true;
+                tree.Nodes[0].Nodes.Add(r2);
+                tree.Nodes.Add(child);
+                r2.Remove();
+                child.Remove();
+                Assert.Equal(new[] { 3, 2, 2 }, new[] { tree.Nodes.Count, tree.Nodes[0].Nodes.Count, tree.Nodes[1].Nodes.Count });
+                Assert.Same(r2, tree.Nodes[2]);
+                Assert.Same(tree.Nodes[1], child.Parent);
+            }
+        }
+
+        [Fact]
         public void Job8_ClickOnSelectedNodeEdits_ReturnCommits_EscapeCancels()
         {
             var tree = Host(out var form);
@@ -227,6 +246,31 @@ namespace Tests
                 Key(editor.Content, Keys.Escape);
                 Assert.Equal("renamed", node.Text);
                 Assert.Equal(new[] { "before R1", "after renamed", "before renamed", "after dropped" }, events.ToArray());
+            }
+        }
+
+        [Fact]
+        public void AfterLabelEdit_OnlyWhileEditing_OnceForTheEditedNode()
+        {
+            var tree = Host(out var form);
+            using (form)
+            {
+                tree.LabelEdit = true;
+                var events = new List<string>();
+                tree.AfterLabelEdit += (s, e) => events.Add(((TreeNode)e.Object)?.Text ?? "null");
+                void ScrollBarClick()
+                {
+                    foreach (Control c in tree.Controls)
+                        if (c is VelmeTor.TreeView.Controls.ScrollBar)
+                            Raise(c, "OnClick", EventArgs.Empty);
+                }
+
+                ScrollBarClick();
+                tree.Nodes[0].BeginEdit();
+                ScrollBarClick();
+                tree.Nodes[1].BeginEdit();
+                Click(tree, Centre(tree.Nodes[2].TextRect));
+                Assert.Equal(new[] { "R0", "R1" }, events.ToArray());
             }
         }
 
@@ -274,6 +318,22 @@ namespace Tests
                 Key(tree, Keys.A);
                 Key(tree, Keys.F);
                 Key(tree, Keys.D2);
+                Pump(900);
+                Assert.Same(tree.Nodes[2].Nodes[0].Nodes[0], tree.SelectedNode);
+            }
+        }
+
+        [Fact]
+        public void Job9_TypeAheadFullMatchesTheWholeText()
+        {
+            var tree = Host(out var form);
+            using (form)
+            {
+                tree.KeySearchMode = KeySearchMode.Full;
+                tree.Nodes[2].Nodes[0].Nodes[0].Text = "leaf1";
+                Click(tree, Centre(tree.Nodes[0].TextRect));
+                foreach (Keys key in new[] { Keys.L, Keys.E, Keys.A, Keys.F, Keys.D1 })
+                    Key(tree, key);
                 Pump(900);
                 Assert.Same(tree.Nodes[2].Nodes[0].Nodes[0], tree.SelectedNode);
             }

@@ -2628,7 +2628,7 @@ namespace VelmeTor.TreeView.Controls
                         break;
 
                     case KeySearchMode.Full:
-                        item = this.FindItem(text, 0, true);
+                        item = this.FindItem(text, 0, false);
                         break;
                 }
                 if (item != null)

@@ -7,7 +7,7 @@ namespace VelmeTor.TreeView.Tree
 	{
 		/// <summary>A check box is checked or unchecked.</summary>
 		TwoState,
-		/// <summary>A check box follows its children and can be indeterminate.</summary>
+		/// <summary>A click cycles a check box through unchecked, indeterminate and checked.</summary>
 		ThreeState
 	}
 }

@@ -322,6 +322,7 @@ namespace VelmeTor.TreeView.Tree
             {
                 StyleChanged(this, e);
             }
+            UpdateParent();
         }
 
 
@@ -1392,6 +1393,7 @@ namespace VelmeTor.TreeView.Tree
                 if (_styleFromParent != value)
                 {
                     _styleFromParent = value;
+                    UpdateParent();
                 }
             }
         }

@@ -720,8 +720,8 @@ namespace VelmeTor.TreeView.Tree
 			if(this.TreeView != null)
 			{
 				TreeNode newNode = (TreeNode)e.Value;
-				// A true result skips the capture and detach below; it does not set e.Cancel.
-				bool cancel = this.TreeView.NodeChanging(newNode, "Adding");
+				// A true result cancels the add and skips the capture and detach below.
+				bool cancel = e.Cancel = this.TreeView.NodeChanging(newNode, "Adding");
 			
 				if(!cancel)
 				{
@@ -774,7 +774,7 @@ namespace VelmeTor.TreeView.Tree
 			if(!(e.Value is TreeNode))
 				e.Cancel = true;
 			else if(this.TreeView != null)
-				this.TreeView.NodeChanging((TreeNode)e.Value, "Removing");
+				e.Cancel = this.TreeView.NodeChanging((TreeNode)e.Value, "Removing");
 		}
 
 		#endregion

@@ -121,6 +121,11 @@ namespace VelmeTor.TreeView.Tree
 
         internal void EndEdit(TreeNode node)
         {
+            if (!editInProcess)
+            {
+                return;
+            }
+
             editInProcess = false;
 
             if (labelTimer.Enabled)
@@ -191,7 +196,7 @@ namespace VelmeTor.TreeView.Tree
         {
            if (!DesignMode && LabelEdit)
             {
-                EndEdit(null);
+                EndEdit((TreeNode)itemLabelControl.RelatedObject);
             }
         }
 

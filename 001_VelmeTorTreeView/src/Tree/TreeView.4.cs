@@ -1117,7 +1117,7 @@ namespace VelmeTor.TreeView.Tree
             {
                 TreeNode tempNode = (TreeNode)e.Value;
 
-                if (!NodeChanging(tempNode, "Adding"))
+                if (!(e.Cancel = NodeChanging(tempNode, "Adding")))
                 {
                     //moving node from one collection to another
                     if (tempNode.Parent != null)
@@ -1163,8 +1163,8 @@ namespace VelmeTor.TreeView.Tree
         }
 
         /// <summary>
-        /// The result of NodeChanging is not applied to e.Cancel here, so a cancelled NodeRemoving
-        /// does not stop the removal.
+        /// The result of NodeChanging is applied to e.Cancel here, so a cancelled NodeRemoving
+        /// stops the removal.
         /// </summary>
         private void OnNodeCollectionRemoving(object sender, ObjectCollectionCancelEventArgs e)
         {
@@ -1174,7 +1174,7 @@ namespace VelmeTor.TreeView.Tree
             }
             else
             {
-                NodeChanging((TreeNode)e.Value, "Removing");
+                e.Cancel = NodeChanging((TreeNode)e.Value, "Removing");
             }
         }
 
@@ -1202,7 +1202,7 @@ namespace VelmeTor.TreeView.Tree
 
         protected override void OnScrollClick(object sender, EventArgs e)
         {
-            EndEdit(null);
+            EndEdit((TreeNode)itemLabelControl.RelatedObject);
         }
 
         private void OnSelectedNodeAdded(object sender, ObjectCollectionEventArgs e)

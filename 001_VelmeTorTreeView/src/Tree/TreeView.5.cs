@@ -791,8 +791,6 @@ namespace VelmeTor.TreeView.Tree
 
         protected override void ProcessKeySearch(string text)
         {
-            // Partial and Full both call FindNode with the same arguments, so they behave the same
-            // here.
             if (KeySearchMode != KeySearchMode.None && text != "")
             {
                 TreeNode node = null;
@@ -802,7 +800,7 @@ namespace VelmeTor.TreeView.Tree
                         node = FindNode(text,0,true);
                         break;
                     case KeySearchMode.Full:
-                        node = FindNode(text, 0, true);
+                        node = FindNode(text, 0, false);
                         break;
                 }
                 if (node != null)

@@ -638,8 +638,6 @@ namespace VelmeTor.TreeView.Tree
     {
       Rectangle rectangle1 = Rectangle.Empty;
       this.ContentPanel.PointToClient(Control.MousePosition);
-      // The node's stored Y is shifted by the scroll offset before its hosted controls are placed.
-      node.SetBounds(new Rectangle(node.Bounds.X, node.Bounds.Y - this.scrollPos.Y, node.Bounds.Width, node.Bounds.Height));
       // This is the offset between panel client coordinates and display coordinates. It is
       // subtracted from each content object's bounds to get the control's location inside
       // ContentPanel.

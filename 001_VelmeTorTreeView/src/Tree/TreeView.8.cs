@@ -197,7 +197,7 @@ public partial class TreeView : ListBase {
           nodeRect.X = panelClientRect.X;
           nodeRect.Y -= scrollPos.Y;
           nodeRect.Width = panelClientRect.Width;
-          if (panelClientRect.Contains(nodeRect)) {
+          if (!node.Bounds.IsEmpty && panelClientRect.Contains(nodeRect)) {
             _visibleCount++;
           }
         }
