@@ -121,14 +121,19 @@ namespace VelmeTor.TreeView.Tree
 
         internal void EndEdit(TreeNode node)
         {
-            editInProcess = false;
-
             if (labelTimer.Enabled)
             {
                 labelTimer.Enabled = false;
                 labelTimer.Stop();
                 labelTimerValue = 0;
             }
+
+            if (!editInProcess)
+            {
+                return;
+            }
+
+            editInProcess = false;
 
             itemLabelControl.Hide();
 
@@ -191,7 +196,7 @@ namespace VelmeTor.TreeView.Tree
         {
            if (!DesignMode && LabelEdit)
             {
-                EndEdit(null);
+                EndEdit((TreeNode)itemLabelControl.RelatedObject);
             }
         }
 
