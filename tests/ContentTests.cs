@@ -55,16 +55,18 @@ namespace Tests
             using (Form f = new Form())
             {
                 TreeNode node = Show(f, new TreeView(),
-                    "<div>ab <b>bold</b> <a href=\"x\">link</a><img index=\"0\"/><br/>abcdef<table><tr><td>c1</td><td>c2</td></tr></table></div>");
+                    "<div>ab <b>bold</b> <a href=\"x\">link</a><img index=\"0\"/><br/>abcdef<table> <tr> <td>c1</td> <td>c2</td> </tr> </table></div>");
+                // The space between elements is text too, but not the spaces between table, tr and td.
                 Assert.Equal(new[] {
                     ContentObjectType.Container, ContentObjectType.Text, ContentObjectType.FontStyle, ContentObjectType.Text,
-                    ContentObjectType.HyperLink, ContentObjectType.Image, ContentObjectType.Text, ContentObjectType.Table,
-                    ContentObjectType.TableRow, ContentObjectType.TableCell, ContentObjectType.TableCell,
+                    ContentObjectType.Text, ContentObjectType.HyperLink, ContentObjectType.Image, ContentObjectType.Text,
+                    ContentObjectType.Table, ContentObjectType.TableRow, ContentObjectType.TableCell, ContentObjectType.TableCell,
                     ContentObjectType.Text, ContentObjectType.Text }, Types(node));
                 Assert.Equal(FontStyle.Bold, Text(node, "bold").Style.Font.Style);
                 Assert.Equal("x", node.ContentObjects.Cast<ContentObject>().First(o => o.Type == ContentObjectType.HyperLink).Hyperlink);
                 // Runs follow each other on a line; the break starts a lower one, the table a third.
                 Assert.True(Text(node, "bold").Bounds.X > Text(node, "ab ").Bounds.Right - 1);
+                Assert.True(Text(node, "link").Bounds.X > Text(node, "bold").Bounds.Right + 1);
                 Assert.True(Text(node, "abcdef").Bounds.Y > Text(node, "ab ").Bounds.Bottom - 1);
                 Assert.True(Text(node, "c1").Bounds.Y > Text(node, "abcdef").Bounds.Bottom - 1);
                 Assert.True(Text(node, "abcdef").Bounds.Width > Text(node, "ab ").Bounds.Width);
@@ -85,12 +87,37 @@ namespace Tests
         }
 
         [Fact]
+        public void Content_LinkHoldingFormatting_HoldsTheTextInThatFormatting()
+        {
+            using (Form f = new Form())
+            {
+                ContentObject link = Text(Show(f, new TreeView(), "<div><a href=\"x\"><b>bold link</b></a></div>"), "bold link");
+                Assert.Equal(ContentObjectType.HyperLink, link.Type);
+                Assert.Equal(FontStyle.Bold | FontStyle.Underline, link.Style.Font.Style);
+            }
+        }
+
+        [Fact]
+        public void Content_PercentCellWidths_AreSharesOfTheTableWidth()
+        {
+            using (Form f = new Form())
+            {
+                TreeNode node = Show(f, new TreeView(), "<div><table width=\"200\"><tr><td width=\"50%\">A</td><td width=\"50%\">B</td></tr></table></div>");
+                float[] widths = node.ContentObjects.Cast<ContentObject>().Where(o => o.Type == ContentObjectType.TableCell).Select(o => o.Bounds.Width).ToArray();
+                Assert.InRange(widths[0], 95, 100);
+                Assert.Equal(widths[0], widths[1]);
+            }
+        }
+
+        [Fact]
         public void Content_HyperlinkClick_RaisesClickingThenClickedUnlessCancelled()
         {
             using (Form f = new Form())
             {
                 ClickTree tree = new ClickTree();
-                TreeNode node = Show(f, tree, "<div>see <a href=\"http://example.org\">link</a></div>");
+                // A node above and formatting in the markup: the hit area is where the link is drawn.
+                tree.Nodes.Add(new TreeNode("above"));
+                TreeNode node = Show(f, tree, "<div><b>see</b> <a href=\"http://example.org\">link</a></div>");
                 ContentObject link = node.ContentObjects.Cast<ContentObject>().First(o => o.Type == ContentObjectType.HyperLink);
                 object clicking = null, clicked = null;
                 bool cancel = false;

@@ -89,6 +89,7 @@ namespace VelmeTor.TreeView
         protected int xmlFirstIndex;
         protected string xmlHAlign = String.Empty;
         protected string xmlHyperlink = String.Empty;
+        protected ContentObject xmlHyperlinkObject;
         protected SizeF xmlLineSize = SizeF.Empty;
         private int xmlMinColWidth;
         protected int xmlNewLineSpace = 3;
@@ -1372,7 +1373,11 @@ namespace VelmeTor.TreeView
                         this.EndXmlElement(reader.Name.ToLower());
                         break;
                     case XmlNodeType.Text:
-                        this.InsertTextElement(reader.Value);
+                    case XmlNodeType.Whitespace:
+                    case XmlNodeType.SignificantWhitespace:
+                        // White space between elements is text too, except inside table and tr.
+                        if (reader.NodeType == XmlNodeType.Text || this.xmlCurrentParent == null || (this.xmlCurrentParent.Type != ContentObjectType.Table && this.xmlCurrentParent.Type != ContentObjectType.TableRow))
+                            this.InsertTextElement(reader.Value);
                         break;
                 }
             }
@@ -2601,6 +2606,7 @@ namespace VelmeTor.TreeView
                 }
             }
             this.xmlCurrentObject = new ContentObject(ContentObjectType.HyperLink);
+            this.xmlHyperlinkObject = this.xmlCurrentObject;
             this.xmlCurrentObject.Hyperlink = this.xmlHyperlink;
             this.xmlCurrentObject.Key = this.xmlObjID;
             this.xmlCurrentObject.UpdateStyle(this.xmlObjStyle);
@@ -3016,7 +3022,7 @@ namespace VelmeTor.TreeView
                                 break;
                             case "width":
                                 this.xmlCurrentObject.WidthString = reader.Value;
-                                this.xmlPredColWidth = GetIntFromString(reader.Value, this.xmlTableWidth);
+                                this.xmlPredColWidth = GetIntFromString(reader.Value);
                                 break;
                         }
                     }
@@ -3107,9 +3113,10 @@ namespace VelmeTor.TreeView
         {
             // Text that follows a hyperlink start fills that link object instead of creating a new
             // text object, and the pending href is consumed.
-            if (!String.IsNullOrEmpty(this.xmlHyperlink) && this.xmlCurrentObject != null)
+            if (!String.IsNullOrEmpty(this.xmlHyperlink) && this.xmlHyperlinkObject != null)
             {
-                this.xmlCurrentObject.Content = objValue;
+                this.xmlHyperlinkObject.Content = objValue;
+                this.xmlHyperlinkObject.UpdateStyle(this.xmlObjStyle);
                 this.xmlHyperlink = String.Empty;
             }
             else
@@ -3967,6 +3974,7 @@ namespace VelmeTor.TreeView
                 this.ReCalcContentObjectLayout(this.xmlFirstIndex, this.xmlObjects.Count, this.xmlLineSize);
                 this.xmlFirstIndex = this.xmlObjects.Count;
                 this.xmlLineSize = SizeF.Empty;
+                this.xmlTextShift = 0;
             }
         }
 

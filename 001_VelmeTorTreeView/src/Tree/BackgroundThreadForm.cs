@@ -75,9 +75,9 @@ namespace VelmeTor.TreeView.Tree {
                     if (this.parentThread.ShowProgress) {
                         // Extra characters reserve room for the suffix added in OnPaint: five for
                         // " NN%" and up to "100%", two for the dots.
-                        empty = graphics.MeasureString(text + "aaaaa", this.Font);
+                        empty = graphics.MeasureString(text + "aaaaa", this.currentStyle.Font);
                     } else {
-                        empty = graphics.MeasureString(text + "aa", this.Font);
+                        empty = graphics.MeasureString(text + "aa", this.currentStyle.Font);
                     }
                     if (this._displaySize.Width < empty.Width) {
                         this._displaySize.Width = (int)empty.Width;
@@ -194,6 +194,7 @@ namespace VelmeTor.TreeView.Tree {
             if (!string.IsNullOrEmpty(s)) {
                 TextStyle textStyle = new TextStyle();
                 textStyle.TextColor = this.currentStyle.TextColor;
+                textStyle.Font = this.currentStyle.Font;
                 string text = s + " ";
                 if (this.parentThread.ShowProgress) {
                     text = text + this.parentThread.Progress.ToString() + "%";

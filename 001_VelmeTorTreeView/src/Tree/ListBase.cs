@@ -472,7 +472,7 @@ namespace VelmeTor.TreeView.Tree
                 float bottom = float.MinValue;
                 foreach (ContentObject obj in item.ContentObjects)
                 {
-                    top = Math.Min(top, obj.Bounds.Y);
+                    top = obj.Bounds.IsEmpty ? top : Math.Min(top, obj.Bounds.Y);
                     bottom = Math.Max(bottom, obj.Bounds.Bottom);
                 }
                 Point shift = new Point(-this.scrollPos.X, (int) ((item.Bounds.Height - (this.currentItemFormatStyle.Padding.Top + this.currentItemFormatStyle.Padding.Bottom) - (bottom - top)) / 2f) - this.scrollPos.Y);
