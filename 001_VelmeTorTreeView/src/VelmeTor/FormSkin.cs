@@ -653,7 +653,8 @@ namespace VelmeTor
 
     private bool OnNcLButtonUp(Message m)
     {
-      // The action fires on button release, using the button highlighted during mouse move.
+      // The action fires on button release, on the button under the release point.
+      OnNcMouseMove(m);
       switch (m_CurrentButton)
       {
         case SysButtons.Close:
