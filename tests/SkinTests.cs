@@ -123,6 +123,27 @@ namespace Tests
         }
 
         [Fact]
+        public void ButtonSkin_SkinWithoutButtonFont_TextInControlFont()
+        {
+            using (ButtonSkin b = new ButtonSkin { Size = new Size(40, 24), Text = "W", Font = new Font("Arial", 14),
+                SkinData = TestSkin.Load("<Image name='ButtonNormal' value='normal.png'/>") })
+            using (Bitmap drawn = new Bitmap(40, 24))
+            using (Bitmap expected = new Bitmap(40, 24))
+            {
+                b.DrawToBitmap(drawn, new Rectangle(0, 0, 40, 24));
+                using (Graphics g = Graphics.FromImage(expected))
+                {
+                    g.Clear(TestSkin.Normal);
+                    g.DrawString("W", b.Font, Brushes.Black, new RectangleF(0, 0, 40, 24),
+                        new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center });
+                }
+                for (int x = 0; x < 40; x++)
+                    for (int y = 0; y < 24; y++)
+                        Assert.Equal(expected.GetPixel(x, y), drawn.GetPixel(x, y));
+            }
+        }
+
+        [Fact]
         public void ContextMenu_ItemClickRaisedThenMenuClosed()
         {
             using (Form f = new Form())

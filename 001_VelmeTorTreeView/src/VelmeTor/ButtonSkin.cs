@@ -284,13 +284,13 @@ namespace VelmeTor
           BmpUtils.DrawBorders (pevent.Graphics, m_imgDisabled, 
             new Rectangle (0, 0, Width, Height), m_rcBorders, true);
 
-          // The state's text colour and skin font are used; the control's own Font is only used in
-          // the fallback below.
+          // The state's text colour and skin font are used; the control's own Font is used when the
+          // skin has no font and in the fallback below.
           if (Text != "")
           {
             Brush brush = new SolidBrush (m_clrDisabled);
 
-						pevent.Graphics.DrawString (Text, m_fntButton, brush, 
+						pevent.Graphics.DrawString (Text, m_fntButton ?? Font, brush, 
 							new RectangleF (0, 0, Width, Height), sf);
             brush.Dispose ();
 					}
@@ -309,7 +309,7 @@ namespace VelmeTor
           {
             Brush brush = new SolidBrush (m_clrDown);
 
-            pevent.Graphics.DrawString (Text, m_fntButton, brush, 
+            pevent.Graphics.DrawString (Text, m_fntButton ?? Font, brush, 
 							new RectangleF (0, 0, Width, Height), sf);
             brush.Dispose ();
           }
@@ -328,7 +328,7 @@ namespace VelmeTor
           {
             Brush brush = new SolidBrush (m_clrDefault);
 
-            pevent.Graphics.DrawString (Text, m_fntButton, brush, 
+            pevent.Graphics.DrawString (Text, m_fntButton ?? Font, brush, 
 							new RectangleF (0, 0, Width, Height), sf);
             brush.Dispose ();
           }
@@ -347,7 +347,7 @@ namespace VelmeTor
           {
             Brush brush = new SolidBrush (m_clrHover);
 
-            pevent.Graphics.DrawString (Text, m_fntButton, brush, 
+            pevent.Graphics.DrawString (Text, m_fntButton ?? Font, brush, 
 							new RectangleF (0, 0, Width, Height), sf);
             brush.Dispose ();
           }
@@ -366,7 +366,7 @@ namespace VelmeTor
           {
             Brush brush = new SolidBrush (m_clrDown);
 
-            pevent.Graphics.DrawString (Text, m_fntButton, brush, 
+            pevent.Graphics.DrawString (Text, m_fntButton ?? Font, brush, 
 							new RectangleF (0, 0, Width, Height), sf);
             brush.Dispose ();
           }
@@ -385,7 +385,7 @@ namespace VelmeTor
           {
             Brush brush = new SolidBrush (m_clrNormal);
 
-						pevent.Graphics.DrawString (Text, m_fntButton, brush, 
+						pevent.Graphics.DrawString (Text, m_fntButton ?? Font, brush, 
 							new RectangleF (0, 0, Width, Height), sf);
             brush.Dispose ();
           }
