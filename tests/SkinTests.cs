@@ -163,5 +163,23 @@ namespace Tests
                 Assert.True(mf.IsDisposed);
             }
         }
+
+        [Fact]
+        public void ContextMenu_SkinDataSetAgainThenCleared_SkinKeepsFontsAndImages()
+        {
+            using (Form f = new Form())
+            {
+                var skin = TestSkin.Load("<Image name='MenuExt' value='menu.png'/><Font name='MenuExtItemText' family='Arial' size='12'/>");
+                ContextMenuSkinExt menu = new ContextMenuSkinExt { SkinData = skin };
+                menu.SkinData = skin;
+                menu.MenuItems.Add("First");
+                f.Show();
+                menu.Show(f, new Point(100, 100), LeftRightAlignment.Right);
+                Application.OpenForms.Cast<Form>().Last().Close();
+                menu.SkinData = null;
+                Assert.True(skin.TryGetImage("MenuExt", out Image img));
+                Assert.Equal(20, img.Width);
+            }
+        }
     }
 }

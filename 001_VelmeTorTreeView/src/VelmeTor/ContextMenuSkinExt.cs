@@ -412,8 +412,8 @@ namespace VelmeTor
         /// <summary>
         /// With skin data present, each image, rectangle, point and font falls back to its default
         /// when its key is not found. The four colours and the item height take whatever the Try
-        /// methods output. With no skin data, owned images are disposed and every value returns to
-        /// its default.
+        /// methods output. With no skin data, every value returns to its default; the images and
+        /// fonts of the skin data are the skin data's own and are not disposed.
         /// </summary>
         private void InitSkin()
         {
@@ -429,12 +429,8 @@ namespace VelmeTor
                     m_imgItemSelection = null;
                 if (!m_XmlData.TryGetRect("MenuExtItemSelectionBorders", out m_rcItemSelectionBorders))
                     m_rcItemSelectionBorders = new Rectangle(0, 0, 0, 0);
-                // The old font is disposed before being replaced, because the Try call overwrites
-                // the field either way.
-                m_fntFont.Dispose();
                 if (!m_XmlData.TryGetFont("MenuExtItemText", out m_fntFont))
                     m_fntFont = new Font("Arial", 14, FontStyle.Regular);
-                m_fntDescrFont.Dispose();
                 if (!m_XmlData.TryGetFont("MenuExtItemDescrText", out m_fntDescrFont))
                     m_fntDescrFont = new Font("Arial", 12, FontStyle.Regular);
                 m_XmlData.TryGetColor("MenuExtItemTextNormal", out m_clrItemColor);
@@ -458,37 +454,23 @@ namespace VelmeTor
             }
             else
             {
-                if (m_imgMenuExt != null)
-                    m_imgMenuExt.Dispose();
                 m_imgMenuExt = null;
 
                 m_rcMenuExtRect = new Rectangle(0, 0, 0, 0);
-                if (m_imgItemSeparator != null)
-                    m_imgItemSeparator.Dispose();
                 m_imgItemSeparator = null;
-                if (m_imgItemSelection != null)
-                    m_imgItemSelection.Dispose();
                 m_imgItemSelection = null;
 
                 m_rcItemSelectionBorders = new Rectangle(0, 0, 0, 0);
-                m_fntFont.Dispose();
                 m_fntFont = new Font("Arial", 14, FontStyle.Regular);
-                m_fntDescrFont.Dispose();
                 m_fntDescrFont = new Font("Arial", 12, FontStyle.Regular);
                 m_clrItemColor = Color.Black;
                 m_clrItemDescrColor = Color.Black;
                 m_clrItemHoverColor = Color.Black;
                 m_clrItemHoverDescrColor = Color.Black;
                 m_iItemHeight = 40;
-                if (m_imgIconBack != null)
-                    m_imgIconBack.Dispose();
                 m_imgIconBack = null;
                 m_ptIconBackOffset = new Point(0, 0);
-                if (m_imgChecked != null)
-                    m_imgChecked.Dispose();
                 m_imgChecked = null;
-                if (m_imgUnchecked != null)
-                    m_imgUnchecked.Dispose();
                 m_imgUnchecked = null;
                 m_iSpaceBeforeCheck = 20;
             }
