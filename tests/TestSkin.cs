@@ -19,6 +19,7 @@ namespace Tests
             Save(dir, "normal.png", 40, 24, Normal);
             Save(dir, "disabled.png", 40, 24, Disabled);
             Save(dir, "menu.png", 20, 20, Color.White);
+            Save(dir, "Cancel_Up.png", 40, 24, Normal);
             File.WriteAllText(Path.Combine(dir, "skin.xml"), "<System><Skin>" + entries + "</Skin></System>");
             return new XmlProps { FileName = Path.Combine(dir, "skin.xml") };
         }

@@ -20,7 +20,7 @@ namespace Tests
         public void FileName_EveryElementKind_CaseInsensitiveKeys()
         {
             XmlProps p = TestSkin.Load("<PATH Name='Img' Value='/img/a.png/'/><Image name='Main' value='main.png'/>" +
-                "<Button name='Btn' up='Normal.png' down='disabled.png' hover='main.png'/>" +
+                "<Button name='Btn' up='Cancel_Up.png' down='disabled.png' hover='main.png'/>" +
                 "<Rect name='R' left='10' top='20' right='110' bottom='70'/><Size name='S' cx='3' cy='4'/>" +
                 "<Point name='P' x='5' y='6'/><Color name='C' value='#ff0000'/><Font name='F' family='Arial' size='12' style1='bold'/>" +
                 "<Integer name='Bad' value='x'/>");
@@ -28,7 +28,7 @@ namespace Tests
             Assert.Equal("img/a.png", path);
             Assert.True(p.TryGetImage("MAIN", out Image img));
             Assert.Equal(new Size(200, 150), img.Size);
-            // The up file name is lower-cased, so "Normal.png" finds normal.png.
+            // The up file name keeps its case, as down and hover do.
             Assert.True(p.TryGetButton("btn", out XmlProps.tagButton btn));
             Assert.Equal(new Size(40, 24), btn.Up.Size);
             Assert.True(p.TryGetRect("r", out Rectangle r));

@@ -353,7 +353,7 @@ namespace XmlUtils
                                 if (a.Name.ToLower() == "name")
                                     name = a.Value.ToLower();
                                 else if (a.Name.ToLower() == "up")
-                                    up = a.Value.ToLower();
+                                    up = a.Value;
                                 else if (a.Name.ToLower() == "down")
                                     down = a.Value;
                                 else if (a.Name.ToLower() == "hover")
