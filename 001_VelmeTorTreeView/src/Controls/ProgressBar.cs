@@ -665,18 +665,18 @@ namespace VelmeTor.TreeView.Controls
             }
             set
             {
-                // The change check uses the clamped value. So setting something past a limit
+                // The value is clamped before the change check. So setting something past a limit
                 // while already at that limit is a no-op, and no event fires.
-                if (this._value != Math.Min(Math.Max(value, this._minimum), this._maximum))
+                if (value < this._minimum)
                 {
-                    if (value < this._minimum)
-                    {
-                        value = this._minimum;
-                    }
-                    if (value > this._maximum)
-                    {
-                        value = this._maximum;
-                    }
+                    value = this._minimum;
+                }
+                if (value > this._maximum)
+                {
+                    value = this._maximum;
+                }
+                if (this._value != value)
+                {
                     this._value = value;
                     this.Invalidate();
                     // ValueChanged fires after the repaint is queued. The event's sender is always
