@@ -266,6 +266,19 @@ namespace Tests
         }
 
         [Fact]
+        public void LabelEditControl_CannotBeMadeLowerThanItsEditBox()
+        {
+            LabelEditControl edit = new LabelEditControl(new Panel());
+            using (Host(edit))
+            {
+                edit.Height = 4;
+                Assert.InRange(edit.Content.Bottom, edit.Content.Height + 1, edit.Height);
+                edit.Height = 60;
+                Assert.Equal(60, edit.Height);
+            }
+        }
+
+        [Fact]
         public void ScrollBar_ArrowsTrackAndWheel_MoveTheValueWithinRange()
         {
             ScrollBar sb = new ScrollBar { Size = new Size(15, 150), Maximum = 100 };

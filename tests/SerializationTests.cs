@@ -144,7 +144,8 @@ namespace Tests
         public void SaveAndLoad_GiveBackImageIndexesAndControlValues()
         {
             var tree = new TreeView();
-            var node = new TreeNode("Node") { SelectedImageIndex = 2, StateImageIndex = 1 };
+            var node = new TreeNode("Node") { SelectedImageIndex = 2, StateImageIndex = 1,
+                Image = new Bitmap(3, 3), SelectedImage = new Bitmap(5, 5), StateImage = new Bitmap(7, 7) };
             var list = new ListControl();
             list.Items.Add(new ListControlItem("item") { StyleFromParent = false });
             list.Items[0].FormatStyle.BorderCornerRadius = 7;
@@ -163,6 +164,9 @@ namespace Tests
             TreeNode a = (TreeNode)Assert.Single(loaded.Nodes);
             Assert.Equal(2, a.SelectedImageIndex);
             Assert.Equal(1, a.StateImageIndex);
+            Assert.Equal(new Size(3, 3), a.Image.Size);
+            Assert.Equal(new Size(5, 5), a.SelectedImage.Size);
+            Assert.Equal(new Size(7, 7), a.StateImage.Size);
             Assert.Equal(CalendarDisplayMode.Year, ((MonthCalendar)a.Controls[0]).DisplayMode);
             Assert.Equal(7, ((ListControl)a.Controls[1]).Items[0].FormatStyle.BorderCornerRadius);
             Assert.Equal(CommandButtonVisibility.OnHover, ((NumericUpDown)a.Controls[2]).ButtonFormatStyle.Visibility);

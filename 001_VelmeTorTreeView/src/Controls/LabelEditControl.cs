@@ -344,7 +344,7 @@ namespace VelmeTor.TreeView.Controls
         protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
         {
             // Determine control minimum size
-            DetermineControlMinSize(width, height);
+            height = Math.Max(height, DetermineControlMinSize(width, height).Height);
 
             base.SetBoundsCore(x, y, width, height, specified);
         }

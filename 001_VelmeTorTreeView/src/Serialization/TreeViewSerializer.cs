@@ -1649,6 +1649,10 @@ namespace VelmeTor.TreeView.Serialization
                             node.Selected = this.GetBoolean(reader.Value);
                             break;
 
+                        case listItemSelectedImageAtt:
+                            node.SelectedImage = ControlBase.StringToImage(reader.Value);
+                            break;
+
                         case "selectedimageindex":
                             node.SelectedImageIndex = Convert.ToInt32(reader.Value);
                             break;
@@ -1659,6 +1663,10 @@ namespace VelmeTor.TreeView.Serialization
 
                         case "showplusminus":
                             node.ShowPlusMinus = this.GetBoolean(reader.Value);
+                            break;
+
+                        case listItemStateImageAtt:
+                            node.StateImage = ControlBase.StringToImage(reader.Value);
                             break;
 
                         case listItemStateImageIndexAtt:
