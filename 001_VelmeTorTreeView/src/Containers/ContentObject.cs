@@ -276,10 +276,10 @@ namespace VelmeTor.TreeView.Containers
 				return _ctrlImage;
 			}
 			// Assigning a new image disposes the previous one, so the caller must not keep using
-			// an image after replacing it. Assigning the same instance again disposes it.
+			// an image after replacing it. Assigning the same instance again keeps it.
 			set
 			{
-				if (_ctrlImage != null)
+				if ((_ctrlImage != null) && (_ctrlImage != value))
 				{
 					_ctrlImage.Dispose();
 				}
