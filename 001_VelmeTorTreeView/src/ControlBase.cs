@@ -638,7 +638,7 @@ namespace VelmeTor.TreeView
                 }
                 else
                 {
-                    if (ctrlVisible && obj.ControlImage != null)
+                    if (obj.ControlImage != null)
                     {
                         CommonMethods.DrawImage(g, rect, obj.ControlImage, CommonMethods.GetAlphaValue(obj.Style.Transparency));
                     }
@@ -4087,8 +4087,9 @@ namespace VelmeTor.TreeView
                     this.xmlCurrentObject.RootCell = this.xmlCurrentCell;
                 }
             }
-            this.xmlCurrentObject.ObjectPos = new Point(this.xmlCurrentParent.ObjectPos.X + this.xmlObjStyle.Margin.Left,
+            this.xmlCurrentParent.ObjectPos = new Point(this.xmlCurrentParent.ObjectPos.X + this.xmlObjStyle.Margin.Left,
                     this.xmlCurrentParent.ObjectPos.Y + this.xmlObjStyle.Margin.Top);
+            this.xmlCurrentObject.ObjectPos = this.xmlCurrentParent.ObjectPos;
             this.UpdateContentObjectPos(this.xmlCurrentObject.Size);
             this.xmlObjects.Add(this.xmlCurrentObject);
 		}
