@@ -383,7 +383,7 @@ namespace VelmeTor.TreeView.Controls{
           clientRect.Y + (clientRect.Height - currentCheckBoxStyle.ButtonSize.Height) / 2,
           currentCheckBoxStyle.ButtonSize.Width,
           currentCheckBoxStyle.ButtonSize.Height);
-      } else if (!String.IsNullOrEmpty(Text)){
+      } else {
         _checkBoxRect = new RectangleF(
           clientRect.X + clientRect.Width - (currentCheckBoxStyle.ButtonSize.Width + 2 + 1),
           clientRect.Y + (clientRect.Height - currentCheckBoxStyle.ButtonSize.Height) / 2,
