@@ -426,7 +426,8 @@ namespace VelmeTor.TreeView.Controls
 			if(e.Cancel == false)
 			{
 				// gets currently selected item
-				SelectedItem = currentSelectedItem;
+				if(e.CloseReason == ToolStripDropDownCloseReason.ItemClicked)
+					SelectedItem = currentSelectedItem;
 
 				OnDropDownClosed(new ObjectEventArgs(SelectedItem));
 
