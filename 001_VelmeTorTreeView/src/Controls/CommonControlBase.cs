@@ -328,7 +328,7 @@ namespace VelmeTor.TreeView.Controls
                     break;
                 case ImageLayout.Zoom:
                     float ratio = 1.0f;
-                    if (drawRect.Width >= drawRect.Height)
+                    if ((long)drawRect.Width * BackgroundImage.Height >= (long)drawRect.Height * BackgroundImage.Width)
                     {
                         ratio = (float)drawRect.Height / (float)BackgroundImage.Height;
                     }
