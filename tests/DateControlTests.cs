@@ -68,6 +68,16 @@ namespace Tests
                 Ui.Key(c, Keys.Down);
                 Assert.Equal(new DateTime(1927, 3, 18), c.SelectedDate);
 
+                // Home and End in the decade view move February 29 into a year without one.
+                c.DisplayMode = CalendarDisplayMode.Decade;
+                c.SelectedDate = new DateTime(2024, 2, 29);
+                Ui.Key(c, Keys.Home);
+                Assert.Equal(new DateTime(2021, 2, 28), c.SelectedDate);
+                c.SelectedDate = new DateTime(2096, 2, 29);
+                Ui.Key(c, Keys.End);
+                Assert.Equal(new DateTime(2100, 2, 28), c.SelectedDate);
+                c.DisplayMode = CalendarDisplayMode.Month;
+
                 c.AllowDisplayModeChange = false;
                 c.DisplayMode = CalendarDisplayMode.Year;
                 Assert.Equal(CalendarDisplayMode.Month, c.DisplayMode);

@@ -375,6 +375,10 @@ namespace VelmeTor.TreeView.Controls
             textStyle.ShadowColor = currentDateColorStyle.TextShadowColor;
             textStyle.Rendering = currentFormatStyle.TextRendering;
             CommonMethods.DrawText(g, value, rect, Point.Empty, textStyle, false);
+            if (fontSize > 0)
+            {
+                textStyle.Font.Dispose();
+            }
         }
         /// <summary>
         /// Draws the content of the control in day mode.
@@ -388,11 +392,18 @@ namespace VelmeTor.TreeView.Controls
             DrawDateBackground(g, contentRect);
             //try to adjust number size based on content rectangle
             float size = currentFormatStyle.Font.Size * 100;
-            float height = g.MeasureString("Day", new Font(currentFormatStyle.Font.FontFamily, size)).Height;
+            float height;
+            using (Font measureFont = new Font(currentFormatStyle.Font.FontFamily, size))
+            {
+                height = g.MeasureString("Day", measureFont).Height;
+            }
             while (height > contentRect.Height)
             {
                 size = size - 10;
-                height = g.MeasureString("Day", new Font(currentFormatStyle.Font.FontFamily, size)).Height;
+                using (Font measureFont = new Font(currentFormatStyle.Font.FontFamily, size))
+                {
+                    height = g.MeasureString("Day", measureFont).Height;
+                }
             }
             //draw number
             DrawDateValue(g, contentRect, _selectedDate.Day.ToString(), size);
@@ -1593,7 +1604,7 @@ namespace VelmeTor.TreeView.Controls
                     if (key == 0)
                         key = calendarYears;
                     int year = (date.Year - (key - 1)) + (calendarYears - 1);
-                    date = new DateTime(year, date.Month, date.Day);
+                    date = new DateTime(year, date.Month, Math.Min(date.Day, DateTime.DaysInMonth(year, date.Month)));
                     break;
                 default:
                     date = new DateTime(date.Year, date.Month, GetLastDay(date));
@@ -1619,7 +1630,7 @@ namespace VelmeTor.TreeView.Controls
                     if (key == 0)
                         key = calendarYears;
                     int year = date.Year - (key - 1);
-                    date = new DateTime(year, date.Month, date.Day);
+                    date = new DateTime(year, date.Month, Math.Min(date.Day, DateTime.DaysInMonth(year, date.Month)));
                     break;
                 default:
                     date = new DateTime(date.Year, date.Month, 1);
