@@ -109,7 +109,7 @@ namespace VelmeTor.TreeView.Controls.Style
         /// </summary>
         public virtual void Reset()
         {
-            _borderCornerShape = new BorderCornerShape();
+            this.BorderCornerShape = new BorderCornerShape();
             _contentSize = new Size(14, 14);
             _spacing = 2;
             _visibility = CommandButtonVisibility.AlwaysVisible;
