@@ -83,7 +83,7 @@ namespace VelmeTor.TreeView.Controls.Style
             this._backImage = null;
             this._borderColor = Color.Empty;
             this._borderCornerRadius = 3;
-            this._borderCornerShape = new BorderCornerShape();
+            this.BorderCornerShape = new BorderCornerShape();
             this._font = new Font("Microsoft Sans Serif", 8f);
             this._initialDelay = 500;
             this._textColor = Color.Empty;
