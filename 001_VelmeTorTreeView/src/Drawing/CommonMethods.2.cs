@@ -347,12 +347,12 @@ namespace VelmeTor.TreeView.Drawing {
             }
         }
         /// <summary>
-        /// Draws the check box into rect. Nothing is drawn unless flag is true, ctrl is not null,
-        /// and rect has a positive size. The check box's own rectangles (display, client, check and
+        /// Draws the check box into rect. Nothing is drawn unless ctrl is not null and rect has a
+        /// positive size; flag controls only the background and border. The check box's own rectangles (display, client, check and
         /// text) are relative to the control and are moved by rect's position.
         /// </summary>
         public static void DrawCheckBox(Graphics g, CheckBox ctrl, CheckState value, string text, RectangleF rect, Point shiftPos, TextStyle tStyle, bool flag) {
-            if (flag && ctrl != null && rect.Width > 0 && rect.Height > 0) {
+            if (ctrl != null && rect.Width > 0 && rect.Height > 0) {
                 // shiftPos is subtracted, so the whole check box is drawn moved up and left by
                 // that amount.
                 rect.X -= shiftPos.X;
