@@ -615,7 +615,7 @@ namespace VelmeTor.TreeView.Drawing
             {
                 return Color.FromArgb(255 - fadeValue, endColor);
             }
-            return startColor;
+            return endColor;
         }
 
         /// <summary>
