@@ -95,7 +95,7 @@ namespace VelmeTor.TreeView.Drawing
                         // A 0–90° arc drawn in the bottom-right square of size diameter rounds the
                         // corner between the base and the right side. The lines around it stop
                         // radius short of that corner so the arc ends meet them.
-                        path.AddArc(rect.X + rect.Width - diameter, rect.Y + rect.Height - diameter, diameter, diameter, 0, 90);
+                        path.AddArc(rect.X + rect.Width - diameter, rect.Y + rect.Height - diameter, diameter, diameter, 90, -90);
                         path.AddLine(rect.X + rect.Width, rect.Y + rect.Height - radius, rect.X + rect.Width, rect.Y);
                     }
                     else
@@ -110,7 +110,7 @@ namespace VelmeTor.TreeView.Drawing
                     if (cornerShape == TabCornerShape.Rounded)
                     {
                         path.AddLine(rect.X, rect.Y, rect.X, rect.Y + rect.Height - radius);
-                        path.AddArc(rect.X, rect.Y + rect.Height - diameter, diameter, diameter, 90, 90);
+                        path.AddArc(rect.X, rect.Y + rect.Height - diameter, diameter, diameter, 180, -90);
                         path.AddLine(rect.X + radius, rect.Y + rect.Height, rect.X + rect.Width - shift, rect.Y + rect.Height);
                         path.AddBezier(rect.X + rect.Width - shift, rect.Y + rect.Height, rect.X + rect.Width - 5f * shift / 8f, rect.Y + rect.Height - 2, rect.X + rect.Width - shift / 4f, rect.Y + 2, rect.X + rect.Width, rect.Y);
                     }
@@ -134,9 +134,9 @@ namespace VelmeTor.TreeView.Drawing
                     else
                     {
                         path.AddLine(rect.X, rect.Y, rect.X, rect.Y + rect.Height - radius);
-                        path.AddArc(rect.X, rect.Y + rect.Height - diameter, diameter, diameter, 90, 90);
+                        path.AddArc(rect.X, rect.Y + rect.Height - diameter, diameter, diameter, 180, -90);
                         path.AddLine(rect.X + radius, rect.Y + rect.Height, rect.X + rect.Width - radius, rect.Y + rect.Height);
-                        path.AddArc(rect.X + rect.Width - diameter, rect.Y + rect.Height - diameter, diameter, diameter, 0, 90);
+                        path.AddArc(rect.X + rect.Width - diameter, rect.Y + rect.Height - diameter, diameter, diameter, 90, -90);
                         path.AddLine(rect.X + rect.Width, rect.Y + rect.Height - radius, rect.X + rect.Width, rect.Y);
                     }                    
                     break;
@@ -217,7 +217,7 @@ namespace VelmeTor.TreeView.Drawing
                         path.AddLine(rect.X, rect.Y + shift, rect.X, rect.Y + rect.Height - radius);
                         // A 90–180° arc rounds the bottom-left corner. Lines that stop radius
                         // short of that corner feed into it on both sides.
-                        path.AddArc(rect.X, rect.Y + rect.Height - diameter, diameter, diameter, 90, 90);
+                        path.AddArc(rect.X, rect.Y + rect.Height - diameter, diameter, diameter, 180, -90);
                         path.AddLine(rect.X + radius, rect.Y + rect.Height, rect.X + rect.Width, rect.Y + rect.Height);
                     }
                     else
@@ -234,7 +234,7 @@ namespace VelmeTor.TreeView.Drawing
                         path.AddLine(rect.X + rect.Width, rect.Y, rect.X + radius, rect.Y);
                         // A 180–270° arc in the top-left square rounds the upper outer corner. The
                         // path enters it from the right along the top edge.
-                        path.AddArc(rect.X, rect.Y, diameter, diameter, 180, 90);
+                        path.AddArc(rect.X, rect.Y, diameter, diameter, 270, -90);
                         path.AddLine(rect.X, rect.Y + radius, rect.X, rect.Y + rect.Height - shift);
                         path.AddBezier(rect.X, rect.Y + rect.Height - shift, rect.X + 2, rect.Y + rect.Height - (5f*shift / 8f), rect.X + rect.Width - 2, rect.Y + rect.Height - (shift / 4f), rect.X + rect.Width, rect.Y + rect.Height);
                     }
@@ -257,9 +257,9 @@ namespace VelmeTor.TreeView.Drawing
                     else
                     {
                         path.AddLine(rect.X + rect.Width, rect.Y, rect.X + radius, rect.Y);
-                        path.AddArc(rect.X, rect.Y, diameter, diameter, 180, 90);
+                        path.AddArc(rect.X, rect.Y, diameter, diameter, 270, -90);
                         path.AddLine(rect.X, rect.Y + radius, rect.X, rect.Y + rect.Height - radius);
-                        path.AddArc(rect.X, rect.Y + rect.Height - diameter, diameter, diameter, 90, 90);
+                        path.AddArc(rect.X, rect.Y + rect.Height - diameter, diameter, diameter, 180, -90);
                         path.AddLine(rect.X + radius, rect.Y + rect.Height, rect.X + rect.Width, rect.Y + rect.Height);
                     }                    
                     break;
