@@ -437,14 +437,14 @@ namespace VelmeTor.TreeView.Drawing
                 case ImageLayout.Stretch:
                     g.DrawImage(img, drawRect, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, imgAttr);
                     break;
-                // The scale comes from the shorter side of the area, not from comparing aspect
-                // ratios, so a wide image can overflow a tall area and be cut off by the clip.
+                // The scale is the smaller of the width and height ratios, so the whole image fits
+                // inside the area.
                 // Example: area 100x200 and image 50x50 give factor 2, so the image is 100x100 at
                 // Y offset 50.
                 case ImageLayout.Zoom:
                     // Calculate the zoom value.
                     Single zoomFactor = 1;
-                    if (drawRect.Width < drawRect.Height)
+                    if ((Single)drawRect.Width / (Single)img.Width < (Single)drawRect.Height / (Single)img.Height)
                         zoomFactor = (Single)drawRect.Width / (Single)img.Width;
                     else
                         zoomFactor = (Single)drawRect.Height / (Single)img.Height;
@@ -759,8 +759,8 @@ namespace VelmeTor.TreeView.Drawing
         /// <param name="btnOrientation">The orientation of the drawing space.</param>
         public static void DrawButton(Graphics g, RectangleF rect, RectangleF faceRect, CommandButtonType type, CommandButtonColorStyle cStyle, CommandButtonFormatStyle fStyle, Orientation btnOrientation, Boolean flag)
         {
-            // The faceRect parameter is ignored, and rect is passed in its place.
-            DrawButton(g, rect, rect, type, cStyle, fStyle, btnOrientation, VisualStyle.Vista, flag);
+            // The faceRect parameter is passed on as the face area.
+            DrawButton(g, rect, faceRect, type, cStyle, fStyle, btnOrientation, VisualStyle.Vista, flag);
         }
 
         /// <summary>
