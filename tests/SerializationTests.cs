@@ -57,7 +57,7 @@ namespace Tests
 
             var check = new CheckBox { Text = "check", Checked = true };
             check.FormatStyle.BorderCornerRadius = 5;
-            var text = new TextControl { Text = "edit", Size = new Size(80, 20) };
+            var text = new TextControl { Text = "edit", Size = new Size(80, 20), Multiline = true };
             text.FormatStyle.BorderLineStyle = LineStyle.Dash;
             root.Controls.Add(check);
             root.Controls.Add(new NumericUpDown { Maximum = 50, Value = 7 });
@@ -138,6 +138,7 @@ namespace Tests
             Assert.Equal(5, check.FormatStyle.BorderCornerRadius);
             Assert.Equal(7m, ((NumericUpDown)loaded.Nodes[0].Controls[1]).Value);
             Assert.Equal(LineStyle.Dash, ((TextControl)loaded.Nodes[0].Nodes[0].Controls[1]).FormatStyle.BorderLineStyle);
+            Assert.True(((TextControl)loaded.Nodes[0].Nodes[0].Controls[1]).Multiline);
         }
 
         [Fact]

@@ -734,7 +734,7 @@ namespace VelmeTor.TreeView.Serialization
                 {
                     textWriter.WriteAttributeString("MaxLength", ctrl.Content.MaxLength.ToString());
                 }
-                if (ctrl.Content.Multiline)
+                if (ctrl.Content.Multiline && !ctrl.Multiline)
                 {
                     textWriter.WriteAttributeString("Multiline", ctrl.Content.Multiline.ToString());
                 }
