@@ -673,27 +673,27 @@ namespace VelmeTor.TreeView.Tree
             {
                 // A control that does not fit the current ContentType is silently ignored and the
                 // old control stays in place. Types not listed here, including Text, accept any
-                // control, and null is refused for the three listed types. The set below is not
+                // control, and null is accepted for every type. The set below is not
                 // undone, so setting the same control twice subscribes its StyleChanged a second
                 // time.
                 switch (this.ContentType)
                 {
                     case ColumnContentType.TextControl:
-                        if (!(value is VelmeTor.TreeView.Controls.TextControl))
+                        if (value != null && !(value is VelmeTor.TreeView.Controls.TextControl))
                         {
                             return;
                         }
                         break;
 
                     case ColumnContentType.CheckBox:
-                        if (!(value is VelmeTor.TreeView.Controls.CheckBox))
+                        if (value != null && !(value is VelmeTor.TreeView.Controls.CheckBox))
                         {
                             return;
                         }
                         break;
 
                     case ColumnContentType.ProgressBar:
-                        if (!(value is VelmeTor.TreeView.Controls.ProgressBar))
+                        if (value != null && !(value is VelmeTor.TreeView.Controls.ProgressBar))
                         {
                             return;
                         }
