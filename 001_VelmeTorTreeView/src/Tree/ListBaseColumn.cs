@@ -522,12 +522,12 @@ namespace VelmeTor.TreeView.Tree
 
         /// <summary>
         /// Maps a 0–255 value to a fade step in 32-wide bands. A higher value gives a larger step:
-        /// 224–254 gives 40 and 128–159 gives 25. 255 and anything above it, below 32, or negative
-        /// falls to the else branch and gets 5.
+        /// 224–255 gives 40 and 128–159 gives 25. Anything above 255, below 32, or negative falls
+        /// to the else branch and gets 5.
         /// </summary>
         protected void SetFadeIncValue(int value)
         {
-            if (value >= 0xe0 && value < 0xff)
+            if (value >= 0xe0 && value <= 0xff)
             {
                 this._fadeIncrement = 40;
             }

@@ -470,15 +470,15 @@ namespace VelmeTor.TreeView.Tree
 
 
         /// <summary>
-        /// Maps an integer speed to a step size in bands of 32: 224-254 gives 40, 192-223 gives 35,
-        /// down to 0-31 giving 5. Anything outside 0..254, including 255 and negative values, falls
+        /// Maps an integer speed to a step size in bands of 32: 224-255 gives 40, 192-223 gives 35,
+        /// down to 0-31 giving 5. Anything outside 0..255, including negative values, falls
         /// to the else branch and gets 5, the slowest step. Example: 100 gives 20, so a fade takes
         /// 13 ticks of 50 ms.
         /// </summary>
         protected void SetFadeIncValue(int value)
         {
-            // 224-254
-            if (value >= 224 && value < 255)
+            // 224-255
+            if (value >= 224 && value <= 255)
             {
                 _fadeIncrement = 40;
             }
