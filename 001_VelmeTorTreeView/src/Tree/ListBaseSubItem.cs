@@ -446,10 +446,10 @@ namespace VelmeTor.TreeView.Tree
             get { return _ctrlImage; }
             // The previous capture is disposed before it is replaced. A caller must not keep using
             // an Image it read from this property after setting a new one. Assigning the same
-            // instance again disposes the image that is being stored.
+            // instance again keeps the stored image as it is.
             set 
             {
-                if (_ctrlImage != null)
+                if (_ctrlImage != null && _ctrlImage != value)
                 {
                     _ctrlImage.Dispose();
                 }
