@@ -37,6 +37,7 @@ namespace VelmeTor.TreeView.Tree.Style
       // style's.
       ListColumnFormatStyle obj = new ListColumnFormatStyle();
 
+      obj.BorderCornerRadius = this.BorderCornerRadius;
       obj.BorderCornerShape = (BorderCornerShape)this.BorderCornerShape.Clone();
       obj.BorderLineStyle = this.BorderLineStyle;
       obj.BorderVisibility = this.BorderVisibility;

@@ -28,6 +28,7 @@ namespace VelmeTor.TreeView.Tree.Style
       // The Font is shared by reference with the copy. The corner shape is cloned.
       TreeViewFormatStyle obj = new TreeViewFormatStyle();
 
+      obj.BorderCornerRadius = this.BorderCornerRadius;
       obj.BorderCornerShape = (BorderCornerShape)this.BorderCornerShape.Clone();
       obj.BorderLineStyle = this.BorderLineStyle;
       obj.BorderVisibility = this.BorderVisibility;
