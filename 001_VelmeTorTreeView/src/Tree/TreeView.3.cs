@@ -95,7 +95,7 @@ namespace VelmeTor.TreeView.Tree
                 // Vertical guide lines of ancestors are drawn through this row for every ancestor
                 // that still has a later visible sibling, so the branch line continues past nested
                 // children.
-                if (!_showFlatList && !IsLastVisibleRootNode(node))
+                if (!_showFlatList)
                 {
                     for (var parent = node.Parent; parent != null; parent = parent.Parent)
                     {
@@ -238,9 +238,9 @@ namespace VelmeTor.TreeView.Tree
 
                             case VerticalAlignment.Bottom:
                                 // Puts the node at the last row of the page; e.g. index 40 with 10
-                                // items per page gives value 30. Values below zero are passed to
-                                // the scroll bar as they stand.
-                                vScroll.Value = index - currentItemCount;
+                                // items per page gives value 31. Values below zero are raised to
+                                // zero.
+                                vScroll.Value = Math.Max(0, index - currentItemCount + 1);
                                 break;
 
                             default:
