@@ -113,15 +113,14 @@ namespace VelmeTor.TreeView.Tree
                             {
                                 // keyTimerValue is reset to 0 on every search key, so a gap of 500
                                 // or more between keys starts a new search. The key that starts
-                                // the new search is not kept: searchText becomes empty, not that
-                                // key's character.
+                                // the new search is kept: searchText becomes that key's character.
                                 if (keyTimerValue < 500)
                                 {
                                     searchText += GetAlphaNumValue(keyData);
                                 }
                                 else
                                 {
-                                    searchText = "";
+                                    searchText = GetAlphaNumValue(keyData);
                                 }
                                 keyTimerValue = 0;
                                 retval = 9;
