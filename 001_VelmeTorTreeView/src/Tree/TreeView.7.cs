@@ -517,9 +517,10 @@ namespace VelmeTor.TreeView.Tree
                         itemSize.Height = xmlContentSize.Height;
                     }
 
-                    // This rectangle is stored at the cursor without the left shift applied to the
+                    // This rectangle ends at the cursor, with the same left shift applied to the
                     // objects and the text.
-                    item._contentRect = new RectangleF(iPos, xmlContentSize);
+                    item._contentRect = new RectangleF(iPos.X - xmlContentSize.Width, iPos.Y,
+                                                       xmlContentSize.Width, xmlContentSize.Height);
                 }
                 else if (!string.IsNullOrEmpty(objectLabel))
                 {
