@@ -80,6 +80,14 @@ namespace VelmeTor.Win32
       return hdc;
     }
 
+    /// <summary>
+    /// The bitmap behind a window DC is given back after the message, once it is on the screen.
+    /// </summary>
+    public static int ReleaseDC(IntPtr hWnd, IntPtr hDC)
+    {
+      return 1;
+    }
+
     private static void Blit(IntPtr window, Bitmap bmp, Region clip, Point offset)
     {
       using (Graphics g = Graphics.FromHwnd(window))

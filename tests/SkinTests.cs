@@ -44,6 +44,7 @@ namespace Tests
                 // The frame comes from the Main image through the stand-in's window DC.
                 Assert.Equal(TestSkin.Frame.ToArgb(), TestSkin.ScreenPixel(f.Bounds.X + 5, f.Bounds.Y + 100).ToArgb());
                 Assert.Equal(HitTestValues.HTLEFT, Hit(f, 5, 100));
+                Assert.Equal(HitTestValues.HTCLIENT, Hit(f, 150, 100));
                 Assert.Equal(HitTestValues.HTCAPTION, Hit(f, 100, 15));
                 Assert.Equal(HitTestValues.HTSYSMENU, Hit(f, 20, 15));
                 // System buttons strip: 300 - 200 + 113 = 213.

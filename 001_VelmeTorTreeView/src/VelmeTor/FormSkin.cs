@@ -485,13 +485,17 @@ namespace VelmeTor
           rc.Top + m_rcBorders.Top, rc.Width - m_rcBorders.Right - m_rcBorders.Left,
           rc.Height - m_rcBorders.Bottom - m_rcBorders.Top);
       region.Exclude(rectToExclude);
-      Win32Api.SelectClipRgn(ptrDC, region.GetHrgn(g));
+      IntPtr hRgn = region.GetHrgn(g);
+      Win32Api.SelectClipRgn(ptrDC, hRgn);
+      region.ReleaseHrgn(hRgn);
 
       // Flush to screen
       m_BufferedGraphics.Render(g);
 
       // Dispose objects
       region.Dispose();
+      g.Dispose();
+      Win32Api.ReleaseDC(msg.HWnd, ptrDC);
     }
 
     /// <summary>
@@ -508,7 +512,7 @@ namespace VelmeTor
       HitTestValues htv = HitTestValues.HTNOWHERE;
       // Test system buttons
       Rectangle rcSysButtons = new Rectangle();
-      if (m_imgSysButtons != null)
+      if (m_imgMain != null && m_imgSysButtons != null)
       {
         rcSysButtons.X = rcSysButtons.Y = 0;
         rcSysButtons.Width = m_imgSysButtons.Width;
@@ -526,6 +530,7 @@ namespace VelmeTor
       else
         if (pt.Y >= m_rcBorders.Top && pt.Y < rc.Bottom - m_rcBorders.Bottom)
         {
+          htv = HitTestValues.HTCLIENT;
           if (pt.X >= 0 && pt.X < m_rcBorders.Left)
             htv = HitTestValues.HTLEFT;
           if (pt.X >= rc.Right - m_rcBorders.Right && pt.X < rc.Right)
@@ -646,9 +651,10 @@ namespace VelmeTor
         }
       }
       RedrawFrame();
-      // Returning false lets the default handler also process the click, so caption drags and
-      // border resizes still start.
-      return false;
+      // A click on the icon or the buttons strip is handled here, so the default handler does not
+      // open the system menu as well. Any other click goes on to it, so caption drags and border
+      // resizes still start.
+      return m.WParam == (IntPtr)HitTestValues.HTSYSMENU;
     }
 
     private bool OnNcLButtonUp(Message m)

@@ -142,6 +142,9 @@ namespace VelmeTor.Win32
     [DllImport("user32.dll")]
     public static extern IntPtr GetWindowDC(IntPtr hWnd);
 
+    [DllImport("user32.dll")]
+    public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
     [DllImport("gdi32.dll")]
     public static extern int SelectClipRgn(IntPtr hdc, IntPtr hrgn);
 
