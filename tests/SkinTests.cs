@@ -85,6 +85,7 @@ namespace Tests
                 Assert.Equal(HitTestValues.HTTOP, SubclassHit(skin, f, 100, 2));
                 Assert.Equal(HitTestValues.HTCAPTION, SubclassHit(skin, f, 100, 6));
                 Assert.Equal(HitTestValues.HTRIGHT, SubclassHit(skin, f, 295, 100));
+                Assert.Equal(HitTestValues.HTCLIENT, SubclassHit(skin, f, 150, 100));
             }
         }
 

@@ -227,8 +227,8 @@ namespace VelmeTor
                             break;
                         }
 
-                        // Returns false, so the default procedure still runs after the system menu
-                        // is handled.
+                        // A press on the icon or the buttons is handled here; any other press goes on
+                        // to the default procedure, so dragging and resizing still start.
                         case Win32Messages.NCLBUTTONDOWN:
                         {
                             processed = OnNcLButtonDown(m);
@@ -495,11 +495,15 @@ namespace VelmeTor
                 Rectangle main = new Rectangle(visible_clip.Left + m_rcBorders.Left, visible_clip.Top + m_rcBorders.Top, visible_clip.Width - m_rcBorders.Right - m_rcBorders.Left, visible_clip.Height - m_rcBorders.Bottom - m_rcBorders.Top);
                 region.Exclude(main);
 
-                Win32Api.SelectClipRgn(hdc, region.GetHrgn(graph));
+                IntPtr hrgn = region.GetHrgn(graph);
+                Win32Api.SelectClipRgn(hdc, hrgn);
+                region.ReleaseHrgn(hrgn);
 
                 m_BufferedGraphics.Render(graph);
 
                 region.Dispose();
+                graph.Dispose();
+                Win32Api.ReleaseDC(m.HWnd, hdc);
             }
 
             private Size m_CurrentCacheSize;
@@ -520,7 +524,7 @@ namespace VelmeTor
                 Rectangle rcSysButtons = new Rectangle();
                 // The buttons rectangle uses the same right-edge anchoring as OnNcPaint, so
                 // drawing and hit testing agree.
-                if(m_imgSysButtons != null)
+                if(m_imgMain != null && m_imgSysButtons != null)
                 {
                     rcSysButtons.X = rcSysButtons.Y = 0;
                     rcSysButtons.Width  = m_imgSysButtons.Width;
@@ -538,6 +542,7 @@ namespace VelmeTor
                 }
                 else if(pt.Y >= m_rcBorders.Top && pt.Y < bnd.Bottom - m_rcBorders.Bottom)
                 {
+                    nResult = HitTestValues.HTCLIENT;
                     if(pt.X >= 0 && pt.X < m_rcBorders.Left)
                         nResult = HitTestValues.HTLEFT;
 
@@ -654,7 +659,7 @@ namespace VelmeTor
                     }
                 }
 
-                return false;
+                return m.WParam == new IntPtr((int)HitTestValues.HTSYSMENU);
             }
             
             /// <summary>
