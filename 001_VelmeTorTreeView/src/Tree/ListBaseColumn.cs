@@ -522,12 +522,12 @@ namespace VelmeTor.TreeView.Tree
 
         /// <summary>
         /// Maps a 0–255 value to a fade step in 32-wide bands. A higher value gives a larger step:
-        /// 224–254 gives 40 and 128–159 gives 25. 255 and anything above it, below 32, or negative
-        /// falls to the else branch and gets 5.
+        /// 224–255 gives 40 and 128–159 gives 25. Anything above 255, below 32, or negative falls
+        /// to the else branch and gets 5.
         /// </summary>
         protected void SetFadeIncValue(int value)
         {
-            if (value >= 0xe0 && value < 0xff)
+            if (value >= 0xe0 && value <= 0xff)
             {
                 this._fadeIncrement = 40;
             }
@@ -673,27 +673,27 @@ namespace VelmeTor.TreeView.Tree
             {
                 // A control that does not fit the current ContentType is silently ignored and the
                 // old control stays in place. Types not listed here, including Text, accept any
-                // control, and null is refused for the three listed types. The set below is not
+                // control, and null is accepted for every type. The set below is not
                 // undone, so setting the same control twice subscribes its StyleChanged a second
                 // time.
                 switch (this.ContentType)
                 {
                     case ColumnContentType.TextControl:
-                        if (!(value is VelmeTor.TreeView.Controls.TextControl))
+                        if (value != null && !(value is VelmeTor.TreeView.Controls.TextControl))
                         {
                             return;
                         }
                         break;
 
                     case ColumnContentType.CheckBox:
-                        if (!(value is VelmeTor.TreeView.Controls.CheckBox))
+                        if (value != null && !(value is VelmeTor.TreeView.Controls.CheckBox))
                         {
                             return;
                         }
                         break;
 
                     case ColumnContentType.ProgressBar:
-                        if (!(value is VelmeTor.TreeView.Controls.ProgressBar))
+                        if (value != null && !(value is VelmeTor.TreeView.Controls.ProgressBar))
                         {
                             return;
                         }
