@@ -77,7 +77,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job6_ClickExpandsAndSelects_KeysNavigate()
+        public void ClickExpandsAndSelects_KeysNavigate()
         {
             var tree = Host(out var form);
             using (form)
@@ -111,7 +111,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job6_MultiExtendedShiftDownExtendsTheSelection()
+        public void MultiExtendedShiftDownExtendsTheSelection()
         {
             var tree = Host(out var form);
             using (form)
@@ -143,7 +143,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job7_CheckBoxClickChecksAndRaisesEvents()
+        public void CheckBoxClickChecksAndRaisesEvents()
         {
             var tree = Host(out var form);
             using (form)
@@ -218,7 +218,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job8_ClickOnSelectedNodeEdits_ReturnCommits_EscapeCancels()
+        public void ClickOnSelectedNodeEdits_ReturnCommits_EscapeCancels()
         {
             var tree = Host(out var form);
             using (form)
@@ -275,7 +275,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job9_FindNodeByKeyPathAndTag()
+        public void FindNodeByKeyPathAndTag()
         {
             var tree = Host(out var form);
             using (form)
@@ -289,7 +289,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job9_SortByIntegerSortTag()
+        public void SortByIntegerSortTag()
         {
             var tree = Host(out var form);
             using (form)
@@ -306,7 +306,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job9_TypeAheadSelectsTheFirstMatch()
+        public void TypeAheadSelectsTheFirstMatch()
         {
             var tree = Host(out var form);
             using (form)
@@ -324,7 +324,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job9_TypeAheadFullMatchesTheWholeText()
+        public void TypeAheadFullMatchesTheWholeText()
         {
             var tree = Host(out var form);
             using (form)
@@ -340,7 +340,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job9_MoveInEachDirection()
+        public void MoveInEachDirection()
         {
             var tree = Host(out var form);
             using (form)
@@ -394,7 +394,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job10_DropReordersAndMovesBetweenTrees()
+        public void DropReordersAndMovesBetweenTrees()
         {
             var tree = Host(out var form);
             using (form)
