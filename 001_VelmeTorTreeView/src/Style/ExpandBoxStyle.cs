@@ -82,7 +82,7 @@ namespace VelmeTor.TreeView.Style
             _imageSize = new Size(11, 11);
             _expandImage = null;
         }
-        #region Reset·½·¨
+        #region Reset方法
 
         /// <summary>
         /// The designer finds the Reset and ShouldSerialize methods by name through reflection, so
@@ -106,7 +106,7 @@ namespace VelmeTor.TreeView.Style
 
         #endregion
 
-        #region ShouldSerializeXXX·½·¨
+        #region ShouldSerializeXXX方法
 
         private bool ShouldSerializeBorderColor()
         {

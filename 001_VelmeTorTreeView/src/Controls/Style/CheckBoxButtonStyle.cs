@@ -87,7 +87,7 @@ namespace VelmeTor.TreeView.Controls.Style
             _indeterminateImage = null;
             _uncheckedImage = null;
         }
-        #region Reset·½·¨
+        #region Reset方法
 
         /// <summary>
         /// The designer finds the Reset and ShouldSerialize methods by name through reflection, so
@@ -111,7 +111,7 @@ namespace VelmeTor.TreeView.Controls.Style
 
         #endregion
 
-        #region ShouldSerializeXXX·½·¨
+        #region ShouldSerializeXXX方法
 
         private bool ShouldSerializeBorderColor()
         {

@@ -68,7 +68,7 @@ namespace VelmeTor.TreeView.Controls.Style
             _textColor = Color.Empty;
             _textShadowColor = Color.Empty;
         }
-        #region Reset·½·¨
+        #region Reset方法
 
         /// <summary>
         /// The designer finds these methods by name through reflection. BackImage relies on
@@ -86,7 +86,7 @@ namespace VelmeTor.TreeView.Controls.Style
 
         #endregion
 
-        #region ShouldSerializeXXX·½·¨
+        #region ShouldSerializeXXX方法
 
         private bool ShouldSerializeTextColor()
         {

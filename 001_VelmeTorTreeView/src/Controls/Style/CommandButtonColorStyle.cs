@@ -63,7 +63,7 @@ namespace VelmeTor.TreeView.Controls.Style
             _borderColor = Color.Empty;
             _foreColor = Color.Empty;
         }
-        #region Reset·½·¨
+        #region Reset方法
 
         /// <summary>
         /// The designer finds the Reset and ShouldSerialize methods by name through reflection, so
@@ -81,7 +81,7 @@ namespace VelmeTor.TreeView.Controls.Style
 
         #endregion
 
-        #region ShouldSerializeXXX·½·¨
+        #region ShouldSerializeXXX方法
 
         private bool ShouldSerializeBorderColor()
         {

@@ -114,7 +114,7 @@ namespace VelmeTor.TreeView.Controls.Style
             _spacing = 2;
             _visibility = CommandButtonVisibility.AlwaysVisible;
         }
-        #region Reset·½·¨
+        #region Reset方法
 
         private void ResetBorderCornerShape()
         {
@@ -128,7 +128,7 @@ namespace VelmeTor.TreeView.Controls.Style
 
         #endregion
 
-        #region ShouldSerializeXXX·½·¨
+        #region ShouldSerializeXXX方法
 
         private bool ShouldSerializeBorderCornerShape()
         {

@@ -65,7 +65,7 @@ namespace VelmeTor.TreeView.Controls.Style
             _borderColor = Color.Empty;
             _padding = new Padding(2);
         }
-        #region Reset·½·¨
+        #region Reset方法
 
         /// <summary>
         /// The designer finds the Reset and ShouldSerialize methods by name through reflection, so
@@ -83,7 +83,7 @@ namespace VelmeTor.TreeView.Controls.Style
 
         #endregion
 
-        #region ShouldSerializeXXX·½·¨
+        #region ShouldSerializeXXX方法
 
         private bool ShouldSerializeBorderColor()
         {

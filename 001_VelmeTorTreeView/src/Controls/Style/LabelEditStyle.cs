@@ -73,7 +73,7 @@ namespace VelmeTor.TreeView.Controls.Style
             _textAlign = ContentAlignment.MiddleLeft;
             _textColor = Color.Empty;
         }
-        #region Reset·½·¨
+        #region Reset方法
 
         /// <summary>
         /// The designer finds these methods by name through reflection. Font and TextAlign use
@@ -96,7 +96,7 @@ namespace VelmeTor.TreeView.Controls.Style
 
         #endregion
 
-        #region ShouldSerializeXXX·½·¨
+        #region ShouldSerializeXXX方法
 
         private bool ShouldSerializeBackColor()
         {

@@ -72,7 +72,7 @@ namespace VelmeTor.TreeView.Controls.Style
             _progressColor = Color.Empty;
             _progressFadeColor = Color.Empty;
         }
-        #region Reset·½·¨
+        #region Reset方法
 
         /// <summary>
         /// The designer finds the Reset and ShouldSerialize methods by name through reflection.
@@ -95,7 +95,7 @@ namespace VelmeTor.TreeView.Controls.Style
 
         #endregion
 
-        #region ShouldSerializeXXX·½·¨
+        #region ShouldSerializeXXX方法
 
         private bool ShouldSerializeBorderColor()
         {
