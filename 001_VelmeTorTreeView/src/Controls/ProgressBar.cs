@@ -78,12 +78,12 @@ namespace VelmeTor.TreeView.Controls
             }
             // One block plus its gap is the distance between block starts. With the defaults of 10
             // and 2 that is 12 pixels.
-            int num2 = this._blockSize + this._blockSpacing;
+            int blockPitch = this._blockSize + this._blockSpacing;
             switch (this._progressStyle)
             {
                 case ProgressBarStyle.Blocks:
                 {
-                    int num = 0;
+                    int blockCount = 0;
                     if (this._orientation == Orientation.Horizontal)
                     {
                         // The block count is the filled width divided by the pitch, truncated.
@@ -91,7 +91,7 @@ namespace VelmeTor.TreeView.Controls
                         // remaining 6 pixels stay empty. If BlockSize and BlockSpacing are both
                         // zero, the division gives infinity or NaN and the cast result is
                         // undefined.
-                        num = (int) (clientRect.Width / ((float) num2));
+                        blockCount = (int) (clientRect.Width / ((float) blockPitch));
                         clientRect.Width = this._blockSize;
                         if (base.RightToLeft == RightToLeft.Yes)
                         {
@@ -102,7 +102,7 @@ namespace VelmeTor.TreeView.Controls
                     }
                     else
                     {
-                        num = (int) (clientRect.Height / ((float) num2));
+                        blockCount = (int) (clientRect.Height / ((float) blockPitch));
                         clientRect.Height = this._blockSize;
                         if (base.RightToLeft == RightToLeft.Yes)
                         {
@@ -111,8 +111,8 @@ namespace VelmeTor.TreeView.Controls
                     }
                     if (this._orientation == Orientation.Horizontal)
                     {
-                        int num3 = 0;
-                        while (num3 < num)
+                        int blockIndex = 0;
+                        while (blockIndex < blockCount)
                         {
                             if (base.RightToLeft == RightToLeft.Yes)
                             {
@@ -124,7 +124,7 @@ namespace VelmeTor.TreeView.Controls
                                     clientRect.X = this.clientRect.X;
                                 }
                                 this.DrawProgressValue(g, clientRect);
-                                clientRect.X -= num2;
+                                clientRect.X -= blockPitch;
                             }
                             else
                             {
@@ -136,13 +136,13 @@ namespace VelmeTor.TreeView.Controls
                                     clientRect.Width = (this.clientRect.X + this.clientRect.Width) - clientRect.X;
                                 }
                                 this.DrawProgressValue(g, clientRect);
-                                clientRect.X += num2;
+                                clientRect.X += blockPitch;
                             }
-                            num3++;
+                            blockIndex++;
                         }
                         break;
                     }
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < blockCount; i++)
                     {
                         if (base.RightToLeft == RightToLeft.Yes)
                         {
@@ -153,7 +153,7 @@ namespace VelmeTor.TreeView.Controls
                                 clientRect.Y = this.clientRect.Y;
                             }
                             this.DrawProgressValue(g, clientRect);
-                            clientRect.Y -= num2;
+                            clientRect.Y -= blockPitch;
                         }
                         else
                         {
@@ -164,7 +164,7 @@ namespace VelmeTor.TreeView.Controls
                                 clientRect.Height = (this.clientRect.Y + this.clientRect.Height) - clientRect.Y;
                             }
                             this.DrawProgressValue(g, clientRect);
-                            clientRect.Y += num2;
+                            clientRect.Y += blockPitch;
                         }
                     }
                     break;
