@@ -134,40 +134,40 @@ namespace VelmeTor.TreeView.Tree
 
     private TreeNode SearchNodes(TreeNode node, int x, int y, string criteria, bool onlyVisible)
     {
-      TreeNode treeNode = (TreeNode) null;
-      bool flag = true;
+      TreeNode treeNode = null;
+      bool inPanel = true;
       if (onlyVisible)
-        flag = this.panelClientRect.Contains(x, y);
-      if (flag)
+        inPanel = this.panelClientRect.Contains(x, y);
+      if (inPanel)
       {
-        int num1 = 5;
+        int gap = 5;
         RectangleF bounds = CommonMethods.ConvertToFloatRect(node.Bounds);
         // Node bounds are in list coordinates, so the scroll offset is subtracted to compare
         // against a point in panel coordinates.
-        bounds.X -= (float) this.scrollPos.X;
-        bounds.Y -= (float) this.scrollPos.Y;
+        bounds.X -= this.scrollPos.X;
+        bounds.Y -= this.scrollPos.Y;
         // The width is padded so a hit anywhere to the right of a row still counts for that row.
         // The ClientArea and Full cases then overwrite it with the panel width.
         bounds.Width += 10000f;
         switch (criteria)
         {
           case "ClientArea":
-            bounds.X = (float) this.panelClientRect.X;
-            bounds.Width = (float) this.panelClientRect.Width;
+            bounds.X = this.panelClientRect.X;
+            bounds.Width = this.panelClientRect.Width;
             break;
           case "None":
           case "Full":
-            bounds.X = (float) this.panelClientRect.X;
-            bounds.Width = (float) this.panelClientRect.Width;
+            bounds.X = this.panelClientRect.X;
+            bounds.Width = this.panelClientRect.Width;
             break;
           case "Partial":
             // In Partial mode the hit area starts after the expand button and the checkbox, each
             // plus a 5-pixel gap. In Vista style, lines alone do not reserve expand-button space.
             if (this._showPlusMinus || this._showLines && this.VisualStyle != VisualStyle.Vista)
-              bounds.X += node.ExpandButtonRect.Width + num1;
+              bounds.X += node.ExpandButtonRect.Width + gap;
             if (this.CheckBoxes && node.CheckBoxVisible)
             {
-              bounds.X += node.CheckBoxRect.Width + num1;
+              bounds.X += node.CheckBoxRect.Width + gap;
               break;
             }
             break;
@@ -179,7 +179,7 @@ namespace VelmeTor.TreeView.Tree
               if (this.CheckBoxes && node.CheckBoxVisible)
                 bounds.X += (float) ((int) node.CheckBoxRect.Width + 5);
               if (!node.ImageRect.IsEmpty)
-                bounds.X += node.ImageRect.Width + num1;
+                bounds.X += node.ImageRect.Width + gap;
             }
             string objectLabel = this.GetObjectLabel(node.Text, node.Content);
             // When the node has content but no label text, the hit width is the content width.
@@ -202,7 +202,7 @@ namespace VelmeTor.TreeView.Tree
             break;
         }
         // Hidden nodes can be hit only in design-only mode.
-        if ((node.Visible || this.DesignOnly) && bounds.Contains((float) x, (float) y))
+        if ((node.Visible || this.DesignOnly) && bounds.Contains(x, y))
           treeNode = node;
       }
       return treeNode;
@@ -707,56 +707,56 @@ namespace VelmeTor.TreeView.Tree
         // Remember the scroll index this pass started from; after the reset loop it becomes
         // prevCurrentIndex, so the next pass resets only the rows between the old and new top
         // index.
-        int index1 = this._currentScrollPos.Y;
-        int num1 = this.scrollPos.Y + this.panelClientRect.Y + this.panelClientRect.Height;
+        int passStartIndex = this._currentScrollPos.Y;
+        int viewportBottom = this.scrollPos.Y + this.panelClientRect.Y + this.panelClientRect.Height;
         if (this.firstDrawItem == null || !this._currentList.Contains(this.firstDrawItem))
           this.firstDrawItem = this._currentList[0];
         if (this.firstDrawItem != null)
         {
-          int num2 = 0;
-          int count = this._currentList.Count;
+          int resetStart = 0;
+          int resetEnd = this._currentList.Count;
           // Scrolling down: reset the rows from the previous top index up to the new one. Both
           // ends are clamped at zero.
           if (this.prevCurrentIndex < this._currentScrollPos.Y)
           {
-            num2 = this.prevCurrentIndex;
-            if (num2 < 0)
-              num2 = 0;
-            count = this._currentScrollPos.Y;
-            if (count < 0)
-              count = 0;
+            resetStart = this.prevCurrentIndex;
+            if (resetStart < 0)
+              resetStart = 0;
+            resetEnd = this._currentScrollPos.Y;
+            if (resetEnd < 0)
+              resetEnd = 0;
           }
           else if (this.prevCurrentIndex > this._currentScrollPos.Y)
           {
             // Scrolling up: reset from just past the new visible window to just past the old one.
             // initialItemCount is the window size, and both ends are capped at the list count.
-            num2 = this._currentScrollPos.Y + this.initialItemCount;
-            if (num2 > this._currentList.Count)
-              num2 = this._currentList.Count;
-            count = this.prevCurrentIndex + this.initialItemCount;
-            if (count > this._currentList.Count)
-              count = this._currentList.Count;
+            resetStart = this._currentScrollPos.Y + this.initialItemCount;
+            if (resetStart > this._currentList.Count)
+              resetStart = this._currentList.Count;
+            resetEnd = this.prevCurrentIndex + this.initialItemCount;
+            if (resetEnd > this._currentList.Count)
+              resetEnd = this._currentList.Count;
           }
-          // Out-of-range bounds fall back to a full reset of the list. When nothing scrolled, num2
-          // stays 0 and count becomes Count - 1, so every row is reset.
-          if (num2 < 0 || num2 > this._currentList.Count - 1)
-            num2 = 0;
-          if (count < 0 || count > this._currentList.Count - 1)
-            count = this._currentList.Count - 1;
-          for (int index2 = num2; index2 <= count; ++index2)
+          // Out-of-range bounds fall back to a full reset of the list. When nothing scrolled,
+          // resetStart stays 0 and resetEnd becomes Count - 1, so every row is reset.
+          if (resetStart < 0 || resetStart > this._currentList.Count - 1)
+            resetStart = 0;
+          if (resetEnd < 0 || resetEnd > this._currentList.Count - 1)
+            resetEnd = this._currentList.Count - 1;
+          for (int resetIndex = resetStart; resetIndex <= resetEnd; ++resetIndex)
           {
-            this._currentList[index2].ResetLayout();
+            this._currentList[resetIndex].ResetLayout();
             // Stop once a row starts below the bottom of the viewport, because rows beyond it are
             // not drawn this pass.
-            if (this._currentList[index2].Bounds.Y > num1)
+            if (this._currentList[resetIndex].Bounds.Y > viewportBottom)
               break;
           }
         }
         this.UpdateCurrentItemParentFormatStyle();
-        this.prevCurrentIndex = index1;
-        int index3 = this._currentScrollPos.Y;
-        if (index3 >= 0 && index3 < this._currentList.Count)
-          this.firstDrawItem = this._currentList[index3];
+        this.prevCurrentIndex = passStartIndex;
+        int topIndex = this._currentScrollPos.Y;
+        if (topIndex >= 0 && topIndex < this._currentList.Count)
+          this.firstDrawItem = this._currentList[topIndex];
         if (this.firstDrawItem == null || !this._currentList.Contains(this.firstDrawItem))
           this.firstDrawItem = this._currentList[0];
         if (this.firstDrawItem != null)
@@ -765,33 +765,33 @@ namespace VelmeTor.TreeView.Tree
           Point nextLocation = this.panelClientRect.Location;
           if (this.RightToLeft == RightToLeft.Yes)
             nextLocation.X += this.panelClientRect.Width;
-          int index4 = index3 - 1;
+          int aboveTopIndex = topIndex - 1;
           // The first drawn row starts just below the previous row plus the node spacing. Without
           // this, scrolling would restart layout at the panel top and shift every visible row.
-          if (index4 >= 0 && index4 < this._currentList.Count)
-            nextLocation.Y = this._currentList[index4].Bounds.Y + this._currentList[index4].Bounds.Height + this._nodeSpacing;
+          if (aboveTopIndex >= 0 && aboveTopIndex < this._currentList.Count)
+            nextLocation.Y = this._currentList[aboveTopIndex].Bounds.Y + this._currentList[aboveTopIndex].Bounds.Height + this._nodeSpacing;
           this.scrollPos.Y = nextLocation.Y;
-          num1 = this.scrollPos.Y + this.panelClientRect.Y + this.panelClientRect.Height;
-          for (int index5 = index3; index5 < this._currentList.Count; ++index5)
+          viewportBottom = this.scrollPos.Y + this.panelClientRect.Y + this.panelClientRect.Height;
+          for (int rowIndex = topIndex; rowIndex < this._currentList.Count; ++rowIndex)
           {
-            if (nextLocation.Y > num1)
+            if (nextLocation.Y > viewportBottom)
               break;
             // Lay out again only rows that have no bounds yet or whose stored Y no longer matches
             // the running position. Rows already in place are skipped and are not counted in
             // currentItemCount.
-            if (this._currentList[index5].Bounds.IsEmpty || nextLocation.Y != this._currentList[index5].Bounds.Y)
+            if (this._currentList[rowIndex].Bounds.IsEmpty || nextLocation.Y != this._currentList[rowIndex].Bounds.Y)
             {
-              this.UpdateCurrentItemFormatStyle(this._currentList[index5]);
+              this.UpdateCurrentItemFormatStyle(this._currentList[rowIndex]);
               // The item's format style must be refreshed before its margins are read, since each
               // node can carry its own margins.
               nextLocation.Y += this.currentItemFormatStyle.Margin.Top;
-              size = this.RightToLeft != RightToLeft.Yes ? this.UpdateNodeLayout(this._currentList[index5], nextLocation) : this.UpdateNodeLayoutRL(this._currentList[index5], nextLocation);
+              size = this.RightToLeft != RightToLeft.Yes ? this.UpdateNodeLayout(this._currentList[rowIndex], nextLocation) : this.UpdateNodeLayoutRL(this._currentList[rowIndex], nextLocation);
               nextLocation.Y += size.Height + this.currentItemFormatStyle.Margin.Bottom + this._nodeSpacing;
               // listSize.Width grows to the widest row seen and never shrinks here. The horizontal
               // scrollbar range is based on it.
               if (this.listSize.Width < size.Width)
                 this.listSize.Width = size.Width;
-              this.UpdateControlLayout(this._currentList[index5]);
+              this.UpdateControlLayout(this._currentList[rowIndex]);
               this.currentItemCount++;
             }
           }
