@@ -329,9 +329,9 @@ namespace VelmeTor.TreeView.Serialization
         /// default. It optionally also writes the control colour and format styles as children.
         /// Returns true only if those styles were written.
         /// </summary>
-        private bool SaveIUCtrlAtt(CommonControlBase ctrl, XmlTextWriter textWriter, int level, bool flag)
+        private bool SaveIUCtrlAtt(CommonControlBase ctrl, XmlTextWriter textWriter, int level, bool writeStyles)
         {
-            bool flag2 = false;
+            bool stylesWritten = false;
             if (ctrl.AutoSize)
             {
                 textWriter.WriteAttributeString("AutoSize", ctrl.AutoSize.ToString());
@@ -397,9 +397,9 @@ namespace VelmeTor.TreeView.Serialization
             // style has changed. Every attribute of the element must already be written at this
             // point, because the raw newline closes the start tag. The return value tells the
             // caller whether a newline was already emitted here.
-            if (flag && (this.IsControlColorStyleChanged(ctrl) || this.IsControlFormatStyleChanged(ctrl)))
+            if (writeStyles && (this.IsControlColorStyleChanged(ctrl) || this.IsControlFormatStyleChanged(ctrl)))
             {
-                flag2 = true;
+                stylesWritten = true;
                 textWriter.WriteRaw("\r\n");
                 for (int i = 0; i < level + 1; i++)
                 {
@@ -412,7 +412,7 @@ namespace VelmeTor.TreeView.Serialization
                 }
                 this.SaveControlFormatStyle(ctrl, textWriter, level + 1);
             }
-            return flag2;
+            return stylesWritten;
         }
 
         /// <summary>
