@@ -61,27 +61,27 @@ namespace VelmeTor.TreeView.Design
 
         private void btnAdd_Click( object sender, EventArgs e )
         {
-            ToolItemBase item1 = null;
+            ToolItemBase newItem = null;
             switch ( this.chooseItem.SelectedItem.ToString() )
             {
                 case "Label":
-                    item1 = new ToolLabel( "toolLabel" + this.GetToolID( ToolItemType.Label ).ToString() );
+                    newItem = new ToolLabel( "toolLabel" + this.GetToolID( ToolItemType.Label ).ToString() );
                     break;
 
                 case "Separator":
-                    item1 = new ToolSeparator( "toolSeparator" + this.GetToolID( ToolItemType.Separator ).ToString() );
+                    newItem = new ToolSeparator( "toolSeparator" + this.GetToolID( ToolItemType.Separator ).ToString() );
                     break;
 
                 case "Button":
                 // Any unrecognised choice falls back to a button.
                 default:
-                    item1 = new ToolButton( "toolButton" + this.GetToolID( ToolItemType.Button ).ToString() );
+                    newItem = new ToolButton( "toolButton" + this.GetToolID( ToolItemType.Button ).ToString() );
                     break;
             }
             // The list box and _items are kept in step, index for index; the list shows names and
             // _items holds the objects.
-            this.Items.Add( item1 );
-            this.itemList.Items.Add( item1.Text );
+            this.Items.Add( newItem );
+            this.itemList.Items.Add( newItem.Text );
             this.itemList.SelectedIndex = ( this.itemList.Items.Count - 1 );
             this.UpdatePropertyGrid();
         }

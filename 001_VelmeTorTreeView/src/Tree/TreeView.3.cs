@@ -654,9 +654,9 @@ namespace VelmeTor.TreeView.Tree
             }
             else
             {
-                foreach (TreeNode node2 in _currentList)
+                foreach (TreeNode listNode in _currentList)
                 {
-                    node = SearchNodes(node2, x, y, criteria, onlyVisible);
+                    node = SearchNodes(listNode, x, y, criteria, onlyVisible);
                     if (node != null)
                     {
                         return node;
