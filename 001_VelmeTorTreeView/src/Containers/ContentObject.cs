@@ -19,7 +19,7 @@ namespace VelmeTor.TreeView.Containers
 		private RectangleF _bounds;
 		private object _content;
 		private RectangleF _contentBounds;
-		private ControlImageCaptured _controlControlImageCaptured;
+		private ControlImageCaptured _controlImageCaptured;
 		private Image _ctrlImage;
 		private Point _endPos;
 		private string _hyperlink;
@@ -291,13 +291,13 @@ namespace VelmeTor.TreeView.Containers
 		{
 			get
 			{
-				return _controlControlImageCaptured;
+				return _controlImageCaptured;
 			}
 			set
 			{
-				if (_controlControlImageCaptured != value)
+				if (_controlImageCaptured != value)
 				{
-					_controlControlImageCaptured = value;
+					_controlImageCaptured = value;
 				}
 			}
 		}

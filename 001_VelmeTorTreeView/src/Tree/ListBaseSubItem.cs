@@ -55,7 +55,7 @@ namespace VelmeTor.TreeView.Tree
         protected ContentObject _contentStructure;
         private ContextMenuStrip _contextMenu;
         protected Control _control;
-        private ControlImageCaptured _controlControlImageCaptured;
+        private ControlImageCaptured _controlImageCaptured;
         private ObjectCollection _controls;
         private Image _ctrlImage;
         private ListItemColorStyle _disabledStyle;
@@ -463,13 +463,13 @@ namespace VelmeTor.TreeView.Tree
         [Category("Behavior"), Browsable(false)]
         public ControlImageCaptured ControlImageCaptured
         {
-            get { return _controlControlImageCaptured; }
+            get { return _controlImageCaptured; }
             set 
             {
                 // This only stores the value. Nothing here triggers a recapture.
-                if (_controlControlImageCaptured != value)
+                if (_controlImageCaptured != value)
                 {
-                    _controlControlImageCaptured = value;
+                    _controlImageCaptured = value;
                 }
             }
         }
