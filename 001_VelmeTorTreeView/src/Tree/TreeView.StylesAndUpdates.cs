@@ -175,9 +175,9 @@ namespace VelmeTor.TreeView.Tree
             if (this.RightToLeft != RightToLeft.Yes)
             {
               if (this._showPlusMinus || this._showLines && this.VisualStyle != VisualStyle.Vista)
-                bounds.X += (float) ((int) node.ExpandButtonRect.Width + 5);
+                bounds.X += (int) node.ExpandButtonRect.Width + gap;
               if (this.CheckBoxes && node.CheckBoxVisible)
-                bounds.X += (float) ((int) node.CheckBoxRect.Width + 5);
+                bounds.X += (int) node.CheckBoxRect.Width + gap;
               if (!node.ImageRect.IsEmpty)
                 bounds.X += node.ImageRect.Width + gap;
             }
@@ -186,12 +186,12 @@ namespace VelmeTor.TreeView.Tree
             // When it has a label, the width is the text width plus 5.
             if (!string.IsNullOrEmpty(node.Content) && string.IsNullOrEmpty(objectLabel))
             {
-              bounds.Width = (float) (int) node.ContentRect.Width;
+              bounds.Width = (int) node.ContentRect.Width;
               break;
             }
             if (!string.IsNullOrEmpty(objectLabel))
             {
-              bounds.Width = (float) ((int) node.TextRect.Width + 5);
+              bounds.Width = (int) node.TextRect.Width + 5;
               break;
             }
             break;
