@@ -218,6 +218,44 @@ namespace Tests
             Assert.Equal(new[] { "Text" }, Names(doc.SelectSingleNode("/TreeView/Nodes/Node").Attributes));
         }
 
+        [Fact]
+        public void SaveAndLoad_FractionalFontSizesUnderADecimalComma()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var tree = new TreeView();
+                tree.FormatStyle.Font = new Font(FontFamily.GenericSansSerif, 9.5f, FontStyle.Bold);
+                tree.NodeFormatStyle.Font = new Font(FontFamily.GenericSansSerif, 10.5f, FontStyle.Italic);
+                tree.BackgroundProcessStyle.Font = new Font(FontFamily.GenericSansSerif, 11.5f, FontStyle.Bold);
+                var check = new CheckBox { Text = "check" };
+                check.FormatStyle.Font = new Font(FontFamily.GenericSansSerif, 12.5f, FontStyle.Underline);
+                var list = new ListControl();
+                list.ItemFormatStyle.Font = new Font(FontFamily.GenericSansSerif, 13.5f, FontStyle.Bold);
+                tree.Nodes.Add(new TreeNode("Only"));
+                tree.Nodes[0].Controls.Add(check);
+                tree.Nodes[0].Controls.Add(list);
+                var stream = new MemoryStream();
+                new TreeViewSerializer().SaveToStream(tree, stream, false);
+                stream.Position = 0;
+                var loaded = new TreeView();
+                new TreeViewSerializer().LoadFromStream(loaded, stream);
+
+                Assert.Equal(new object[] { 9.5f, FontStyle.Bold }, new object[] { loaded.FormatStyle.Font.Size, loaded.FormatStyle.Font.Style });
+                Assert.Equal(new object[] { 10.5f, FontStyle.Italic }, new object[] { loaded.NodeFormatStyle.Font.Size, loaded.NodeFormatStyle.Font.Style });
+                Assert.Equal(new object[] { 11.5f, FontStyle.Bold }, new object[] { loaded.BackgroundProcessStyle.Font.Size, loaded.BackgroundProcessStyle.Font.Style });
+                Font checkFont = ((CheckBox)loaded.Nodes[0].Controls[0]).FormatStyle.Font;
+                Assert.Equal(new object[] { 12.5f, FontStyle.Underline }, new object[] { checkFont.Size, checkFont.Style });
+                Font itemFont = ((ListControl)loaded.Nodes[0].Controls[1]).ItemFormatStyle.Font;
+                Assert.Equal(new object[] { 13.5f, FontStyle.Bold }, new object[] { itemFont.Size, itemFont.Style });
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         static string[] Names(XmlAttributeCollection attributes)
         {
             var names = new string[attributes.Count];

@@ -81,6 +81,7 @@ namespace Tests
                 Assert.NotNull(f.BackgroundImage);
                 f.Show();
                 TestSkin.Pump();
+                Assert.Equal(new Size(270, 150), f.ClientSize);
                 Assert.Equal(TestSkin.Frame.ToArgb(), TestSkin.ScreenPixel(f.Bounds.X + 5, f.Bounds.Y + 100).ToArgb());
                 Assert.Equal(HitTestValues.HTTOP, SubclassHit(skin, f, 100, 2));
                 Assert.Equal(HitTestValues.HTCAPTION, SubclassHit(skin, f, 100, 6));
@@ -142,6 +143,50 @@ namespace Tests
                 for (int x = 0; x < 40; x++)
                     for (int y = 0; y < 24; y++)
                         Assert.Equal(expected.GetPixel(x, y), drawn.GetPixel(x, y));
+            }
+        }
+
+        [Fact]
+        public void ButtonSkin_NoImageForTheState_TextInForeColorOnWhite()
+        {
+            using (ButtonSkin b = new ButtonSkin { Size = new Size(60, 24), Text = "WW", ForeColor = Color.Black })
+            using (Bitmap bmp = new Bitmap(60, 24))
+            {
+                b.DrawToBitmap(bmp, new Rectangle(0, 0, 60, 24));
+                int dark = 0;
+                for (int x = 0; x < 60; x++)
+                    for (int y = 0; y < 24; y++)
+                        if (bmp.GetPixel(x, y).GetBrightness() < 0.5f)
+                            dark++;
+                Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(2, 2).ToArgb());
+                Assert.True(dark > 0);
+            }
+        }
+
+        [Fact]
+        public void ContextMenu_SkinWithoutItemHeightOrColours_RowsOf40InBlack()
+        {
+            using (Form f = new Form())
+            {
+                ContextMenuSkinExt menu = new ContextMenuSkinExt { SkinData = TestSkin.Load("<Image name='MenuExt' value='menu.png'/>") };
+                menu.MenuItems.Add("WWWW");
+                menu.MenuItems.Add("WWWW");
+                f.Show();
+                menu.Show(f, new Point(100, 100), LeftRightAlignment.Right);
+                Form mf = Application.OpenForms.Cast<Form>().Last();
+                Assert.Equal(80, mf.Height);
+                TestSkin.Pump();
+                using (Bitmap bmp = new Bitmap(mf.Width, mf.Height))
+                {
+                    mf.DrawToBitmap(bmp, new Rectangle(Point.Empty, mf.Size));
+                    int dark = 0;
+                    for (int x = 0; x < mf.Width; x++)
+                        for (int y = 0; y < 40; y++)
+                            if (bmp.GetPixel(x, y).GetBrightness() < 0.3f)
+                                dark++;
+                    Assert.True(dark > 0);
+                }
+                mf.Close();
             }
         }
 

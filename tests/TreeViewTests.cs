@@ -218,6 +218,86 @@ namespace Tests
         }
 
         [Fact]
+        public void NodesAddedAndRemoved_KeepTheirCheckState_AndLeaveTheOldTree()
+        {
+            // Outside a tree: the constructor's children and a clone keep their check state.
+            var leaf = new TreeNode("leaf") { CheckState = CheckState.Checked };
+            var parent = new TreeNode("parent", new[] { leaf });
+            Assert.Equal(CheckState.Checked, leaf.CheckState);
+            Assert.Equal(CheckState.Checked, ((TreeNode)parent.Clone()).Nodes[0].CheckState);
+            parent.Nodes.Remove(leaf);
+            Assert.Null(leaf.Parent);
+
+            // A subtree taken out of a tree no longer reports or changes that tree.
+            var tree = Host(out var form);
+            using (form)
+            {
+                tree.CheckBoxes = true;
+                TreeNode branch = tree.Nodes[0].Nodes[0], grandchild = branch.Nodes[0];
+                Assert.Same(tree, grandchild.TreeView);
+                tree.Nodes[0].Nodes.Remove(branch);
+                Assert.Null(branch.TreeView);
+                Assert.Null(grandchild.TreeView);
+                grandchild.Checked = true;
+                Assert.Equal(0, tree.CheckedNodes.Count);
+            }
+        }
+
+        [Fact]
+        public void NodeControlReplaced_TheOldControlLeavesTheNode()
+        {
+            var node = new TreeNode("n");
+            var first = new TextBox();
+            var second = new TextBox();
+            node.Control = first;
+            node.Control = second;
+            Assert.False(node.Controls.Contains(first));
+            Assert.True(node.Controls.Contains(second));
+        }
+
+        [Fact]
+        public void HoverSelection_PointerLeavesBeforeTheDelay_KeepsTheSelection()
+        {
+            var tree = Host(out var form);
+            using (form)
+            {
+                tree.HoverSelection = true;
+                tree.SelectedNode = tree.Nodes[0];
+                Rectangle b = tree.Nodes[2].Bounds;
+                Raise(tree, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, b.X + 5, b.Y + b.Height / 2, 0));
+                Raise(tree, "OnMouseLeave", EventArgs.Empty);
+                Pump(1300);
+                Assert.Same(tree.Nodes[0], tree.SelectedNode);
+            }
+        }
+
+        [Fact]
+        public void ClassicTheme_DisabledNodeTextIsDrawn()
+        {
+            var tree = Host(out var form);
+            using (form)
+            {
+                tree.UseTheme = true;
+                tree.VisualStyle = VelmeTor.TreeView.Style.VisualStyle.Classic;
+                tree.Nodes[1].Enabled = false;
+                Pump(200);
+                RectangleF text = tree.Nodes[1].TextRect;
+                using (Bitmap bmp = new Bitmap((int)text.Width, (int)text.Height))
+                {
+                    // The nodes are painted on the content panel, so the text is read from the screen.
+                    using (Graphics g = Graphics.FromImage(bmp))
+                        g.CopyFromScreen(tree.ContentPanel.PointToScreen(Point.Round(text.Location)), Point.Empty, bmp.Size);
+                    int drawn = 0;
+                    for (int x = 0; x < bmp.Width; x++)
+                        for (int y = 0; y < bmp.Height; y++)
+                            if (bmp.GetPixel(x, y).GetBrightness() < 0.9f)
+                                drawn++;
+                    Assert.True(drawn > 0);
+                }
+            }
+        }
+
+        [Fact]
         public void ClickOnSelectedNodeEdits_ReturnCommits_EscapeCancels()
         {
             var tree = Host(out var form);

@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Drawing.Text;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -1684,7 +1685,7 @@ namespace VelmeTor.TreeView
                 switch (i)
                 {
                     case 1:
-                        FSize = (float)Convert.ToDouble(fParams[i]);
+                        FSize = (float)Convert.ToDouble(fParams[i], CultureInfo.InvariantCulture);
                         break;
                     case 2:
                         for (int j = 0; j < fParams[i].Length; j++)

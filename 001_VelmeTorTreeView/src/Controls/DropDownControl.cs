@@ -469,10 +469,10 @@ namespace VelmeTor.TreeView.Controls
 
 		private bool IsVisible(CommandButton cmdButton)
 		{
-			// A button counts as drawable only if it starts strictly right of the strip's left
-			// edge. Buttons whose bounds were reset to empty by UpdateLayout stay at X = 0 and are
-			// therefore skipped.
-			return (cmdButton.Visible && cmdButton.Bounds.X > buttonStripSpace.X);
+			// A button counts as drawable only if it starts at or right of the strip's left edge.
+			// Buttons whose bounds were reset to empty by UpdateLayout stay at X = 0, left of a
+			// laid-out strip, and are therefore skipped.
+			return (cmdButton.Visible && cmdButton.Bounds.X >= buttonStripSpace.X);
 		}
 
 		protected virtual void OnButtonAdded(ObjectEventArgs e)
@@ -642,13 +642,15 @@ namespace VelmeTor.TreeView.Controls
 			{
 				case Keys.Return:
 				case Keys.Space:
-					// Return and Space toggle the drop down. Other keys are not passed to the base
-					// handler.
+					// Return and Space toggle the drop down. Every key then goes on to the base
+					// handler, which raises KeyDown.
 					Expanded = !Expanded;
 					break;
 				default:
 					break;
 			}
+
+			base.OnKeyDown(e);
 		}
 
 		protected override void OnMouseDown(MouseEventArgs e)

@@ -432,12 +432,10 @@ namespace VelmeTor.TreeView.Controls
                 Rectangle r = this._hoverItem.Bounds;
                 r.X = this.panelClientRect.X;
                 r.Width = this.panelClientRect.Width - 2;
-                r.Y -= this.scrollPos.Y;
                 RectangleF rect = (RectangleF) r;
                 Brush brush = new SolidBrush(base.currentColorStyle.TextColor);
-                // r.Y already has scrollPos.Y subtracted, and it is subtracted again here and in
-                // the drawing calls below. The marker therefore lines up with the item only while
-                // the vertical scroll position is 0.
+                // r.Y stays in content coordinates; scrollPos.Y is subtracted here and in the
+                // drawing calls below, so the marker lines up with the item at any scroll position.
                 if (mousePos.Y > ((r.Y + r.Height) - this.scrollPos.Y) - 5)
                 {
                     // The line is drawn in the middle of the gap between items. For example, with
@@ -491,7 +489,6 @@ namespace VelmeTor.TreeView.Controls
                                 r = this._items[j].Bounds;
                                 r.X = this.panelClientRect.X;
                                 r.Width = this.panelClientRect.Width - 2;
-                                r.Y -= this.scrollPos.Y;
                                 break;
                             }
                         }
@@ -768,7 +765,7 @@ namespace VelmeTor.TreeView.Controls
             {
                 if (item.StyleFromParent)
                 {
-                    this.currentItemFormatStyle = this.currentItemParentFormatStyle;
+                    this.UpdateCurrentItemFormatStyle(item);
                 }
                 else if (item.FormatStyle.IsStyleChanged())
                 {
@@ -2078,6 +2075,7 @@ namespace VelmeTor.TreeView.Controls
                 this._hoverItem = null;
             }
             this.prevHoverItem = null;
+            this.ProcessHoverSelection();
             this.Invalidate();
             if (this.mouseHoverTimer.Enabled)
             {
@@ -2856,7 +2854,7 @@ namespace VelmeTor.TreeView.Controls
                         return;
 
                     case ObjectState.Disabled:
-                        this.currentItemColorStyle.TextColor = SystemColors.ControlLightLight;
+                        this.currentItemColorStyle.TextColor = SystemColors.GrayText;
                         return;
                 }
                 this.currentItemColorStyle.TextColor = SystemColors.WindowText;
@@ -3571,7 +3569,7 @@ namespace VelmeTor.TreeView.Controls
             {
                 if (item.StyleFromParent)
                 {
-                    this.currentItemFormatStyle = this.currentItemParentFormatStyle;
+                    this.UpdateCurrentItemFormatStyle(item);
                 }
                 else if (item.FormatStyle.IsStyleChanged())
                 {

@@ -100,7 +100,7 @@ namespace VelmeTor.TreeView.Controls {
             FormatStyle = fStyle;
 
             currentFormatStyle = new ControlFormatStyle();
-            FormatStyle = new ControlFormatStyle();
+            FormatStyle = fStyle ?? new ControlFormatStyle();
             _content = content;
 
             Items.Add(host);
@@ -118,6 +118,8 @@ namespace VelmeTor.TreeView.Controls {
             PropertyInfo keyboardActive = typeof(ToolStrip).GetProperty("KeyboardActive", BindingFlags.Instance | BindingFlags.NonPublic);
             if(keyboardActive != null)
                 keyboardActive.SetValue(this, false, null);
+
+            base.OnClosed(e);
         }
 
         protected override void OnPaint(PaintEventArgs e) {

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -161,7 +162,7 @@ namespace VelmeTor.TreeView.Serialization
                 // Format is name, size, then style letters, where b or r comes first and then i, s
                 // and u as they apply (the lower case ControlBase.GetFontAtt reads). For example, a
                 // bold italic Arial at 10 gives "Arial,10,bi".
-                attValue = format.Font.Name + "," + format.Font.Size.ToString() + ",";
+                attValue = format.Font.Name + "," + format.Font.Size.ToString(CultureInfo.InvariantCulture) + ",";
 
                 if (format.Font.Bold)
                 {

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Xml;
 using System.Windows.Forms;
 using VelmeTor.TreeView.Controls;
@@ -433,7 +434,7 @@ namespace VelmeTor.TreeView.Serialization
         {
             if ((font.Name != "Microsoft Sans Serif") || (font.Size != 8f))
             {
-                textWriter.WriteAttributeString("Font", font.Name + "," + font.Size.ToString() + "," + (font.Bold ? "b" : "r") +
+                textWriter.WriteAttributeString("Font", font.Name + "," + font.Size.ToString(CultureInfo.InvariantCulture) + "," + (font.Bold ? "b" : "r") +
                     (font.Italic ? "i" : "") + (font.Strikeout ? "s" : "") + (font.Underline ? "u" : ""));
             }
         }

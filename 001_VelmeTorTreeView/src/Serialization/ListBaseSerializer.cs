@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using System.Xml;
 using VelmeTor.TreeView.Style;
@@ -452,7 +453,7 @@ namespace VelmeTor.TreeView.Serialization
 				// points counts as the default and is not written, whatever the style flags.
 				if (list.BackgroundProcessStyle.Font.Name != "Microsoft Sans Serif" || list.BackgroundProcessStyle.Font.Size != 8f)
 				{
-					tmpStr = list.BackgroundProcessStyle.Font.Name + "," + list.BackgroundProcessStyle.Font.Size.ToString() + ",";
+					tmpStr = list.BackgroundProcessStyle.Font.Name + "," + list.BackgroundProcessStyle.Font.Size.ToString(CultureInfo.InvariantCulture) + ",";
 
 					if (list.BackgroundProcessStyle.Font.Bold)
 						tmpStr = tmpStr + "b";
@@ -736,7 +737,7 @@ namespace VelmeTor.TreeView.Serialization
 				// Same "name,size,flags" font encoding as the background process style.
 				if (list.FormatStyle.Font.Name != "Microsoft Sans Serif" || list.FormatStyle.Font.Size != 8f)
 				{
-					tmpStr = list.FormatStyle.Font.Name + "," + list.FormatStyle.Font.Size.ToString() + ",";
+					tmpStr = list.FormatStyle.Font.Name + "," + list.FormatStyle.Font.Size.ToString(CultureInfo.InvariantCulture) + ",";
 
 					if (list.FormatStyle.Font.Bold)
 						tmpStr = tmpStr + "b";

@@ -9,6 +9,7 @@ namespace VelmeTor.TreeView.Serialization
     using System;
     using System.Collections;
     using System.Drawing;
+    using System.Globalization;
     using System.IO;
     using System.Text;
     using System.Windows.Forms;
@@ -950,7 +951,7 @@ namespace VelmeTor.TreeView.Serialization
                     // The format is name, size, then a style code: b for bold or r for regular,
                     // followed by any of i, s and u (the lower case ControlBase.GetFontAtt reads).
                     // For example, a 10-point bold italic Arial font is written as "Arial,10,bi".
-                    str = style.Font.Name + "," + style.Font.Size.ToString() + ",";
+                    str = style.Font.Name + "," + style.Font.Size.ToString(CultureInfo.InvariantCulture) + ",";
                     if (style.Font.Bold)
                     {
                         str = str + "b";
@@ -1212,7 +1213,7 @@ namespace VelmeTor.TreeView.Serialization
                 }
                 if ((tree.FormatStyle.Font.Name != "Microsoft Sans Serif") || (tree.FormatStyle.Font.Size != 8f))
                 {
-                    str = tree.FormatStyle.Font.Name + "," + tree.FormatStyle.Font.Size.ToString() + ",";
+                    str = tree.FormatStyle.Font.Name + "," + tree.FormatStyle.Font.Size.ToString(CultureInfo.InvariantCulture) + ",";
                     if (tree.FormatStyle.Font.Bold)
                     {
                         str = str + "b";

@@ -1112,7 +1112,7 @@ namespace VelmeTor.TreeView.Tree
                         return;
 
                     case ObjectState.Disabled:
-                        this.currentItemColorStyle.TextColor = SystemColors.ControlLightLight;
+                        this.currentItemColorStyle.TextColor = SystemColors.GrayText;
                         return;
                 }
                 this.currentItemColorStyle.TextColor = SystemColors.WindowText;

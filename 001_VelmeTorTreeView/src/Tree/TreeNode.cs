@@ -736,6 +736,8 @@ namespace VelmeTor.TreeView.Tree
 						newNode.TreeView.Nodes.Remove(newNode);
 				}
 			}
+			else
+				this.tempCheckState = ((TreeNode)e.Value).CheckState;
 		}
 
 		private void OnNodeCollectionCleared(object sender, EventArgs e)
@@ -766,6 +768,8 @@ namespace VelmeTor.TreeView.Tree
 
 				if(this.TreeView != null)
 					this.TreeView.NodeChanged(node, "Removed");
+				else
+					node._parent = null;
 			}
 		}
 
@@ -965,10 +969,10 @@ namespace VelmeTor.TreeView.Tree
 		{
 			set
 			{
-                if (value == null)
+                if (this._control != value)
                 {
-                    // Clearing the control removes it from Controls and asks the tree view to
-                    // remove it at the bounds recorded when it was assigned.
+                    // Clearing or replacing the control removes the old one from Controls and asks
+                    // the tree view to remove it at the bounds recorded when it was assigned.
                     if (Controls.Contains(this._control))
                         Controls.Remove(this._control);
 
@@ -1245,9 +1249,9 @@ namespace VelmeTor.TreeView.Tree
 					// and scroll 0 give the point (108, 86).
 					TreeNode next = this.TreeView.GetNodeAt(this._bounds.X+this._bounds.Width-2, this._bounds.Y + this._bounds.Height + 2*this.TreeView.NodeSpacing - scrollPoint.Y);
 			
-					// The found node is returned only if its bounds lie wholly inside the client
-					// rectangle.
-					if(next != null && this.TreeView.ClientRectangle.Contains(next.Bounds))
+					// The found node is returned only if its bounds, less the scroll offset, lie
+					// wholly inside the client rectangle.
+					if(next != null && this.TreeView.ClientRectangle.Contains(new Rectangle(next.Bounds.X, next.Bounds.Y - scrollPoint.Y, next.Bounds.Width, next.Bounds.Height)))
 						return next;
 				}
 
@@ -1310,7 +1314,7 @@ namespace VelmeTor.TreeView.Tree
 					// edge.
 					TreeNode previous = this.TreeView.GetNodeAt(this._bounds.X+this._bounds.Width-2, this._bounds.Y - 2*this.TreeView.NodeSpacing - scrollPoint.Y);
 			
-					if(previous != null && this.TreeView.ClientRectangle.Contains(previous.Bounds))
+					if(previous != null && this.TreeView.ClientRectangle.Contains(new Rectangle(previous.Bounds.X, previous.Bounds.Y - scrollPoint.Y, previous.Bounds.Width, previous.Bounds.Height)))
 						return previous;
 				}
 

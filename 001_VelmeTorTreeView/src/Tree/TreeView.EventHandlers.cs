@@ -1006,6 +1006,7 @@ namespace VelmeTor.TreeView.Tree
             }
 
             prevHoverNode = null;
+            ProcessHoverSelection();
             Invalidate();
 
             // The check only restarts the hover timer if it is already running, which resets the

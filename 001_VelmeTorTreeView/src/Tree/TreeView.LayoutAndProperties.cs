@@ -169,6 +169,10 @@ namespace VelmeTor.TreeView.Tree
             }
             foreach (TreeNode item in node.Nodes)
             {
+                // A removed subtree drops the tree view its nodes cached, so they find it again
+                // through their ancestors and no longer report or change this tree.
+                if (!toAdd)
+                    item._treeView = null;
                 UpdateNodeCollection(type, item, toAdd);
             }
         }

@@ -394,14 +394,13 @@ namespace VelmeTor
           bpaint = true;
       }
 
-      // Fallback when the state has no skin image: white fill with text in BackColor, which
-      // defaults to Transparent.
+      // Fallback when the state has no skin image: white fill with text in ForeColor.
       if (bpaint)
       {
         pevent.Graphics.FillRectangle (Brushes.White, new Rectangle (0, 0, Width, Height));
         if (Text != "")
         {
-          Brush brush = new SolidBrush (BackColor);
+          Brush brush = new SolidBrush (ForeColor);
 
           pevent.Graphics.DrawString (Text, Font, brush, 
             new RectangleF (0, 0, Width, Height), sf);

@@ -433,11 +433,16 @@ namespace VelmeTor
                     m_fntFont = new Font("Arial", 14, FontStyle.Regular);
                 if (!m_XmlData.TryGetFont("MenuExtItemDescrText", out m_fntDescrFont))
                     m_fntDescrFont = new Font("Arial", 12, FontStyle.Regular);
-                m_XmlData.TryGetColor("MenuExtItemTextNormal", out m_clrItemColor);
-                m_XmlData.TryGetColor("MenuExtItemTextHover", out m_clrItemHoverColor);
-                m_XmlData.TryGetColor("MenuExtItemTextDescrNormal", out m_clrItemDescrColor);
-                m_XmlData.TryGetColor("MenuExtItemTextDescrHover", out m_clrItemHoverDescrColor);
-                m_XmlData.TryGetInteger("MenuExtItemHeight", out m_iItemHeight);
+                if (!m_XmlData.TryGetColor("MenuExtItemTextNormal", out m_clrItemColor))
+                    m_clrItemColor = Color.Black;
+                if (!m_XmlData.TryGetColor("MenuExtItemTextHover", out m_clrItemHoverColor))
+                    m_clrItemHoverColor = Color.Black;
+                if (!m_XmlData.TryGetColor("MenuExtItemTextDescrNormal", out m_clrItemDescrColor))
+                    m_clrItemDescrColor = Color.Black;
+                if (!m_XmlData.TryGetColor("MenuExtItemTextDescrHover", out m_clrItemHoverDescrColor))
+                    m_clrItemHoverDescrColor = Color.Black;
+                if (!m_XmlData.TryGetInteger("MenuExtItemHeight", out m_iItemHeight))
+                    m_iItemHeight = 40;
                 if (!m_XmlData.TryGetImage("MenuExtIconBack", out m_imgIconBack))
                     m_imgIconBack = null;
                 if (!m_XmlData.TryGetPoint("MenuExtIconBackOffset", out m_ptIconBackOffset))

@@ -322,8 +322,15 @@ namespace VelmeTor
                                 if(m_FormToSkin.MdiParent != null) break;
 
                                 NCCALCSIZE_PARAMS nc = (NCCALCSIZE_PARAMS) m.GetLParam(typeof(NCCALCSIZE_PARAMS));
+                                // The proposed client rectangle is shrunk by the skin borders, as
+                                // FormSkin does, so the client area starts inside the drawn frame.
+                                nc.rect0.Top += m_rcBorders.Top;
+                                nc.rect0.Left += m_rcBorders.Left;
+                                nc.rect0.Right -= m_rcBorders.Right;
+                                nc.rect0.Bottom -= m_rcBorders.Bottom;
 
                                 Marshal.StructureToPtr(nc, m.LParam, true);
+                                processed = true;
                             }
 
                             break;
