@@ -225,7 +225,10 @@ namespace Tests
             var parent = new TreeNode("parent", new[] { leaf });
             Assert.Equal(CheckState.Checked, leaf.CheckState);
             Assert.Equal(CheckState.Checked, ((TreeNode)parent.Clone()).Nodes[0].CheckState);
-            parent.Nodes.Remove(leaf);
+            var other = new TreeNode("other");
+            other.Nodes.Add(leaf);
+            Assert.Equal(0, parent.Nodes.Count);
+            other.Nodes.Remove(leaf);
             Assert.Null(leaf.Parent);
 
             // A subtree taken out of a tree no longer reports or changes that tree.

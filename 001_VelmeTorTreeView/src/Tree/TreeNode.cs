@@ -737,7 +737,16 @@ namespace VelmeTor.TreeView.Tree
 				}
 			}
 			else
-				this.tempCheckState = ((TreeNode)e.Value).CheckState;
+			{
+				// Outside a tree view there is no NodeChanging to ask, but the check state is kept
+				// and the node is detached in the same way.
+				TreeNode newNode = (TreeNode)e.Value;
+				this.tempCheckState = newNode.CheckState;
+				if(newNode.Parent != null)
+					newNode.Parent.Nodes.Remove(newNode);
+				else if(newNode.TreeView != null)
+					newNode.TreeView.Nodes.Remove(newNode);
+			}
 		}
 
 		private void OnNodeCollectionCleared(object sender, EventArgs e)
