@@ -717,31 +717,18 @@ namespace VelmeTor.TreeView.Tree
 				return;
 			}
 			
-			if(this.TreeView != null)
+			TreeNode newNode = (TreeNode)e.Value;
+			// A true result cancels the add and skips the capture and detach below. Outside a tree
+			// view there is no NodeChanging to ask, so the add goes on.
+			bool cancel = e.Cancel = this.TreeView != null && this.TreeView.NodeChanging(newNode, "Adding");
+		
+			if(!cancel)
 			{
-				TreeNode newNode = (TreeNode)e.Value;
-				// A true result cancels the add and skips the capture and detach below.
-				bool cancel = e.Cancel = this.TreeView.NodeChanging(newNode, "Adding");
-			
-				if(!cancel)
-				{
-					//Keep the check state of the node being added.
-					this.tempCheckState = newNode.CheckState;
-
-					// The node is detached from its previous parent or from the tree view root
-					// before this add completes, so it never sits in two collections at once.
-					if(newNode.Parent != null)
-						newNode.Parent.Nodes.Remove(newNode);
-					else if(newNode.TreeView != null)
-						newNode.TreeView.Nodes.Remove(newNode);
-				}
-			}
-			else
-			{
-				// Outside a tree view there is no NodeChanging to ask, but the check state is kept
-				// and the node is detached in the same way.
-				TreeNode newNode = (TreeNode)e.Value;
+				//Keep the check state of the node being added.
 				this.tempCheckState = newNode.CheckState;
+
+				// The node is detached from its previous parent or from the tree view root
+				// before this add completes, so it never sits in two collections at once.
 				if(newNode.Parent != null)
 					newNode.Parent.Nodes.Remove(newNode);
 				else if(newNode.TreeView != null)
