@@ -153,13 +153,8 @@ namespace Tests
             using (Bitmap bmp = new Bitmap(60, 24))
             {
                 b.DrawToBitmap(bmp, new Rectangle(0, 0, 60, 24));
-                int dark = 0;
-                for (int x = 0; x < 60; x++)
-                    for (int y = 0; y < 24; y++)
-                        if (bmp.GetPixel(x, y).GetBrightness() < 0.5f)
-                            dark++;
                 Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(2, 2).ToArgb());
-                Assert.True(dark > 0);
+                Assert.True(TestSkin.DarkPixels(bmp, new Rectangle(0, 0, 60, 24), 0.5f) > 0);
             }
         }
 
@@ -179,12 +174,7 @@ namespace Tests
                 using (Bitmap bmp = new Bitmap(mf.Width, mf.Height))
                 {
                     mf.DrawToBitmap(bmp, new Rectangle(Point.Empty, mf.Size));
-                    int dark = 0;
-                    for (int x = 0; x < mf.Width; x++)
-                        for (int y = 0; y < 40; y++)
-                            if (bmp.GetPixel(x, y).GetBrightness() < 0.3f)
-                                dark++;
-                    Assert.True(dark > 0);
+                    Assert.True(TestSkin.DarkPixels(bmp, new Rectangle(0, 0, mf.Width, 40), 0.3f) > 0);
                 }
                 mf.Close();
             }

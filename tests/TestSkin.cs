@@ -58,6 +58,31 @@ namespace Tests
             }
         }
 
+        /// <summary>Counts the pixels of area whose brightness is below the given level.</summary>
+        public static int DarkPixels(Bitmap bmp, Rectangle area, float below)
+        {
+            int dark = 0;
+            for (int x = area.Left; x < area.Right; x++)
+                for (int y = area.Top; y < area.Bottom; y++)
+                    if (bmp.GetPixel(x, y).GetBrightness() < below)
+                        dark++;
+            return dark;
+        }
+
+        /// <summary>
+        /// Counts the pixels below the given brightness in an area of a content panel, read from
+        /// the screen because the lists paint their items on the panel.
+        /// </summary>
+        public static int DarkPixelsOnScreen(Control panel, Rectangle area, float below)
+        {
+            using (Bitmap bmp = new Bitmap(area.Width, area.Height))
+            {
+                using (Graphics g = Graphics.FromImage(bmp))
+                    g.CopyFromScreen(panel.PointToScreen(area.Location), Point.Empty, bmp.Size);
+                return DarkPixels(bmp, new Rectangle(Point.Empty, area.Size), below);
+            }
+        }
+
         public static int MakeLParam(int x, int y)
         {
             return (y << 16) | (x & 0xffff);

@@ -285,18 +285,8 @@ namespace Tests
                 tree.Nodes[1].Enabled = false;
                 Pump(200);
                 RectangleF text = tree.Nodes[1].TextRect;
-                using (Bitmap bmp = new Bitmap((int)text.Width, (int)text.Height))
-                {
-                    // The nodes are painted on the content panel, so the text is read from the screen.
-                    using (Graphics g = Graphics.FromImage(bmp))
-                        g.CopyFromScreen(tree.ContentPanel.PointToScreen(Point.Round(text.Location)), Point.Empty, bmp.Size);
-                    int drawn = 0;
-                    for (int x = 0; x < bmp.Width; x++)
-                        for (int y = 0; y < bmp.Height; y++)
-                            if (bmp.GetPixel(x, y).GetBrightness() < 0.9f)
-                                drawn++;
-                    Assert.True(drawn > 0);
-                }
+                Rectangle area = new Rectangle(Point.Round(text.Location), new Size((int)text.Width, (int)text.Height));
+                Assert.True(TestSkin.DarkPixelsOnScreen(tree.ContentPanel, area, 0.9f) > 0);
             }
         }
 
